@@ -1,0 +1,12 @@
+/*
+ * Empty MonoBehaviour with only a blank constructor.
+ */
+using UnityEngine;
+
+
+public class KTController : MonoBehaviour
+{
+    public KTController()
+    {
+    }
+}

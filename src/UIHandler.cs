@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIHandler : MonoBehaviour {
+
+    void Update () {
+	
+	}
+}

@@ -1,0 +1,24 @@
+using UIFramework;
+using UnityEngine;
+using UnityEngine.UI;
+using Game;
+using LitJson;
+
+/// <summary>
+/// UIQueryVersion.cs
+/// 功能：检查版本,设置服务器
+/// </summary>
+public class UIQueryVersion : UIBase
+{
+
+    public override void InitWindowOnAwake()
+    {
+        UIId = UIId.UIQueryVersion;
+        UIType = UIType.Normal;
+    }
+
+    public override void OnShowAfterAni()
+    {
+        base.OnShowAfterAni();
+    }
+}
