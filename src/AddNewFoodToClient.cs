@@ -8,7 +8,7 @@ class AddNewFoodToClient : MessageBase
 
     public override void Serialize(NetworkWriter writer)
     {
-        Unity.GeneratedNetworkCode.aok(writer, list);
+        Unity.GeneratedNetworkCode._WriteArrayUInt32_None(writer, list);
         writer.Write(netId);
     }
 

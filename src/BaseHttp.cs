@@ -10,7 +10,6 @@ using System.Text;
 using EVVONEX.Protocol;
 using EVVONEX.Protocol.Client;
 using Newtonsoft.Json;
-using GameRanking.Pack;
 using ICSharpCode.SharpZipLib.Zip;
 #if UNITY_IOS
 #endif

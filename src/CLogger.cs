@@ -63,6 +63,25 @@ public partial class CLogger
         Log(log, LogType.Log, netLog);
     }
 
+    private static bool m_Logging;
+
+    private static void Log(string log, LogType logType, bool netLog)
+    {
+        // EngineFramework sends every Debug log here, the ones CLogger itself prints too; those echoes are dropped.
+        if (m_Logging)
+        {
+            return;
+        }
+        m_Logging = true;
+        Init();
+        LogOut(log, logType, string.Empty);
+        if (netLog)
+        {
+            RomoteLog(log, string.Empty, logType);
+        }
+        m_Logging = false;
+    }
+
     public static void LogWarning(string log, bool netLog = false)
     {
         Log(log, LogType.Warning, netLog);

@@ -15,7 +15,7 @@ internal class CollisionDebug : MessageBase
 
     public override void Serialize(NetworkWriter writer)
     {
-        GeneratedNetworkCode.__WriteArrayInt32_None(writer, CollisonInfos);
+        GeneratedNetworkCode._WriteArrayInt32_None(writer, CollisonInfos);
     }
 
     public override void Deserialize(NetworkReader reader)

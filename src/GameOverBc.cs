@@ -50,8 +50,8 @@ internal class GameOverBc : MessageBase
 
     public override void Serialize(NetworkWriter writer)
     {
-        GeneratedNetworkCode.__WriteArrayString_None(writer, leaderBoardName);
-        GeneratedNetworkCode.__WriteArrayUInt32_None(writer, leaderBoardScore);
+        GeneratedNetworkCode._WriteArrayString_None(writer, leaderBoardName);
+        GeneratedNetworkCode._WriteArrayUInt32_None(writer, leaderBoardScore);
         writer.Write(qzOwnerName);
         writer.Write(isOwner);
         // Ints go out as packed unsigned values and are cast back on read, so a negative value

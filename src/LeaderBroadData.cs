@@ -15,7 +15,7 @@ class LeaderBroadData : MessageBase
     public override void Serialize(NetworkWriter writer)
     {
         Unity.GeneratedNetworkCode._WriteArrayString_None(writer, leaderBoardName);
-        Unity.GeneratedNetworkCode.aol(writer, leaderBoardScore);
+        Unity.GeneratedNetworkCode._WriteArrayUInt32_None(writer, leaderBoardScore);
         writer.WritePackedUInt32((uint)fps);
         writer.WritePackedUInt32((uint)TimeLeft);
         writer.WritePackedUInt32((uint)myRanking);

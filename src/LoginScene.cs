@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using EVVONEX.Protocol;
 using EVVONEX.Protocol.Client;
 using Newtonsoft.Json;
-using GameRanking.Pack;
 using ICSharpCode.SharpZipLib.Zip;
 
 public class LoginScene : MonoBehaviour

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using EVVONEX.Protocol;
 using EVVONEX.Protocol.Client;
-using EVVONEX.Protocol.Server;
-using EVVONEX.Protocol.Notification;
 
 
 public class PlayerInfo
@@ -78,7 +76,7 @@ public class PlayerInfo
         Diamond = diamond;
     }
 
-    public void SyncRoleInfo(EVVONEX.Protocol.UserRole roleInfo)
+    public void SyncRoleInfo(UserRole roleInfo)
     {
         int lastLvl = Level;
         UserId = roleInfo.UserId;
@@ -766,6 +764,16 @@ public class UserEmail
             ret = content.gold <= 0 && content.diamond <= 0 && (content.items == null || !(content.items.Count > 0));
         }
         return ret;
+    }
+
+    //清除已领取或无附件的邮件
+    public void ClearEmpty()
+    {
+        List<EmailHead> emptyList = emailList.FindAll(s => s.isGained || IsEmpty(s.id));
+        for (int i = 0; i < emptyList.Count; i++)
+        {
+            IGainEmail(emptyList[i].id);
+        }
     }
 
     //打开邮件成功

@@ -17,7 +17,7 @@ public class SyncOtherPos : MessageBase
 
     public override void Serialize(NetworkWriter writer)
     {
-        GeneratedNetworkCode.__WriteArrayInt32_None(writer, Ids);
+        GeneratedNetworkCode._WriteArrayInt32_None(writer, Ids);
         GeneratedNetworkCode._WriteArrayVector2_None(writer, Pos);
     }
 

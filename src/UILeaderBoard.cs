@@ -34,7 +34,7 @@ public class UILeaderBoard : UIBase
     [Header("段位")]
     public UILeaderBoardDwItem m_DuanWeiItemPrefab;
     [NonSerialized]
-    protected UIObjectPool<UILeaderBoardDwItem> m_DuanWeiPools = null;
+    protected UIObjectPool<UILeaderBoardDwItem> m_DuanWeiPools;
     public Toggle m_ToggleDayDw;
     public Toggle m_ToggleWeekDw;
     public Toggle m_ToggleSumDw;

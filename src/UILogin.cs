@@ -1,4 +1,3 @@
-using Bradaza;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
@@ -116,7 +115,7 @@ public class UILogin : UIBase
 
         if (!PlayerSelf.Instance.isWeihu && !PlayerSelf.Instance.m_PlayerInfo.Valid)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, isChangeOnClosed: true, playAni: false);
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, playAni: false);
         }
 
         GameObject snakeHandler = GameObject.FindGameObjectWithTag("SnakeBodyHandler");
@@ -136,7 +135,7 @@ public class UILogin : UIBase
             StartCoroutine(DelayRequestInfo());
 
         //打开提示界面
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UILobbyTip, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UILobbyTip, playAni: false);
 
         PlayerSelf.Instance.ShareAward = false;
 
@@ -326,7 +325,7 @@ public class UILogin : UIBase
         {
             return;
         }
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UINoticeBoard, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UINoticeBoard, playAni: false);
     }
 
     private void OnThanksClick(GameObject go)
@@ -339,7 +338,7 @@ public class UILogin : UIBase
         {
             return;
         }
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIThanks, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIThanks, playAni: false);
     }
 
     private void OnSetting(GameObject go)
@@ -353,7 +352,7 @@ public class UILogin : UIBase
             return;
         }
         Debug.Log(string.Format("[UISetting]Time1 = {0}", Time.realtimeSinceStartup));
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISetting, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISetting, playAni: false);
     }
 
     public void OnShowInterstitial(GameObject go)
@@ -374,18 +373,18 @@ public class UILogin : UIBase
 
     public void OnShowNewShop(GameObject go)
     {
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIShopNew, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIShopNew, playAni: false);
     }
 
     public void OnDailyGiftClick(GameObject go)
     {
         if (!PlayerSelf.Instance.m_PlayerInfo.Valid)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, isChangeOnClosed: true, playAni: false);
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, playAni: false);
         }
         else
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIShop, isChangeOnClosed: true, playAni: false);
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIShop, playAni: false);
         }
     }
 
@@ -399,7 +398,7 @@ public class UILogin : UIBase
         {
             return;
         }
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIRoomView, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIRoomView, playAni: false);
     }
 
     public void OnShowLeaderBoard(GameObject go)
@@ -412,14 +411,14 @@ public class UILogin : UIBase
         {
             return;
         }
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UILeaderBoard, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UILeaderBoard, playAni: false);
     }
 
     public void SetCircel(bool isOn)
     {
         if (isOn)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIWaitingBlock, null, new ShowUIData { m_Data = 5f }, isChangeOnClosed: true, playAni: false);
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIWaitingBlock, null, new ShowUIData { m_Data = 5f }, playAni: false);
         }
         else
         {
@@ -444,7 +443,7 @@ public class UILogin : UIBase
         }
         else if (!PlayerSelf.Instance.m_PlayerInfo.Valid)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, new ShowUIData { m_Data = Global.TrueString }, isChangeOnClosed: true, playAni: false);
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, null, new ShowUIData { m_Data = Global.TrueString }, playAni: false);
         }
         else
         {
@@ -460,7 +459,7 @@ public class UILogin : UIBase
         if (!isSuccess)
         {
             SampleTools.Instance.CopyToClipboard(qqNumber);
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITip, new ShowUIData { m_Data = "QQ群号复制成功" });
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITip, null, new ShowUIData { m_Data = "QQ群号复制成功" });
         }
 
         //新增埋点
@@ -482,7 +481,7 @@ public class UILogin : UIBase
         {
             bool hasnew = PlayerSelf.Instance.m_PlayerInfo.Email.CheckHasNew();
             OnEmailTipTrigger(hasnew);
-        }), isChangeOnClosed: true, playAni: false);
+        }), playAni: false);
 
     }
 
@@ -496,7 +495,7 @@ public class UILogin : UIBase
         {
             return;
         }
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIBag, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIBag, playAni: false);
     }
 
     private void OnSocialClick(GameObject go)
@@ -509,7 +508,7 @@ public class UILogin : UIBase
         {
             return;
         }
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISocial, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISocial, playAni: false);
     }
 
     private void OnLimitRoomClick(GameObject go)
@@ -528,7 +527,7 @@ public class UILogin : UIBase
         }
         else if (!PlayerSelf.Instance.m_PlayerInfo.Valid)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, new ShowUIData { m_Data = Global.TrueString }, isChangeOnClosed: true, playAni: false);
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, null, new ShowUIData { m_Data = Global.TrueString }, playAni: false);
         }
         else
         {
@@ -553,7 +552,7 @@ public class UILogin : UIBase
         }
         else if (!PlayerSelf.Instance.m_PlayerInfo.Valid)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, new ShowUIData { m_Data = Global.TrueString }, isChangeOnClosed: true, playAni: false);
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, null, new ShowUIData { m_Data = Global.TrueString }, playAni: false);
         }
         else
         {
@@ -578,7 +577,7 @@ public class UILogin : UIBase
         }
         else if (!PlayerSelf.Instance.m_PlayerInfo.Valid)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, new ShowUIData { m_Data = Global.TrueString }, isChangeOnClosed: true, playAni: false);
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UICreateRole, null, new ShowUIData { m_Data = Global.TrueString }, playAni: false);
         }
         else
         {
@@ -610,22 +609,22 @@ public class UILogin : UIBase
 
     private void OnFuliClick(GameObject go)
     {
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIFuli, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIFuli, playAni: false);
     }
 
     private void OnActClick(GameObject go)
     {
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIAct, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIAct, playAni: false);
     }
 
     private void OnGoldAddClick(GameObject go)
     {
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIFreeGoldAssist, new ShowUIData { m_Data = UnityEngine.Random.Range(0, 2) }, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIFreeGoldAssist, null, new ShowUIData { m_Data = UnityEngine.Random.Range(0, 2) }, playAni: false);
     }
 
     private void OnDiamondAddClick(GameObject go)
     {
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIInvite, new ShowUIData { m_Data = UISocial.BigTab.Invite }, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIInvite, null, new ShowUIData { m_Data = UISocial.BigTab.Invite }, playAni: false);
     }
 
     private void OnHeadClick(GameObject go)
@@ -638,7 +637,7 @@ public class UILogin : UIBase
         {
             return;
         }
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIRoleInfo, isChangeOnClosed: true, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIRoleInfo, playAni: false);
     }
 
     #endregion

@@ -1,9 +1,4 @@
 using UnityEngine;
-using StateTag;
-using DataCenter;
-using DataConfig;
-using ProtoBuf;
-using dbconfig;
 using UnityEngine.UI;
 using UIFramework;
 

@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using LorbebexGo.ArenaLogicServer;
 
 public class UIOnline : UIFramework.UIBase
 {
@@ -544,7 +543,7 @@ public class UIOnline : UIFramework.UIBase
 
             if (result == 1911)
             {
-                UIFramework.UIManager.Instance.ShowUI((UIFramework.UIId)UITip.UIId, null, new UIFramework.ShowUIData() { m_Data = "请开启录音权限" });
+                UIFramework.UIManager.Instance.ShowUI(UIFramework.UIId.UITips, null, new UIFramework.ShowUIData() { m_Data = "请开启录音权限" });
                 return;
             }
 
@@ -555,7 +554,7 @@ public class UIOnline : UIFramework.UIBase
         }
         else if (state == RecorderState.Cd)
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI((UIFramework.UIId)UITip.UIId, null, new UIFramework.ShowUIData() { m_Data = "语音冷却中,请稍后使用..." });
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIFramework.UIId.UITips, null, new UIFramework.ShowUIData() { m_Data = "语音冷却中,请稍后使用..." });
         }
     }
 
@@ -856,7 +855,7 @@ public class UIOnline : UIFramework.UIBase
         string inputStr = m_Input.text;
         if (string.IsNullOrEmpty(inputStr))
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI((UIFramework.UIId)UITip.UIId, null, new UIFramework.ShowUIData() { m_Data = "弹幕内容不能为空" });
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIFramework.UIId.UITips, null, new UIFramework.ShowUIData() { m_Data = "弹幕内容不能为空" });
         }
         else if (Time.realtimeSinceStartup - m_DanmuSendTime >= 15f)
         {
@@ -866,7 +865,7 @@ public class UIOnline : UIFramework.UIBase
         }
         else
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI((UIFramework.UIId)UITip.UIId, null, new UIFramework.ShowUIData() { m_Data = "弹幕冷却中" });
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIFramework.UIId.UITips, null, new UIFramework.ShowUIData() { m_Data = "弹幕冷却中" });
         }
     }
 

@@ -1,4 +1,3 @@
-using GameRanking.Pack;
 using System;
 using UIFramework;
 using UnityEngine;

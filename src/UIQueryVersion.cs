@@ -2,7 +2,6 @@ using UIFramework;
 using UnityEngine;
 using UnityEngine.UI;
 using Game;
-using LitJson;
 
 /// <summary>
 /// UIQueryVersion.cs

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using EVVONEX.Protocol;
+using UIFramework;
 
 public class UIRoomViewItem : MonoBehaviour, IPoolableObject
 {

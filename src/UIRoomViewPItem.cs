@@ -165,7 +165,7 @@ public class UIRoomViewPItem : MonoBehaviour, IPoolableObject
 		if (m_ParentObj != null && UserId > 0)
 		{
 			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIRoleInfo,
-                showData: new ShowUIData()
+                data: new ShowUIData()
                 {
                     m_Data = new UIRoleInfo.RoleInfoShow() { targetId = UserId, targetTab = 1, fade = false }
                 });

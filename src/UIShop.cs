@@ -80,7 +80,7 @@ public class UIShop : UIBase
 		if (success)
 		{
 			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips,
-				showData: new ShowUIData() { m_Data = "分享成功"});
+				data: new ShowUIData() { m_Data = "分享成功"});
 
 
 			OnClose(null);

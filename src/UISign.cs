@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UIFramework;
-using GameRanking.Pack;
 
 public class UISign : MonoBehaviour
 {

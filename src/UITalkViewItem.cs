@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Game;
+using UIFramework;
 
 public class UITalkViewItem : MonoBehaviour
 {

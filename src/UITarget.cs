@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using UIFramework;
-using GameRanking.Pack;
 
 public class UITarget : MonoBehaviour
 {

@@ -13,7 +13,6 @@ using System;
 using YunvaIM;
 using System.IO;
 using System.Collections.Generic;
-using Core.Core.FileSystem;
 
 /// <summary>
 /// 语音数据

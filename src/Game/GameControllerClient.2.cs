@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
-using GameRanking.Pack;
-using GameRanking;
-using ProtoBuf;
 
 
 

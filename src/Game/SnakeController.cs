@@ -1,4 +1,3 @@
-using GameRanking.Pack;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using EVVONEX.Protocol.Client;
-using EVVONEX.Protocol.DataEntity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 namespace EVVONEX.Protocol{

@@ -1,6 +1,5 @@
 using System;
 using EVVONEX.Protocol.Client;
-using EVVONEX.Protocol.DataEntity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 namespace EVVONEX.Protocol{

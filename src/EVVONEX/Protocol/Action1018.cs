@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using EVVONEX.Protocol.Client;
-using EVVONEX.Protocol.DataEntity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 namespace EVVONEX.Protocol{

@@ -1,5 +1,4 @@
 using System;
-using EVVONEX.Protocol.DataEntity;
 
 namespace EVVONEX.Protocol
 {

@@ -1,4 +1,3 @@
-using EVVONEX.Protocol.DataEntity;
 
 namespace EVVONEX.Protocol
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EVVONEX.Protocol.DataEntity;
 
 namespace EVVONEX.Protocol
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EVVONEX.Protocol.DataEntity;
 
 namespace EVVONEX.Protocol
 {

@@ -1,0 +1,8 @@
+public enum Country
+{
+    China,
+    America,
+    Korea,
+    Russian,
+    Japan,
+}

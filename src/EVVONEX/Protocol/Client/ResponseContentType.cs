@@ -1,0 +1,7 @@
+namespace EVVONEX.Protocol.Client
+{
+    public enum ResponseContentType
+    {
+        Json,
+    }
+}

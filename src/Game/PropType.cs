@@ -1,0 +1,7 @@
+namespace Game
+{
+    // Index into PoolManager.propPrefab.
+    public enum PropType
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game
+{
+    public enum SnakeState
+    {
+        PLAY,
+        DEAD,
+        IDLE,
+        LOOK,
+    }
+}

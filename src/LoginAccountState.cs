@@ -1,0 +1,5 @@
+public enum LoginAccountState
+{
+    Normal = 0,
+    Regist,
+}

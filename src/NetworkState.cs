@@ -1,0 +1,6 @@
+public enum NetworkState
+{
+    None,
+    Wifi,
+    Mobile,
+}

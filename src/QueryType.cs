@@ -1,0 +1,5 @@
+public enum QueryType
+{
+    PLAYERLISET,
+    WATCHERTARGET,
+}

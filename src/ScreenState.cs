@@ -1,0 +1,6 @@
+public enum ScreenState
+{
+    ScreenOn,
+    ScreenOff,
+    UserPresent,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Toolkit
+{
+    public static string persistentDataPath
+    {
+        get { return Application.persistentDataPath; }
+    }
+}

@@ -1,0 +1,8 @@
+public enum TzState
+{
+    None = 0,
+    Free,
+    PopHandle,
+    InRoom,
+    Busy,
+}

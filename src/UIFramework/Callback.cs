@@ -1,0 +1,4 @@
+namespace UIFramework
+{
+    public delegate void Callback(CallbackData data);
+}

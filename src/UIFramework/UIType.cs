@@ -1,0 +1,14 @@
+namespace UIFramework
+{
+    public enum UIType
+    {
+        None,
+        Fixed,
+        Normal,
+        TopBar,
+        Dialog,
+        Guide,
+        SystemTip,
+        SystemDlg,
+    }
+}

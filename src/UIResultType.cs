@@ -1,0 +1,8 @@
+public enum UIResultType
+{
+    DEAD,
+    TimeLimitResult,
+    PropsResult,
+    DuoqiResult,
+    TuanZhanResult,
+}

@@ -1,0 +1,6 @@
+public enum YAYAState
+{
+    Free,
+    Recording,
+    Playing,
+}

@@ -1,0 +1,66 @@
+// Stand-in for UnityEngine.Events: UnityEvent and UnityAction, with listeners added from code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public abstract class UnityEventBase
+    {
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        List<UnityAction> m_Calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            m_Calls.Remove(call);
+        }
+
+        public void RemoveAllListeners()
+        {
+            m_Calls.Clear();
+        }
+
+        public void Invoke()
+        {
+            foreach (UnityAction a in m_Calls.ToArray())
+                a();
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            m_Calls.Remove(call);
+        }
+
+        public void RemoveAllListeners()
+        {
+            m_Calls.Clear();
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> a in m_Calls.ToArray())
+                a(arg0);
+        }
+    }
+}

@@ -1,0 +1,183 @@
+// Stand-in for the phone's screen and touch: reads console verbs between frames and runs the player loop.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    // screen | click PATH | type PATH TEXT | key KEYCODE | touch X Y | release | wait SECONDS | quit
+    public static class PlayerConsole
+    {
+        static float s_WaitUntil;
+
+        // Runs frames at Application.targetFrameRate until Application.Quit, taking lines from input as they come.
+        public static void Run(TextReader input, TextWriter output)
+        {
+            Queue<string> lines = new Queue<string>();
+            Thread reader = new Thread(() =>
+            {
+                string line;
+                while ((line = input.ReadLine()) != null)
+                    lock (lines)
+                        lines.Enqueue(line);
+                lock (lines)
+                    lines.Enqueue(null);
+            });
+            reader.IsBackground = true;
+            reader.Start();
+            bool inputOpen = true;
+            while (!Application.isQuitting)
+            {
+                System.Diagnostics.Stopwatch frame = System.Diagnostics.Stopwatch.StartNew();
+                PlayerLoop.Frame();
+                Input.EndFrame();
+                while (inputOpen && Time.realtimeSinceStartup >= s_WaitUntil)
+                {
+                    string line;
+                    lock (lines)
+                    {
+                        if (lines.Count == 0)
+                            break;
+                        line = lines.Dequeue();
+                    }
+                    if (line == null)
+                        inputOpen = false;
+                    else
+                        output.Write(Execute(line));
+                }
+                int fps = Application.targetFrameRate > 0 ? Application.targetFrameRate : 30;
+                int rest = 1000 / fps - (int)frame.ElapsedMilliseconds;
+                if (rest > 0)
+                    Thread.Sleep(rest);
+            }
+        }
+
+        public static string Execute(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return "";
+            try
+            {
+                switch (words[0])
+                {
+                    case "screen":
+                        return Screenshot();
+                    case "click":
+                        return Click(line.Trim().Substring(6).Trim());
+                    case "type":
+                        Find(words[1]).GetComponent<InputField>().Type(words.Length > 2 ? words[2] : "");
+                        return "";
+                    case "key":
+                        Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                        return "";
+                    case "touch":
+                        Touch(new Vector2(float.Parse(words[1]), float.Parse(words[2])));
+                        return "";
+                    case "release":
+                        Release();
+                        return "";
+                    case "wait":
+                        s_WaitUntil = Time.realtimeSinceStartup + float.Parse(words[1]);
+                        return "";
+                    case "quit":
+                        Application.Quit();
+                        return "";
+                }
+                return "unknown verb: " + words[0] + "\n";
+            }
+            catch (Exception e)
+            {
+                return "error: " + e.Message + "\n";
+            }
+        }
+
+        static GameObject Find(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+                throw new ArgumentException("nothing shown at " + path);
+            return go;
+        }
+
+        static string Click(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+            {
+                if (!GUI.s_Labels.Contains(path))
+                    throw new ArgumentException("nothing shown at " + path);
+                GUI.Click(path);
+                return "";
+            }
+            EventSystem.Click(go);
+            return "";
+        }
+
+        static GameObject s_Touched;
+
+        // The topmost shown object that takes pointer events gets the touch, as a full-screen touch area does.
+        static void Touch(Vector2 position)
+        {
+            bool began = Input.touchCount == 0;
+            Input.SetTouch(position, began ? TouchPhase.Began : TouchPhase.Moved);
+            if (!began)
+                return;
+            s_Touched = null;
+            foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>())
+                foreach (MonoBehaviour b in canvas.GetComponentsInChildren<MonoBehaviour>())
+                    if (b is IPointerEnterHandler && !(b is Selectable) && !(b is EventTrigger) && b.GetType().Name != "EventTriggerListener")
+                        s_Touched = b.gameObject;
+            if (s_Touched != null)
+                EventSystem.Press(s_Touched, position);
+        }
+
+        static void Release()
+        {
+            Vector2 p = Input.mousePosition;
+            Input.SetTouch(p, TouchPhase.Ended);
+            if (s_Touched != null)
+                EventSystem.Release(s_Touched, p, false);
+            s_Touched = null;
+        }
+
+        // Every shown window under a canvas, with the texts, inputs and toggles it shows and the path of each.
+        public static string Screenshot()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>())
+            {
+                if (canvas.transform.parent != null)
+                    continue;
+                foreach (Transform root in canvas.transform)
+                    foreach (Transform window in root)
+                        if (window.gameObject.activeInHierarchy)
+                            Describe(window, sb);
+            }
+            foreach (string label in GUI.s_Labels)
+                sb.AppendLine("[button] " + label);
+            return sb.ToString();
+        }
+
+        static void Describe(Transform window, StringBuilder sb)
+        {
+            sb.AppendLine("== " + window.name);
+            foreach (Component c in window.GetComponentsInChildren<Component>())
+            {
+                string path = c.transform.Path;
+                if (c is InputField)
+                    sb.AppendLine(string.Format("  {0} [input] \"{1}\"", path, ((InputField)c).text));
+                else if (c is Toggle)
+                    sb.AppendLine(string.Format("  {0} [{1}]", path, ((Toggle)c).isOn ? "on" : "off"));
+                else if (c is Button)
+                    sb.AppendLine(string.Format("  {0} [button]", path));
+                else if (c is Text && !string.IsNullOrEmpty(((Text)c).text) && c.GetComponentInParent<InputField>() == null)
+                    sb.AppendLine(string.Format("  {0} \"{1}\"", path, ((Text)c).text.Replace("\n", "\\n")));
+            }
+        }
+    }
+}
