@@ -35,6 +35,12 @@ namespace UnityEngine
         // Forgets the scene, as a fresh start of the player does.
         public static void Reset()
         {
+            foreach (GameObject go in s_Objects)
+            {
+                go.m_Destroyed = true;
+                foreach (Component c in go.AllComponents())
+                    c.m_Destroyed = true;
+            }
             s_Objects.Clear();
             s_Behaviours.Clear();
             s_Destroy.Clear();

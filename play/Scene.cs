@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Game;
+using Newtonsoft.Json.Linq;
+using UIFramework;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Does the host's part that a Unity scene does: the first scene's objects with their inspector references.
+public static class Scene
+{
+    static JObject s_Setting = new JObject();
+
+    // Points the addresses the code names at this machine: each class's static fields, and the
+    // fields of a test scene's script when it is built.
+    public static void Apply(string settingJson)
+    {
+        s_Setting = JObject.Parse(settingJson);
+        foreach (JProperty cls in s_Setting.Properties())
+        {
+            Type type = typeof(Global).Assembly.GetType(cls.Name);
+            foreach (JProperty f in ((JObject)cls.Value).Properties())
+            {
+                FieldInfo field = type.GetField(f.Name, BindingFlags.Public | BindingFlags.Static);
+                if (field != null)
+                {
+                    field.SetValue(null, f.Value.ToObject(field.FieldType));
+                }
+            }
+        }
+    }
+
+    static GameObject Add(string name, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        foreach (Type t in components)
+        {
+            go.AddComponent(t);
+        }
+        return go;
+    }
+
+    // Managers that every scene of the game holds.
+    static List<GameObject> Managers()
+    {
+        List<GameObject> all = new List<GameObject>();
+        all.Add(Add("EngineFramework", typeof(EngineFramework)));
+        all.Add(Add("TimerHandler", typeof(TimerHandler)));
+        GameObject sound = Add("SoundControl", typeof(AudioSource), typeof(SoundControl));
+        AudioClip clip = Resources.Load<AudioClip>("Sounds/BGM");
+        sound.GetComponent<AudioSource>().clip = clip;
+        sound.GetComponent<SoundControl>().audiosource = sound.GetComponent<AudioSource>();
+        all.Add(sound);
+        GameObject share = Add("ShareControl", typeof(cn.sharesdk.unity3d.ShareSDK), typeof(ShareControl));
+        share.GetComponent<ShareControl>().ssdk = share.GetComponent<cn.sharesdk.unity3d.ShareSDK>();
+        all.Add(share);
+        all.Add(Add("YMIMMgr", typeof(YMIMMgr)));
+        all.Add(Add("SampleTools", typeof(SampleTools)));
+        all.Add(Add("BuglyMgr", typeof(BuglyMgr)));
+        return all;
+    }
+
+    // The first scene: RoomClientHandle.Start shows UIPreLogin.
+    public static void Build()
+    {
+        List<GameObject> all = Managers();
+
+        GameObject camera = Add("Main Camera", typeof(Camera), typeof(CameraController));
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        all.Add(camera);
+
+        GameObject canvas = Add("Canvas", typeof(Canvas));
+        foreach (string root in new[] { "FixedUIRoot", "NormalUIRoot", "TopBarUIRoot", "DialogUIRoot", "GuideUIRoot", "SystemTipUIRoot", "SystemDlgUIRoot" })
+        {
+            RectTransform t = (RectTransform)new GameObject(root).transform;
+            t.SetParent(canvas.transform, false);
+            t.sizeDelta = new Vector2(Screen.width, Screen.height);
+        }
+        canvas.AddComponent<UIManager>();
+        all.Add(canvas);
+
+        GameObject logic = Add("GameLogic", typeof(BaseHttp), typeof(GameLogic));
+        logic.GetComponent<GameLogic>().httpHolder = logic.GetComponent<BaseHttp>();
+        all.Add(logic);
+
+        GameObject room = Add("RoomClientHandle", typeof(RoomClientHandle));
+        RoomClientHandle handle = room.GetComponent<RoomClientHandle>();
+        handle.preMap1 = Resources.Load<GameObject>("Prefabs/Objects/Map1");
+        handle.preMap2 = Resources.Load<GameObject>("Prefabs/Objects/Map2");
+        all.Add(room);
+
+        all.Add(Add("GameControllerClient", typeof(ColorPool), typeof(GameControllerClient)));
+
+        GameObject bodies = Add("SnakeBodyHandler");
+        bodies.tag = "SnakeBodyHandler";
+        all.Add(bodies);
+        GameObject pool = Add("PoolManager", typeof(PoolManager));
+        PoolManager pm = pool.GetComponent<PoolManager>();
+        pm.snakePrefab = new GameObject[0];
+        pm.foodPrefab = Resources.Load<GameObject>("Prefabs/Objects/Food");
+        all.Add(pool);
+
+        GameObject shop = Add("ShopCamera", typeof(Camera));
+        shop.tag = "ShopCamera";
+        shop.GetComponent<Camera>().enabled = false;
+        GameObject shopSnake = new GameObject("ShopCamera");
+        shopSnake.transform.SetParent(shop.transform, false);
+        shopSnake.AddComponent<ShopSnake>();
+        shopSnake.SetActive(false);
+        all.Add(shop);
+
+        Activate(all);
+    }
+
+    // A test scene: its script on an object under a canvas, each of its unset inspector fields a
+    // child object of its own carrying the component the field takes.
+    public static void BuildTest(string className)
+    {
+        List<GameObject> all = Managers();
+        GameObject canvas = Add("Canvas", typeof(Canvas));
+        GameObject root = new GameObject("TestRoot");
+        root.transform.SetParent(canvas.transform, false);
+        GameObject test = new GameObject(className);
+        test.transform.SetParent(root.transform, false);
+        Type type = typeof(Global).Assembly.GetType(className);
+        Component script = test.AddComponent(type);
+        foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            JToken value = s_Setting[className] != null ? s_Setting[className][f.Name] : null;
+            if (value != null)
+            {
+                f.SetValue(script, value.ToObject(f.FieldType));
+            }
+            else if (f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+            {
+                GameObject child = new GameObject(f.Name);
+                child.transform.SetParent(test.transform, false);
+                f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)child : child.AddComponent(f.FieldType));
+            }
+        }
+        all.Add(canvas);
+        Activate(all);
+    }
+
+    // As a scene loads: every object is awake before any Start runs.
+    static void Activate(List<GameObject> all)
+    {
+        foreach (GameObject go in all)
+        {
+            go.SetActive(true);
+        }
+    }
+}
