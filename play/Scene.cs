@@ -22,7 +22,7 @@ public static class Scene
             Type type = typeof(Global).Assembly.GetType(cls.Name);
             foreach (JProperty f in ((JObject)cls.Value).Properties())
             {
-                FieldInfo field = type.GetField(f.Name, BindingFlags.Public | BindingFlags.Static);
+                FieldInfo field = type.GetField(f.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
                 if (field != null)
                 {
                     field.SetValue(null, f.Value.ToObject(field.FieldType));

@@ -110,7 +110,7 @@ public class GameLogic : MonoBehaviour
         }
         else if (content.type == 2)//提示
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
             {
                 m_Data = content.tips,
             });
@@ -133,7 +133,7 @@ public class GameLogic : MonoBehaviour
         SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UIWaitingBlock);
         if (!content.ret)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
             {
                 m_Data = content.err,
             });
@@ -159,7 +159,7 @@ public class GameLogic : MonoBehaviour
                 {
                     streffect += string.Format("{0}{1}", content.adddiamond, "钻石");
                 }
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = streffect,
                 });
@@ -183,7 +183,7 @@ public class GameLogic : MonoBehaviour
                 {
                     streffect += string.Format("{0}{1}", content.adddiamond, "钻石");
                 }
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = streffect,
                 });
@@ -325,7 +325,7 @@ public class GameLogic : MonoBehaviour
         }
         if (!content.ret)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = content.err,
             });
@@ -399,7 +399,7 @@ public class GameLogic : MonoBehaviour
                 {
                     DisbandToServer();
                     TuanZhanMgr.Instance.HostDisband();
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
                     {
                         m_Data = "您的队伍解散了",
                     });
@@ -408,7 +408,7 @@ public class GameLogic : MonoBehaviour
                 {
                     ExitToServer();
                     TuanZhanMgr.Instance.ExitOp();
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
                     {
                         m_Data = "您已离开队伍",
                     });
@@ -417,7 +417,7 @@ public class GameLogic : MonoBehaviour
         }
         else
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = content.err,
             });
@@ -448,7 +448,7 @@ public class GameLogic : MonoBehaviour
         if (ret == 0)
         {
             SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UITuanDui);
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "您的队伍解散了",
             });
@@ -486,7 +486,7 @@ public class GameLogic : MonoBehaviour
                 {
                     DisbandToServer();
                     TuanZhanMgr.Instance.HostDisband();
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
                     {
                         m_Data = "您的队伍解散了",
                     });
@@ -511,7 +511,7 @@ public class GameLogic : MonoBehaviour
     {
         if (!TuanZhanMgr.Instance.IsHost)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "你不是房主，无法开始游戏",
             });
@@ -519,7 +519,7 @@ public class GameLogic : MonoBehaviour
         }
         if (TuanZhanMgr.Instance.State != TzState.InRoom)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "当前不是团战组队状态",
             });
@@ -537,7 +537,7 @@ public class GameLogic : MonoBehaviour
     {
         if (!TuanZhanMgr.Instance.IsHost)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "你不是房主，无法邀请",
             });
@@ -545,7 +545,7 @@ public class GameLogic : MonoBehaviour
         }
         if (TuanZhanMgr.Instance.State != TzState.InRoom)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "当前不是团战组队状态",
             });
@@ -553,7 +553,7 @@ public class GameLogic : MonoBehaviour
         }
         if (userId == PlayerSelf.Instance.m_PlayerInfo.UserId)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "无法邀请自己",
             });
@@ -563,21 +563,21 @@ public class GameLogic : MonoBehaviour
         if (ret == 0)
         {
             InviteToServer(userId);
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "邀请成功，请等待回应",
             });
         }
         else if (ret == 1)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "该玩家已加入你的队伍",
             });
         }
         else if (ret == 2)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "你的队伍已满",
             });
@@ -588,7 +588,7 @@ public class GameLogic : MonoBehaviour
     {
         if (!TuanZhanMgr.Instance.IsHost)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "你不是房主，无法邀请",
             });
@@ -596,7 +596,7 @@ public class GameLogic : MonoBehaviour
         }
         if (TuanZhanMgr.Instance.State != TzState.InRoom)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
             {
                 m_Data = "当前不是团战组队状态",
             });
@@ -614,7 +614,7 @@ public class GameLogic : MonoBehaviour
                 InviteToServer(list[i]);
             }
         }
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
         {
             m_Data = "邀请成功，请等待回应",
         });
@@ -808,7 +808,7 @@ public class GameLogic : MonoBehaviour
         Action1101.Action1101_ResponseContent act = actionResult.GetValue<Action1101.Action1101_ResponseContent>();
         if (act == null)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
             {
                 m_Data = "暂无空闲房间,请稍后!",
             });
@@ -829,14 +829,14 @@ public class GameLogic : MonoBehaviour
             }
             else if (act.Result == 1)//等级限制
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = string.Format("等级不足,{0}级才能进入该房间", act.lvLimit),
                 });
             }
             else if (act.Result == 2)//房间已满
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "客官房间满啦，请稍等会哦！",
                 });
@@ -884,7 +884,7 @@ public class GameLogic : MonoBehaviour
                 else
                 {
                     SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UIWaitingBlock);
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                     {
                         m_Data = act.err
                     });
@@ -893,7 +893,7 @@ public class GameLogic : MonoBehaviour
             else
             {
                 SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UIWaitingBlock);
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "错误"
                 });
@@ -925,7 +925,7 @@ public class GameLogic : MonoBehaviour
                 else
                 {
                     SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UIWaitingBlock);
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                     {
                         m_Data = act.err
                     });
@@ -934,7 +934,7 @@ public class GameLogic : MonoBehaviour
             else
             {
                 SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UIWaitingBlock);
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "错误"
                 });
@@ -972,7 +972,7 @@ public class GameLogic : MonoBehaviour
                 }
                 else
                 {
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                     {
                         m_Data = act.err
                     });
@@ -980,7 +980,7 @@ public class GameLogic : MonoBehaviour
             }
             else
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "错误"
                 });
@@ -1033,14 +1033,14 @@ public class GameLogic : MonoBehaviour
         {
             if (ret)
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
                     {
                         m_Data = "注册成功",
                     });
             }
             else
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
                     {
                         m_Data = "注册失败",
                     });
@@ -1092,7 +1092,7 @@ public class GameLogic : MonoBehaviour
             SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIPreLogin);
             if (rsp != null)
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new UIFramework.ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new UIFramework.ShowUIData()
                     {
                         m_Data = string.Empty + rsp.StateDescription,
                     });
@@ -1179,28 +1179,28 @@ public class GameLogic : MonoBehaviour
             }
             else if (a.Result == 1)
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "相册已满"
                 });
             }
             else if (a.Result == 2)
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "失败"
                 });
             }
             else if (a.Result == 3)
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "不存在此照片"
                 });
             }
             else if (a.Result == 4)
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "审核失败"
                 });
@@ -1222,14 +1222,14 @@ public class GameLogic : MonoBehaviour
             {
                 PlayerSelf.Instance.m_PlayerInfo.HeadImgIndex = index;
                 PlayerSelf.Instance.m_PlayerInfo.HeadImg = url;
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = "头像设置成功",
                 });
             }
             else
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                     {
                         m_Data = "头像设置失败",
                     });
@@ -1250,14 +1250,14 @@ public class GameLogic : MonoBehaviour
             Action1008.Action1008_ResponseContent a = actionResult.GetValue<Action1008.Action1008_ResponseContent>();
             if (!a.ret)
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                 {
                     m_Data = a.err,
                 });
             }
             else
             {
-                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                     {
                         m_Data = "修改成功",
                     });
@@ -1490,7 +1490,7 @@ public class GameLogic : MonoBehaviour
             {
                 if (act.ActionType == 0)//关注
                 {
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                     {
                         m_Data = "关注成功"
                     });
@@ -1499,7 +1499,7 @@ public class GameLogic : MonoBehaviour
                 else if (act.ActionType == 1)//取消
                 {
                     PlayerSelf.Instance.m_PlayerInfo.Social.CancelGuanZhu(act.UserId);
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                     {
                         m_Data = "取消关注成功"
                     });
@@ -1518,7 +1518,7 @@ public class GameLogic : MonoBehaviour
                     {
                         err = "关注失败";
                     }
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITipDialog, data: new ShowUIData()
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, data: new ShowUIData()
                     {
                         m_Data = err
                     });

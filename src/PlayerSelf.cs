@@ -134,7 +134,12 @@ public class PlayerSelf {
     }
     public static PlayerSelf Instance {
         get {
-            if (instance == null) instance = new PlayerSelf();
+            if (instance == null)
+            {
+                instance = new PlayerSelf();
+                instance.CreateData();
+                instance.Init();
+            }
             return instance;
         }
     }

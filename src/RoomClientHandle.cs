@@ -43,7 +43,7 @@ public class RoomClientHandle : NetworkManager
 
     void Start()
     {
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIPreLogin);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIQueryVersion);
     }
 
     public int GetRtt()

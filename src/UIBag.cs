@@ -206,21 +206,21 @@ public class UIBag : UIFramework.UIBase
         }
         else if (ret == 1) //道具不存在
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "道具不存在"
             });
         }
         else if (ret == 2) //道具已过期
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "道具已过期"
             });
         }
         else if (ret == -1)
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "数据错误"
             });
@@ -237,35 +237,35 @@ public class UIBag : UIFramework.UIBase
         }
         else if (ret == 2) //金币不足
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "金币不足，购买失败"
             });
         }
         else if (ret == 1) //道具不存在
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "道具不存在"
             });
         }
         else if (ret == 3)
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "错误，玩家不存在"
             });
         }
         else if (ret == 4)
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "钻石不足，购买失败"
             });
         }
         else
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "数据错误"
             });
@@ -358,7 +358,7 @@ public class UIBag : UIFramework.UIBase
         {
             CLogger.Log(string.Format("[UIBag] {0} 暂未开放", tab));
             ChangeTabByHand(m_CurrentTab);
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = "该功能暂未开放"
             });
@@ -561,7 +561,7 @@ public class UIBag : UIFramework.UIBase
     {
         if (m_TargetBuyCount + 1 > m_TargetPropBuyMax)
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = m_TargetPropMoneyType == 1 ? "金币不足" : "钻石不足"
             });
@@ -578,7 +578,7 @@ public class UIBag : UIFramework.UIBase
         }
         else if (m_TargetBuyCount <= 0)
         {
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
             {
                 m_Data = m_TargetPropMoneyType == 1 ? "金币不足" : "钻石不足"
             });

@@ -237,7 +237,7 @@ public class UIBagSkinItem : MonoBehaviour
                 {
                     if (props.moneytype == 1 && props.money > PlayerSelf.Instance.m_PlayerInfo.Gold)
                     {
-                        SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+                        SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
                         {
                             m_Data = "金币不足,无法购买"
                         });
@@ -245,7 +245,7 @@ public class UIBagSkinItem : MonoBehaviour
                     }
                     if (props.moneytype == 2 && props.money > PlayerSelf.Instance.m_PlayerInfo.Diamond)
                     {
-                        SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UIBubble, null, new ShowUIData()
+                        SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData()
                         {
                             m_Data = "钻石不足，无法购买"
                         });

@@ -151,14 +151,14 @@ public class UICreateRole : UIBase
         //敏感词检测
         if (!SensitiveCheck(name))
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISysTip, null, new ShowUIData() { m_Data = "名字中含有敏感词，请重新命名" });
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData() { m_Data = "名字中含有敏感词，请重新命名" });
 
             return;
         }
         
         if (GetCharLength(name) > MaxCharLength)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISysTip, null, new ShowUIData() { m_Data = string.Format("名字长度超过了{0}个中文字或{1}个英文字符,请重新命名", MaxCharLength / 2, MaxCharLength) });
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData() { m_Data = string.Format("名字长度超过了{0}个中文字或{1}个英文字符,请重新命名", MaxCharLength / 2, MaxCharLength) });
             return;
         }
 

@@ -143,7 +143,7 @@ public class UIEmail : UIFramework.UIBase
 	private void OnEmailGainComplete(string uid, bool success)
 	{
 		if (!PlayerSelf.Instance.m_PlayerInfo.Email.IsEmpty(uid))
-			SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIFramework.UIId.UIWindowCenterTip, null, new UIFramework.ShowUIData() { m_Data = success ? "领取成功" : "领取失败" });
+			SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIFramework.UIId.UITips, null, new UIFramework.ShowUIData() { m_Data = success ? "领取成功" : "领取失败" });
 
 		if (m_FocusItem != null && m_FocusItem.UId.Equals(uid))
 		{

@@ -92,7 +92,7 @@ public class UIGameOver : UIBase
     {
         if (success)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, new ShowUIData
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData
             {
                 m_Data = "分享成功"
             }, false, true, true, 0);

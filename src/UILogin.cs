@@ -459,7 +459,7 @@ public class UILogin : UIBase
         if (!isSuccess)
         {
             SampleTools.Instance.CopyToClipboard(qqNumber);
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITip, null, new ShowUIData { m_Data = "QQ群号复制成功" });
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = "QQ群号复制成功" });
         }
 
         //新增埋点

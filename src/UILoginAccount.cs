@@ -75,7 +75,7 @@ public class UILoginAccount : UIBase
 			{
 				continue;
 			}
-			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, 
+			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, 
 			                                                 new ShowUIData { 
 				m_Data = string.Format("{0}含有非法字符",belong) }, false, true, true,0);
 			return false;
@@ -90,7 +90,7 @@ public class UILoginAccount : UIBase
 	{
 		if(string.IsNullOrEmpty(name))
 		{
-			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, 
+			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, 
 			                                                 new ShowUIData { 
 				m_Data = "账号不能为空,请重新输入" }, false, true, true,0);
 			return false;
@@ -102,7 +102,7 @@ public class UILoginAccount : UIBase
 		//数字 大写小写
 		if(name.Length<6||name.Length>12)
 		{
-			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, 
+			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, 
 			                                                 new ShowUIData { 
 				m_Data = "账号由6到12个字母或数字组成" }, false, true, true,0);
 			return false;
@@ -122,7 +122,7 @@ public class UILoginAccount : UIBase
 	{
 		if(string.IsNullOrEmpty(pw))
 		{
-			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, 
+			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, 
 			                                                 new ShowUIData { 
 				m_Data = "密码不能为空,请重新输入" }, false, true, true,0);
 			return false;
@@ -134,7 +134,7 @@ public class UILoginAccount : UIBase
 		//数字 大写小写
 		if(pw.Length<6||pw.Length>12)
 		{
-			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, 
+			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, 
 			                                                 new ShowUIData { 
 				m_Data = "密码由6到12个字母或数字组成" }, false, true, true,0);
 			return false;
@@ -154,7 +154,7 @@ public class UILoginAccount : UIBase
 		bool ret = string.Compare(pw1,pw2) == 0? true:false;
 		if(!ret)
 		{
-			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, 
+			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, 
 			                                                 new ShowUIData { 
 				m_Data = "两次输入的密码不一致" }, false, true, true,0);
 		}
@@ -192,7 +192,7 @@ public class UILoginAccount : UIBase
 		{
 			if(!CheckNetworkAble())
 			{
-				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, 
+				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, 
 				                                                 new ShowUIData { 
 					m_Data = "网络不可用,请检查网络" }, false, true, true,0);
 				return;
@@ -224,7 +224,7 @@ public class UILoginAccount : UIBase
 	{
 		if(!CheckNetworkAble())
 		{
-			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, 
+			SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, 
 			                                                 new ShowUIData { 
 				m_Data = "网络不可用,请检查网络" }, false, true, true,0);
 			return;

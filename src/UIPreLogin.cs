@@ -166,7 +166,7 @@ public class UIPreLogin : UIBase
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            UIManager.Instance.ShowUI(UIId.UITip, null, new ShowUIData { m_Data = "当前网络不可用" }, false, true, true, 0f);
+            UIManager.Instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = "当前网络不可用" }, false, true, true, 0f);
         }
     }
 }

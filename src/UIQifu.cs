@@ -80,7 +80,7 @@ public class UIQifu : MonoBehaviour
 
         if (PlayerSelf.Instance.m_PlayerInfo.Qifu.todayCount >= 3)
         {
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, new UIFramework.ShowUIData
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, new UIFramework.ShowUIData
             {
                 m_Data = "今日祈福次数已用完"
             }, false, true, true, 0);

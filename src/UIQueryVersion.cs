@@ -19,5 +19,18 @@ public class UIQueryVersion : UIBase
     public override void OnShowAfterAni()
     {
         base.OnShowAfterAni();
+        GameVersion.Init();
+        GameLogic.Instance.httpHolder.AccountQueryVersion(GameVersion.GetOS(), GameVersion.GetClientVer(), (ret, rsp) =>
+        {
+            if (ret)
+            {
+                GameVersion.UpdateVersionInfo(rsp.Data.AppVersion, rsp.Data.VersionStatus, rsp.Data.IosTestPlayServer, rsp.Data.IosTestLoginServer);
+            }
+            UIManager.Instance.ShowUI(UIId.UIPreLogin);
+            if (GameVersion.CheckVersionUpdate())
+            {
+                UIManager.Instance.ShowUI(UIId.UIUpdate);
+            }
+        });
     }
 }

@@ -82,15 +82,15 @@ public class UIRename : UIBase
         string name = m_NameInput.text.Trim();
         if (string.IsNullOrEmpty(name))
         {
-            UIManager.Instance.ShowUI(UIId.UITip, null, new ShowUIData { m_Data = "名字不能为空" }, false, true, true, 0f);
+            UIManager.Instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = "名字不能为空" }, false, true, true, 0f);
         }
         else if (!SensitiveCheck(name))
         {
-            UIManager.Instance.ShowUI(UIId.UITip, null, new ShowUIData { m_Data = "名字中含有敏感词，请重新命名" }, false, true, true, 0f);
+            UIManager.Instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = "名字中含有敏感词，请重新命名" }, false, true, true, 0f);
         }
         else if (GetCharLength(name) > MaxCharLength)
         {
-            UIManager.Instance.ShowUI(UIId.UITip, null, new ShowUIData { m_Data = string.Format(@"名字长度超过了{0}个中文字或{1}个英文字符,请重新命名", MaxCharLength / 2, MaxCharLength)}, false, true, true, 0f);
+            UIManager.Instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = string.Format(@"名字长度超过了{0}个中文字或{1}个英文字符,请重新命名", MaxCharLength / 2, MaxCharLength)}, false, true, true, 0f);
         }
         else
         {

@@ -73,7 +73,7 @@ public class UISign : MonoBehaviour
             {
                 if (PlayerSelf.Instance.m_PlayerInfo.Sign.signToday)
                 {
-                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIToast, null, new ShowUIData
+                    SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData
                     {
                         m_Data = "今日已签到，明日再来吧"
                     }, false, true, true, 0);

@@ -126,7 +126,7 @@ namespace Game
             if (!isOk)
             {
                 UIManager instance = SingletonMonoAllScene<UIManager>.Instance;
-                instance.ShowUI(UIId.UIMessage, null, new ShowUIData { m_Data = "语音登陆失败" }, false, true, true, 0f);
+                instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = "语音登陆失败" }, false, true, true, 0f);
             }
         }
 

@@ -16,8 +16,7 @@ namespace UnityEngine
 
         internal static void Restart()
         {
-            s_Clock = Stopwatch.StartNew();
-            s_Time = 0f;
+            s_Time = realtimeSinceStartup;
             s_Delta = 0f;
             s_Frame = 0;
         }
@@ -425,7 +424,18 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier = Environment.MachineName + "-" + Environment.UserName;
+        // One phone per data folder: an id made on first use and kept there.
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                string file = Path.Combine(Application.persistentDataPath, "device-id");
+                if (!File.Exists(file))
+                    File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+                return File.ReadAllText(file);
+            }
+        }
+
         public static string deviceModel = "stand-in phone";
         public static string operatingSystem = "Android OS";
         public static int systemMemorySize = 2048;

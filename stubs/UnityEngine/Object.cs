@@ -166,6 +166,7 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(src.name, false);
             map[src] = go;
+            map[src.transform] = go.transform;
             go.tag = src.tag;
             go.layer = src.layer;
             go.m_ActiveSelf = src.m_ActiveSelf;

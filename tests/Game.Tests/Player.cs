@@ -1,22 +1,66 @@
+using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
+using Servers;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Starts the game as play/ does and acts on it through the console's verbs, frame by frame.
+// Starts the game as play/ does, against the stand-in servers on free ports, and acts on it
+// through the console's verbs, frame by frame.
 public static class Player
 {
+    public static StandInServers Servers;
+
     public static void Start()
+    {
+        Start(new ServerSettings { VersionStatus = 0 });
+    }
+
+    public static void Start(ServerSettings settings)
+    {
+        if (Servers != null)
+        {
+            Servers.Dispose();
+        }
+        settings.AccountPort = 0;
+        settings.GamePort = 0;
+        Servers = StandInServers.Start(settings);
+        NewPhone();
+        Restart();
+    }
+
+    // A new start of the game on the same phone and the same servers.
+    public static void Restart()
     {
         PlayerLoop.Reset();
         Application.Restart();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "snake-tests", Path.GetRandomFileName());
         PlayerPrefs.Reload();
-        Scene.Apply(File.ReadAllText("settings.json"));
+        foreach (Type t in new[] { typeof(PlayerSelf), typeof(TuanZhanMgr), typeof(WorldTip), typeof(GameVersion) })
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                if (f.Name == "instance")
+                {
+                    f.SetValue(null, null);
+                }
+            }
+        }
+        typeof(GameVersion).GetField("VersionStatus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+        GameVersion.SetServerVer("-.-.-");
+        Scene.Apply(File.ReadAllText("settings.json").Replace("127.0.0.1:8801", "127.0.0.1:" + Servers.AccountPort)
+            .Replace("127.0.0.1:10010", "127.0.0.1:" + Servers.GamePort));
         Scene.Build();
-        Run(0.5f);
+        // Buttons take no press in the first three seconds of the game.
+        Run(Math.Max(1f, 3.2f - Time.realtimeSinceStartup));
+    }
+
+    // Another phone: a data folder of its own.
+    public static void NewPhone()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "snake-tests", Path.GetRandomFileName());
     }
 
     public static void Run(float seconds)
@@ -31,9 +75,22 @@ public static class Player
         while (Time.realtimeSinceStartup < end && !Application.isQuitting);
     }
 
+    // Runs frames until the screen shows the text, or fails after the time given.
+    public static string RunUntil(string text, float seconds = 5f)
+    {
+        float end = Time.realtimeSinceStartup + seconds;
+        while (!Screen().Contains(text))
+        {
+            Assert.True(Time.realtimeSinceStartup < end, "never shown: " + text + "\n" + Screen());
+            Run(0.05f);
+        }
+        return Screen();
+    }
+
     public static string Do(string line)
     {
         string answer = PlayerConsole.Execute(line);
+        Assert.Equal("", answer);
         Run(0.1f);
         return answer;
     }

@@ -10,7 +10,7 @@ public class StartTests
         Player.Start();
         string screen = Player.Screen();
         Assert.StartsWith("== UIPreLogin", screen);
-        Assert.Contains("\"服务器版本:-.-.-\"", screen);
+        Assert.Contains("\"服务器版本:1.0.9\"", screen);
         Assert.Contains("\"客户端版本:1.0.9\"", screen);
         Assert.Contains("UIPreLogin/btnGuest [button]", screen);
         Assert.Contains("UIPreLogin/btnQQLogin [button]", screen);

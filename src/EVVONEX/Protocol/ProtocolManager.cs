@@ -75,7 +75,7 @@ namespace EVVONEX.Protocol
                 if (UIManager.Instance != null)
                 {
                     UIManager.Instance.HideUI(UIId.UIWaitingBlock);
-                    UIManager.Instance.ShowUI(UIId.UITipDialog, null, new ShowUIData() { m_Data = Global.NetworkFailed });
+                    UIManager.Instance.ShowUI(UIId.UITips, null, new ShowUIData() { m_Data = Global.NetworkFailed });
                 }
                 yield break;
             }

@@ -1,0 +1,265 @@
+// Stand-in for the game's servers: starts the account server, the game service and its push socket together.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace Servers
+{
+    /// <summary>
+    /// settings.json; a port of 0 is a free port, written back here by StandInServers.Start
+    /// </summary>
+    public class ServerSettings
+    {
+        public string Host = "127.0.0.1";
+        public int AccountPort = 8801;
+        /// <summary>
+        /// the push socket is at GamePort + 1
+        /// </summary>
+        public int GamePort = 10010;
+        public int RoomPort = 9206;
+        public string AppVersion = "1.0.9";
+        /// <summary>
+        /// 0 formal build, else test (the client then plays on IosTestPlayServer)
+        /// </summary>
+        public int VersionStatus = 1;
+        /// <summary>
+        /// 1 maintenance
+        /// </summary>
+        public int ServerStatus = 0;
+
+        public string LoginUrl
+        {
+            get { return string.Format("http://{0}:{1}/default.ashx", Host, AccountPort); }
+        }
+
+        public string ServiceUrl
+        {
+            get { return string.Format("http://{0}:{1}/Service.aspx", Host, GamePort); }
+        }
+    }
+
+    public class StandInServers : IDisposable
+    {
+        private ServerSettings m_Settings;
+        private ServerState m_State;
+        private AccountServer m_Account;
+        private GameService m_Game;
+        private PushServer m_Push;
+
+        public ServerSettings Settings { get { return m_Settings; } }
+        public ServerState State { get { return m_State; } }
+        public GameService Game { get { return m_Game; } }
+        public int AccountPort { get { return m_Settings.AccountPort; } }
+        public int GamePort { get { return m_Settings.GamePort; } }
+        public int PushPort { get { return m_Settings.GamePort + 1; } }
+
+        /// <summary>
+        /// seed.json is read from beside this assembly
+        /// </summary>
+        public static StandInServers Start(ServerSettings settings)
+        {
+            string dir = Path.GetDirectoryName(typeof(StandInServers).Assembly.Location);
+            StandInServers servers = new StandInServers();
+            servers.m_Settings = settings;
+            servers.m_State = new ServerState(ServerState.LoadSeed(Path.Combine(dir, "seed.json")));
+            servers.m_Push = new PushServer(servers.m_State);
+            servers.m_Game = new GameService(servers.m_State, servers.m_Push);
+            servers.m_Account = new AccountServer(servers.m_State, settings);
+            try
+            {
+                servers.StartGame();
+                settings.AccountPort = Bind(settings.AccountPort, delegate (int port)
+                {
+                    servers.m_Account.Start(settings.Host, port);
+                });
+            }
+            catch (Exception)
+            {
+                servers.Dispose();
+                throw;
+            }
+            return servers;
+        }
+
+        /// <summary>
+        /// the game service and its push socket take two ports in a row
+        /// </summary>
+        private void StartGame()
+        {
+            m_Settings.GamePort = Bind(m_Settings.GamePort, delegate (int port)
+            {
+                m_Push.Start(IPAddress.Parse(m_Settings.Host), port + 1);
+                try
+                {
+                    m_Game.Start(m_Settings.Host, port);
+                }
+                catch (Exception)
+                {
+                    m_Push.Stop();
+                    throw;
+                }
+            });
+        }
+
+        /// <summary>
+        /// starts on port, or on a free port when port is 0
+        /// </summary>
+        private static int Bind(int port, Action<int> start)
+        {
+            if (port != 0)
+            {
+                start(port);
+                return port;
+            }
+            for (int i = 0; ; i++)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int free = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                try
+                {
+                    start(free);
+                    return free;
+                }
+                catch (Exception)
+                {
+                    if (i >= 20)
+                    {
+                        throw;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// writes "actionId json" to the push connection of uid; false when it has none
+        /// </summary>
+        public bool Push(int uid, int actionId, object content)
+        {
+            return m_Push.Push(uid, actionId, content);
+        }
+
+        public void Dispose()
+        {
+            m_Account.Stop();
+            m_Game.Stop();
+            m_Push.Stop();
+        }
+    }
+
+    /// <summary>
+    /// An HttpListener answering one request at a time on its own thread.
+    /// </summary>
+    public abstract class HttpServer
+    {
+        private HttpListener m_Listener;
+        private Thread m_Thread;
+
+        public void Start(string host, int port)
+        {
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(string.Format("http://{0}:{1}/", host, port));
+            listener.Start();
+            m_Listener = listener;
+            m_Thread = new Thread(Run);
+            m_Thread.IsBackground = true;
+            m_Thread.Start();
+        }
+
+        public void Stop()
+        {
+            if (m_Listener != null)
+            {
+                m_Listener.Close();
+                m_Listener = null;
+            }
+        }
+
+        private void Run()
+        {
+            HttpListener listener = m_Listener;
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                try
+                {
+                    Handle(context, context.Request.Url.AbsolutePath, ReadArgs(context.Request));
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("{0} {1}: {2}", GetType().Name, context.Request.Url, e);
+                    try
+                    {
+                        Reply(context, 500, "text/plain", e.Message);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+        }
+
+        protected abstract void Handle(HttpListenerContext context, string path, Dictionary<string, string> args);
+
+        /// <summary>
+        /// the query string and a form body, URL-decoded
+        /// </summary>
+        private static Dictionary<string, string> ReadArgs(HttpListenerRequest request)
+        {
+            Dictionary<string, string> args = new Dictionary<string, string>();
+            AddArgs(args, request.Url.Query.TrimStart('?'));
+            if (request.HasEntityBody)
+            {
+                using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                {
+                    AddArgs(args, reader.ReadToEnd());
+                }
+            }
+            return args;
+        }
+
+        private static void AddArgs(Dictionary<string, string> args, string text)
+        {
+            foreach (string pair in text.Split('&'))
+            {
+                if (pair.Length == 0)
+                {
+                    continue;
+                }
+                int eq = pair.IndexOf('=');
+                string key = eq < 0 ? pair : pair.Substring(0, eq);
+                string value = eq < 0 ? string.Empty : pair.Substring(eq + 1);
+                args[Uri.UnescapeDataString(key.Replace('+', ' '))] = Uri.UnescapeDataString(value.Replace('+', ' '));
+            }
+        }
+
+        protected static string Arg(Dictionary<string, string> args, string key)
+        {
+            string value;
+            return args.TryGetValue(key, out value) ? value : string.Empty;
+        }
+
+        protected static void Reply(HttpListenerContext context, int status, string contentType, string body)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(body);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = contentType + "; charset=utf-8";
+            context.Response.ContentLength64 = data.Length;
+            context.Response.OutputStream.Write(data, 0, data.Length);
+            context.Response.Close();
+        }
+    }
+}
