@@ -545,7 +545,7 @@ public class UIBag : UIFramework.UIBase
     private void OnShareClick(GameObject go)
     {
         SingletonMonoAllScene<UIFramework.UIManager>.Instance.HideUI(UIFramework.UIId.UIBag, null);
-        SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UISocialPanel, null, new ShowUIData
+        SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UISocial, null, new ShowUIData
         {
              m_Data = UISocial.BigTab.Invite,
         });

@@ -207,7 +207,7 @@ public class UIBagSkinItem : MonoBehaviour
         else if (m_ItemState == State.InviteGain)
         {
             SingletonMonoAllScene<UIFramework.UIManager>.Instance.HideUI(UIFramework.UIId.UIBag, null);
-            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UISocialPanel, null, new ShowUIData
+            SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UISocial, null, new ShowUIData
             {
                 m_Data = UISocial.BigTab.Invite,
             });
