@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the account server (default.ashx: Regist, Login, QueryGameVersion) and the server list.
+// Stand-in for the game's servers: the account server (default.ashx: Regist, Login, QueryGameVersion), the server list and the invite page.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +37,17 @@ namespace Servers
                 Console.WriteLine("account {0} Pid={1} RetailID={2} -> {3} {4}", rsp.Handler, Arg(args, "Pid"), Arg(args, "RetailID"),
                     rsp.StateCode, rsp.StateDescription);
                 Reply(context, 200, "application/json", JsonConvert.SerializeObject(rsp));
+            }
+            else if (path == "/invite")
+            {
+                int uid = ParseInt(Arg(args, "uid"));
+                string name;
+                lock (m_State.Lock)
+                {
+                    Account inviter = m_State.FindByUserId(uid);
+                    name = inviter == null || inviter.Role == null ? "好友" : WebUtility.HtmlEncode(inviter.Role.RoleName);
+                }
+                Reply(context, 200, "text/html", string.Format("<html><body><p>{0}（ID {1}）邀请你一起来玩！</p></body></html>", name, uid));
             }
             else
             {

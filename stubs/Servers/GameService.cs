@@ -1,6 +1,7 @@
-// Stand-in for the game's servers: the game service (Service.aspx), answering each action in the JSON of the game's own ActionNNNN classes.
+// Stand-in for the game's servers: the game service (Service.aspx), answering each action in the JSON of the game's own ActionNNNN classes, and the picture store (/upload/).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using EVVONEX.Protocol;
 using Newtonsoft.Json;
@@ -10,18 +11,35 @@ namespace Servers
     public class GameService : HttpServer
     {
         private const int RankingSize = 50;
+        /// <summary>
+        /// the album of UIRoleInfo holds five photos
+        /// </summary>
+        private const int MaxPhotos = 5;
+        private const string UploadPath = "/upload/";
 
         private ServerState m_State;
         private PushServer m_Push;
+        private ServerSettings m_Settings;
 
-        public GameService(ServerState state, PushServer push)
+        public GameService(ServerState state, PushServer push, ServerSettings settings)
         {
             m_State = state;
             m_Push = push;
+            m_Settings = settings;
+        }
+
+        protected override bool FormBody(string path)
+        {
+            return !path.StartsWith(UploadPath);
         }
 
         protected override void Handle(HttpListenerContext context, string path, Dictionary<string, string> args)
         {
+            if (path.StartsWith(UploadPath))
+            {
+                Picture(context, path.Substring(UploadPath.Length));
+                return;
+            }
             if (path != "/Service.aspx")
             {
                 Reply(context, 404, "text/plain", "not found");
@@ -34,6 +52,44 @@ namespace Servers
             string json = Answer(actionId, uid, Arg(args, "Sid"), Arg(args, "arg"));
             Console.WriteLine("game {0} uid={1} -> {2}", actionId, uid, json.Length > 160 ? json.Substring(0, 160) + "..." : json);
             Reply(context, 200, "application/json", json);
+        }
+
+        /// <summary>
+        /// POST /upload/name keeps the body as the picture name (Tools.UploadPicture), GET gives it back
+        /// </summary>
+        private void Picture(HttpListenerContext context, string name)
+        {
+            byte[] data = null;
+            if (context.Request.HttpMethod == "POST")
+            {
+                MemoryStream body = new MemoryStream();
+                context.Request.InputStream.CopyTo(body);
+                data = body.ToArray();
+                if (name.Length == 0 || name.IndexOf('/') >= 0 || data.Length == 0)
+                {
+                    Reply(context, 400, "text/plain", "bad picture");
+                    return;
+                }
+                lock (m_State.Lock)
+                {
+                    m_State.Pictures[name] = data;
+                }
+                Console.WriteLine("game upload {0} {1} bytes", name, data.Length);
+                Reply(context, 200, "text/plain", "OK");
+                return;
+            }
+            lock (m_State.Lock)
+            {
+                m_State.Pictures.TryGetValue(name, out data);
+            }
+            if (data == null)
+            {
+                Reply(context, 404, "text/plain", "not found");
+            }
+            else
+            {
+                Reply(context, 200, "image/jpeg", data);
+            }
         }
 
         /// <summary>
@@ -73,6 +129,12 @@ namespace Servers
                     case 1007:
                         rsp = Rankings(account);
                         break;
+                    case 1008:
+                        rsp = SetBaseInfo(account, Parse<Action1008.Action1008_RequestContent>(arg));
+                        break;
+                    case 1009:
+                        rsp = SendGift(account, Parse<Action1009.Action1009_RequestContent>(arg));
+                        break;
                     case 1011:
                         Action1011.Action1011_ResponseContent rsp1011 = new Action1011.Action1011_ResponseContent();
                         rsp1011.MailList = new List<P_Mail>();
@@ -105,6 +167,12 @@ namespace Servers
                         rsp1015.ItemBuffs = account == null ? new List<ItemBuff>() : account.Items;
                         rsp = rsp1015;
                         break;
+                    case 1018:
+                        rsp = Social(account, Parse<Action1018.Action1018_RequestContent>(arg).UserId);
+                        break;
+                    case 1019:
+                        rsp = Follow(account, Parse<Action1019.Action1019_RequestContent>(arg));
+                        break;
                     case 1020:
                         Action1020.Action1020_ResponseContent rsp1020 = new Action1020.Action1020_ResponseContent();
                         if (account != null && account.Role != null)
@@ -116,6 +184,18 @@ namespace Servers
                             rsp1020.Result = 1;
                         }
                         rsp = rsp1020;
+                        break;
+                    case 1021:
+                        rsp = SetPhoto(account, Parse<Action1021.Action1021_RequestContent>(arg));
+                        break;
+                    case 1022:
+                        rsp = SetHeadImg(account, Parse<Action1022.Action1022_RequestContent>(arg));
+                        break;
+                    case 1024:
+                        Action1024.Action1024_ResponseContent rsp1024 = new Action1024.Action1024_ResponseContent();
+                        // nothing records who killed whom yet
+                        rsp1024.EnemyList = new List<P_Enemy>();
+                        rsp = rsp1024;
                         break;
                     case 1026:
                         rsp = Welfare(account, Parse<Action1026.Action1026_RequestContent>(arg));
@@ -175,9 +255,254 @@ namespace Servers
             role.LvNum = 1;
             role.Coin = m_State.Seed.StartCoin;
             role.Diamonds = m_State.Seed.StartDiamonds;
+            role.GeneralizeAddr = m_Settings.InviteUrl(account.UserId);
             account.Role = role;
             rsp.ret = true;
             rsp.RoleInfo = role;
+            return rsp;
+        }
+
+        /// <summary>
+        /// op_type 0 rename (a name no other role holds), 1 sex (1 male, 2 female), 2 signature
+        /// </summary>
+        private Action1008.Action1008_ResponseContent SetBaseInfo(Account account, Action1008.Action1008_RequestContent req)
+        {
+            Action1008.Action1008_ResponseContent rsp = new Action1008.Action1008_ResponseContent();
+            if (account == null || account.Role == null)
+            {
+                rsp.err = "请先登录";
+                return rsp;
+            }
+            UserRole role = account.Role;
+            string name = req.name == null ? string.Empty : req.name.Trim();
+            Account holder = m_State.FindRoleByName(name);
+            string err = null;
+            if (req.op_type == 0 && name.Length == 0)
+            {
+                err = "名字不能为空";
+            }
+            else if (req.op_type == 0 && holder != null && holder != account)
+            {
+                err = "该名字已被使用";
+            }
+            else if (req.op_type == 0)
+            {
+                role.RoleName = name;
+            }
+            else if (req.op_type == 1 && (req.sex == 1 || req.sex == 2))
+            {
+                role.Sex = req.sex;
+            }
+            else if (req.op_type == 2)
+            {
+                role.Describe = req.describe;
+            }
+            else
+            {
+                err = "修改失败";
+            }
+            rsp.ret = err == null;
+            rsp.err = err;
+            rsp.RoleInfo = role;
+            return rsp;
+        }
+
+        /// <summary>
+        /// ret 0 sent, 1 too few of the gift, 2 no such gift (not a flower the sender holds), 3 no such target;
+        /// num is what the sender has left and Charm the target's charm
+        /// </summary>
+        private Action1009.Action1009_ResponseContent SendGift(Account account, Action1009.Action1009_RequestContent req)
+        {
+            Action1009.Action1009_ResponseContent rsp = new Action1009.Action1009_ResponseContent();
+            rsp.GiftId = req.GiftId;
+            rsp.toid = req.ToId;
+            Account target = m_State.FindByUserId(req.ToId);
+            ItemBuff gift = account == null ? null : account.Items.Find(b => b.ItemId == req.GiftId);
+            if (account == null || account.Role == null || target == null || target.Role == null || target == account)
+            {
+                rsp.ret = 3;
+            }
+            else if (gift == null || gift.ItemType != (int)ItemType.Flower)
+            {
+                rsp.ret = 2;
+            }
+            else if (req.num <= 0 || gift.ItemCount < req.num)
+            {
+                rsp.ret = 1;
+            }
+            else
+            {
+                gift.ItemCount -= req.num;
+                target.Role.Charm += req.num;
+            }
+            rsp.num = gift == null ? 0 : gift.ItemCount;
+            rsp.Charm = target == null || target.Role == null ? 0 : target.Role.Charm;
+            return rsp;
+        }
+
+        /// <summary>
+        /// MyFans are the roles userId follows, FansMe the roles following userId (as UserSocial.SyncSocial reads them)
+        /// </summary>
+        private Action1018.Action1018_ResponseContent Social(Account account, int userId)
+        {
+            Action1018.Action1018_ResponseContent rsp = new Action1018.Action1018_ResponseContent();
+            rsp.EnemyList = new List<P_Enemy>();
+            Account target = m_State.FindByUserId(userId);
+            if (account == null || target == null || target.Role == null)
+            {
+                return rsp;
+            }
+            rsp.FansList = new P_FansList();
+            rsp.FansList.UserId = userId;
+            rsp.FansList.MyFans = new List<P_FansInfo>();
+            rsp.FansList.FansMe = new List<P_FansInfo>();
+            for (int i = 0; i < target.Follows.Count; i++)
+            {
+                Account followed = m_State.FindByUserId(target.Follows[i]);
+                if (followed != null && followed.Role != null)
+                {
+                    rsp.FansList.MyFans.Add(FansInfo(followed.Role));
+                }
+            }
+            foreach (Account fan in m_State.Accounts)
+            {
+                if (fan.Role != null && fan.Follows.Contains(userId))
+                {
+                    rsp.FansList.FansMe.Add(FansInfo(fan.Role));
+                }
+            }
+            return rsp;
+        }
+
+        private P_FansInfo FansInfo(UserRole role)
+        {
+            P_FansInfo info = new P_FansInfo();
+            info.FansId = role.UserId;
+            info.RoleName = role.RoleName;
+            info.Sex = role.Sex;
+            info.OnlineState = m_Push.IsOnline(role.UserId) ? 1 : 0;
+            info.Lvl = role.LvNum;
+            info.HeadImg = role.HeadImg;
+            info.HeadImgIndex = role.HeadImgIndex;
+            return info;
+        }
+
+        /// <summary>
+        /// ActionType 0 follows every user of the list, 1 unfollows them; Result 0 done, 1 a user has no role, 2 failed
+        /// </summary>
+        private Action1019.Action1019_ResponseContent Follow(Account account, Action1019.Action1019_RequestContent req)
+        {
+            Action1019.Action1019_ResponseContent rsp = new Action1019.Action1019_ResponseContent();
+            rsp.ActionType = req.ActionType;
+            rsp.UserId = req.UserId;
+            List<int> ids = req.UserId == null ? new List<int>() : req.UserId;
+            if (account == null || account.Role == null || ids.Count == 0 || (req.ActionType != 0 && req.ActionType != 1))
+            {
+                rsp.Result = 2;
+                return rsp;
+            }
+            for (int i = 0; req.ActionType == 0 && i < ids.Count; i++)
+            {
+                Account target = m_State.FindByUserId(ids[i]);
+                if (target == null || target.Role == null)
+                {
+                    rsp.Result = 1;
+                    return rsp;
+                }
+                if (target == account)
+                {
+                    rsp.Result = 2;
+                    return rsp;
+                }
+            }
+            for (int i = 0; i < ids.Count; i++)
+            {
+                account.Follows.Remove(ids[i]);
+                if (req.ActionType == 0)
+                {
+                    account.Follows.Add(ids[i]);
+                }
+            }
+            return rsp;
+        }
+
+        /// <summary>
+        /// ActionType 0 adds a picture uploaded here, 1 deletes one; Result 0 done, 1 album full, 2 failed,
+        /// 3 no such photo, 4 not a picture of this store
+        /// </summary>
+        private Action1021.Action1021_ResponseContent SetPhoto(Account account, Action1021.Action1021_RequestContent req)
+        {
+            Action1021.Action1021_ResponseContent rsp = new Action1021.Action1021_ResponseContent();
+            rsp.ActionType = req.ActionType;
+            string addr = req.ImgAddr == null ? string.Empty : req.ImgAddr;
+            UserRole role = account == null ? null : account.Role;
+            if (role == null || addr.Length == 0 || (req.ActionType != 0 && req.ActionType != 1))
+            {
+                rsp.Result = 2;
+                return rsp;
+            }
+            if (role.Photos == null)
+            {
+                role.Photos = new List<Photo>();
+            }
+            Photo photo = role.Photos.Find(p => p.Addr == addr);
+            int at = addr.LastIndexOf(UploadPath);
+            if (req.ActionType == 1)
+            {
+                if (photo == null)
+                {
+                    rsp.Result = 3;
+                    return rsp;
+                }
+                role.Photos.Remove(photo);
+                if (role.HeadImgIndex < 0 && role.HeadImg == addr)
+                {
+                    role.HeadImgIndex = 0;
+                    role.HeadImg = null;
+                }
+            }
+            else if (photo != null)
+            {
+                rsp.Result = 2;
+            }
+            else if (role.Photos.Count >= MaxPhotos)
+            {
+                rsp.Result = 1;
+            }
+            else if (at < 0 || !m_State.Pictures.ContainsKey(addr.Substring(at + UploadPath.Length)))
+            {
+                rsp.Result = 4;
+            }
+            else
+            {
+                photo = new Photo();
+                photo.Addr = addr;
+                role.Photos.Add(photo);
+            }
+            return rsp;
+        }
+
+        /// <summary>
+        /// ImgIndex 0..5 one of RoleHeadImgMgr's own heads, -1 the photo at ImgAddr; Result 0 done, 1 no role, 2 no such head
+        /// </summary>
+        private Action1022.Action1022_ResponseContent SetHeadImg(Account account, Action1022.Action1022_RequestContent req)
+        {
+            Action1022.Action1022_ResponseContent rsp = new Action1022.Action1022_ResponseContent();
+            UserRole role = account == null ? null : account.Role;
+            Photo photo = role == null || role.Photos == null ? null : role.Photos.Find(p => p.Addr == req.ImgAddr);
+            if (role == null)
+            {
+                rsp.Result = 1;
+            }
+            else if (req.ImgIndex < -1 || req.ImgIndex >= RoleHeadImgMgr.LocalHeadImgCount || (req.ImgIndex == -1 && photo == null))
+            {
+                rsp.Result = 2;
+            }
+            else
+            {
+                role.HeadImgIndex = req.ImgIndex;
+                role.HeadImg = req.ImgAddr;
+            }
             return rsp;
         }
 

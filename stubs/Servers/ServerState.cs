@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: what they keep, in memory: accounts, sessions, roles, items, mails, follows.
+// Stand-in for the game's servers: what they keep, in memory: accounts, sessions, roles, items, mails, follows, pictures.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +22,9 @@ namespace Servers
         public UserRole Role;
         public List<ItemBuff> Items = new List<ItemBuff>();
         public List<Mail> Mails = new List<Mail>();
+        /// <summary>
+        /// the users this account follows, in the order followed
+        /// </summary>
         public List<int> Follows = new List<int>();
         /// <summary>
         /// the day the daily counts belong to
@@ -80,6 +83,11 @@ namespace Servers
         private int m_NextUserId = 10001;
         private int m_NextPassport = 100001;
         private int m_NextMailId = 1;
+
+        /// <summary>
+        /// the uploaded pictures by name
+        /// </summary>
+        public readonly Dictionary<string, byte[]> Pictures = new Dictionary<string, byte[]>();
 
         public ServerState(Seed seed)
         {

@@ -40,6 +40,14 @@ namespace Servers
         {
             get { return string.Format("http://{0}:{1}/Service.aspx", Host, GamePort); }
         }
+
+        /// <summary>
+        /// the invite link of a role (its GeneralizeAddr), a page of the account server
+        /// </summary>
+        public string InviteUrl(int uid)
+        {
+            return string.Format("http://{0}:{1}/invite?uid={2}", Host, AccountPort, uid);
+        }
     }
 
     public class StandInServers : IDisposable
@@ -67,7 +75,7 @@ namespace Servers
             servers.m_Settings = settings;
             servers.m_State = new ServerState(ServerState.LoadSeed(Path.Combine(dir, "seed.json")));
             servers.m_Push = new PushServer(servers.m_State);
-            servers.m_Game = new GameService(servers.m_State, servers.m_Push);
+            servers.m_Game = new GameService(servers.m_State, servers.m_Push, settings);
             servers.m_Account = new AccountServer(servers.m_State, settings);
             try
             {
@@ -196,7 +204,8 @@ namespace Servers
                 }
                 try
                 {
-                    Handle(context, context.Request.Url.AbsolutePath, ReadArgs(context.Request));
+                    string path = context.Request.Url.AbsolutePath;
+                    Handle(context, path, ReadArgs(context.Request, FormBody(path)));
                 }
                 catch (Exception e)
                 {
@@ -215,13 +224,21 @@ namespace Servers
         protected abstract void Handle(HttpListenerContext context, string path, Dictionary<string, string> args);
 
         /// <summary>
+        /// false for a path whose body Handle reads itself
+        /// </summary>
+        protected virtual bool FormBody(string path)
+        {
+            return true;
+        }
+
+        /// <summary>
         /// the query string and a form body, URL-decoded
         /// </summary>
-        private static Dictionary<string, string> ReadArgs(HttpListenerRequest request)
+        private static Dictionary<string, string> ReadArgs(HttpListenerRequest request, bool formBody)
         {
             Dictionary<string, string> args = new Dictionary<string, string>();
             AddArgs(args, request.Url.Query.TrimStart('?'));
-            if (request.HasEntityBody)
+            if (formBody && request.HasEntityBody)
             {
                 using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 {
@@ -254,9 +271,13 @@ namespace Servers
 
         protected static void Reply(HttpListenerContext context, int status, string contentType, string body)
         {
-            byte[] data = Encoding.UTF8.GetBytes(body);
+            Reply(context, status, contentType + "; charset=utf-8", Encoding.UTF8.GetBytes(body));
+        }
+
+        protected static void Reply(HttpListenerContext context, int status, string contentType, byte[] data)
+        {
             context.Response.StatusCode = status;
-            context.Response.ContentType = contentType + "; charset=utf-8";
+            context.Response.ContentType = contentType;
             context.Response.ContentLength64 = data.Length;
             context.Response.OutputStream.Write(data, 0, data.Length);
             context.Response.Close();
