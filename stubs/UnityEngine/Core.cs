@@ -232,7 +232,24 @@ namespace UnityEngine
         public static int width = 1280;
         public static int height = 720;
         public static float dpi = 160f;
-        public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
+        static ScreenOrientation s_Orientation = ScreenOrientation.LandscapeLeft;
+
+        // Turning the phone between portrait and landscape swaps the screen's sides.
+        public static ScreenOrientation orientation
+        {
+            get { return s_Orientation; }
+            set
+            {
+                bool portrait = value == ScreenOrientation.Portrait || value == ScreenOrientation.PortraitUpsideDown;
+                if (portrait != (width < height))
+                {
+                    int w = width;
+                    width = height;
+                    height = w;
+                }
+                s_Orientation = value;
+            }
+        }
         public static int sleepTimeout;
         public static bool autorotateToPortrait;
         public static bool autorotateToPortraitUpsideDown;

@@ -197,14 +197,21 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
+            GameObject[] all = FindAll(name);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        internal static GameObject[] FindAll(string name)
+        {
+            List<GameObject> list = new List<GameObject>();
             foreach (GameObject go in PlayerLoop.SceneObjects())
             {
                 if (!go.activeInHierarchy)
                     continue;
                 if (name.IndexOf('/') < 0 ? go.name == name : go.m_Transform.PathEndsWith(name))
-                    return go;
+                    list.Add(go);
             }
-            return null;
+            return list.ToArray();
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

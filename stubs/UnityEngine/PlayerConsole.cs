@@ -96,8 +96,18 @@ namespace UnityEngine
             }
         }
 
+        // PATH:N is the Nth shown object at that path, counting from 1, for the items of a list.
         static GameObject Find(string path)
         {
+            int colon = path.LastIndexOf(':');
+            int n;
+            if (colon > 0 && int.TryParse(path.Substring(colon + 1), out n))
+            {
+                GameObject[] all = GameObject.FindAll(path.Substring(0, colon));
+                if (n < 1 || n > all.Length)
+                    throw new ArgumentException("nothing shown at " + path);
+                return all[n - 1];
+            }
             GameObject go = GameObject.Find(path);
             if (go == null)
                 throw new ArgumentException("nothing shown at " + path);
@@ -106,15 +116,12 @@ namespace UnityEngine
 
         static string Click(string path)
         {
-            GameObject go = GameObject.Find(path);
-            if (go == null)
+            if (GameObject.Find(path) == null && GUI.s_Labels.Contains(path))
             {
-                if (!GUI.s_Labels.Contains(path))
-                    throw new ArgumentException("nothing shown at " + path);
                 GUI.Click(path);
                 return "";
             }
-            EventSystem.Click(go);
+            EventSystem.Click(Find(path));
             return "";
         }
 

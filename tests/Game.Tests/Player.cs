@@ -87,6 +87,16 @@ public static class Player
         return Screen();
     }
 
+    public static void RunUntil(Func<bool> done, float seconds = 5f)
+    {
+        float end = Time.realtimeSinceStartup + seconds;
+        while (!done())
+        {
+            Assert.True(Time.realtimeSinceStartup < end, "never done\n" + Screen());
+            Run(0.05f);
+        }
+    }
+
     public static string Do(string line)
     {
         string answer = PlayerConsole.Execute(line);
