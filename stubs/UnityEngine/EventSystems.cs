@@ -120,7 +120,7 @@ namespace UnityEngine.EventSystems
             return new PointerEventData { position = position, pressPosition = position, clickCount = 1, pointerPress = go, selectedObject = go };
         }
 
-        // The first object upwards from the one hit that handles the event gets it.
+        // The first object upwards from the one hit that handles the event gets it; what a handler throws is logged.
         static void Send<T>(GameObject go, Action<T> call) where T : class, IEventSystemHandler
         {
             for (Transform t = go.transform; t != null; t = t.parent)
@@ -132,7 +132,16 @@ namespace UnityEngine.EventSystems
                 if (handlers.Count == 0)
                     continue;
                 foreach (T h in handlers)
-                    call(h);
+                {
+                    try
+                    {
+                        call(h);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
                 return;
             }
         }
