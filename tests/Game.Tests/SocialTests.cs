@@ -76,6 +76,26 @@ public class SocialTests
     }
 
     [Fact]
+    public void ListsShowSixAPage()
+    {
+        TwoPlayers();
+        Servers.Account me = Account(PlayerSelf.Instance.m_PlayerInfo.UserId);
+        for (int i = 0; i < 7; i++)
+        {
+            Servers.Account other = Player.Servers.State.AddAccount("0000", "page" + i, "");
+            other.Role = new UserRole { UserId = other.UserId, RoleName = "页蛇" + i, LvNum = 1 };
+            me.Follows.Add(other.UserId);
+        }
+        OpenSocial();
+        Player.Do("click " + Content + "Tabs/m_ToggleGuanzhu");
+        Player.RunUntil("m_PageText \"1/2\"");
+        Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<UISocialItem>().Length);
+        Player.Do("click " + Content + "m_RightBtn");
+        Assert.Contains("m_PageText \"2/2\"", Player.Screen());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<UISocialItem>());
+    }
+
+    [Fact]
     public void FlowersAreOfferedWhenNoneAndRaiseCharmWhenOwned()
     {
         int first = TwoPlayers();
