@@ -109,6 +109,8 @@ public static class Scene
         GameObject shopSnake = new GameObject("ShopCamera");
         shopSnake.transform.SetParent(shop.transform, false);
         shopSnake.AddComponent<ShopSnake>();
+        shopSnake.GetComponent<ShopSnake>().headPrefab = Resources.Load<GameObject>("Prefabs/Objects/SnakeHead");
+        shopSnake.GetComponent<ShopSnake>().bodyPrefab = Resources.Load<GameObject>("Prefabs/Objects/SnakeBody");
         shopSnake.SetActive(false);
         all.Add(shop);
 

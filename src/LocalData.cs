@@ -20,6 +20,15 @@ public class LocalData
         return instance;
     }
 
+    public void loadArchive()
+    {
+        string path = Path.Combine(Application.persistentDataPath, ArchiveName);
+        if (File.Exists(path))
+        {
+            JsonConvert.PopulateObject(File.ReadAllText(path, System.Text.Encoding.UTF8), PlayerSelf.Instance);
+        }
+    }
+
     public void saveArchive()
     {
         try

@@ -139,6 +139,7 @@ public class PlayerSelf {
                 instance = new PlayerSelf();
                 instance.CreateData();
                 instance.Init();
+                LocalData.getInstance().loadArchive();
             }
             return instance;
         }

@@ -95,7 +95,7 @@ public class UIAct : UIBase
             SampleTools.Instance.CopyToClipboard("100000001");
             ShowUIData showData = new ShowUIData();
             showData.m_Data = "QQ群号复制成功";
-            UIManager.Instance.ShowUI(UIId.UIJoinQrGroupBox, null, showData);
+            UIManager.Instance.ShowUI(UIId.UITips, null, showData);
         }
 
         TDController.sendCustomEvent("Q群号点击");

@@ -80,7 +80,7 @@ public class UIFuliTargetItem : MonoBehaviour, IPoolableObject
 			}
 			else if (TargetId == 128)
 			{
-				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISkillShop, null, new ShowUIData() {m_Data = 1});
+				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIAct, null, new ShowUIData() {m_Data = 1});
 			}
 			else if (TargetId == 256)
 			{

@@ -619,7 +619,7 @@ public class UILogin : UIBase
 
     private void OnGoldAddClick(GameObject go)
     {
-        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIFreeGoldAssist, null, new ShowUIData { m_Data = UnityEngine.Random.Range(0, 2) }, playAni: false);
+        SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIAct, null, new ShowUIData { m_Data = UnityEngine.Random.Range(0, 2) }, playAni: false);
     }
 
     private void OnDiamondAddClick(GameObject go)

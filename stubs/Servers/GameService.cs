@@ -164,8 +164,23 @@ namespace Servers
                         break;
                     case 1015:
                         Action1015.Action1015_ResponseContent rsp1015 = new Action1015.Action1015_ResponseContent();
-                        rsp1015.ItemBuffs = account == null ? new List<ItemBuff>() : account.Items;
+                        rsp1015.ItemBuffs = new List<ItemBuff>();
+                        if (account != null)
+                        {
+                            ItemBuff inUse = account.Items.Find(b => b.IsInUse && b.ItemType == (int)ItemType.Skin);
+                            if (inUse == null || inUse.EndTime <= DateTime.Now)
+                            {
+                                m_State.UseSkin(account, null);
+                            }
+                            rsp1015.ItemBuffs = account.Items;
+                        }
                         rsp = rsp1015;
+                        break;
+                    case 1016:
+                        rsp = UseItem(account, Parse<Action1016.Action1016_RequestContent>(arg));
+                        break;
+                    case 1017:
+                        rsp = BuyItem(account, Parse<Action1017.Action1017_RequestContent>(arg));
                         break;
                     case 1018:
                         rsp = Social(account, Parse<Action1018.Action1018_RequestContent>(arg).UserId);
@@ -337,6 +352,108 @@ namespace Servers
             }
             rsp.num = gift == null ? 0 : gift.ItemCount;
             rsp.Charm = target == null || target.Role == null ? 0 : target.Role.Charm;
+            return rsp;
+        }
+
+        /// <summary>
+        /// Count of a skin or prop the mall sells (way 2) at money each, in coins (moneytype 1) or diamonds (2); a skin lasts
+        /// validTime hours a count (from its end when still held) unless canForever, a prop for good. Result 0 bought,
+        /// 1 no such item on sale, 2 too few coins, 3 no role, 4 too few diamonds, 5 more than may be held (a skin held for
+        /// good, over numMax of a prop)
+        /// </summary>
+        private Action1017.Action1017_ResponseContent BuyItem(Account account, Action1017.Action1017_RequestContent req)
+        {
+            Action1017.Action1017_ResponseContent rsp = new Action1017.Action1017_ResponseContent();
+            rsp.ItemId = req.ItemId;
+            UserRole role = account == null ? null : account.Role;
+            DataProps prop = DataCache.GetPropsById(req.ItemId);
+            bool skin = prop != null && prop.type == (int)ItemType.Skin;
+            ItemBuff own = account == null ? null : account.Items.Find(b => b.ItemId == req.ItemId);
+            bool held = own != null && (!skin || own.EndTime > DateTime.Now);
+            long cost = prop == null ? 0 : (long)prop.money * req.Count;
+            if (role == null)
+            {
+                rsp.Result = 3;
+            }
+            else if (prop == null || prop.way != 2 || (!skin && prop.type != (int)ItemType.Flower)
+                || (prop.moneytype != 1 && prop.moneytype != 2) || req.Count <= 0)
+            {
+                rsp.Result = 1;
+            }
+            else if (held && (skin ? own.EndTime == DateTime.MaxValue : own.ItemCount + req.Count > prop.numMax))
+            {
+                rsp.Result = 5;
+            }
+            else if (prop.moneytype == 1 && role.Coin < cost)
+            {
+                rsp.Result = 2;
+            }
+            else if (prop.moneytype == 2 && role.Diamonds < cost)
+            {
+                rsp.Result = 4;
+            }
+            else
+            {
+                if (prop.moneytype == 1)
+                {
+                    role.Coin -= (int)cost;
+                }
+                else
+                {
+                    role.Diamonds -= (int)cost;
+                }
+                if (own == null)
+                {
+                    own = new ItemBuff();
+                    own.UserId = account.UserId;
+                    own.ItemId = prop.id;
+                    own.ItemType = prop.type;
+                    account.Items.Add(own);
+                }
+                own.ItemCount = skin ? 1 : own.ItemCount + req.Count;
+                own.EndTime = !skin || prop.canForever ? DateTime.MaxValue : (held ? own.EndTime : DateTime.Now).AddHours(prop.validTime * req.Count);
+                rsp.ItemBuff = own;
+            }
+            rsp.Coin = role == null ? 0 : role.Coin;
+            rsp.Diamonds = role == null ? 0 : role.Diamonds;
+            return rsp;
+        }
+
+        /// <summary>
+        /// puts a skin in use: one held, or a free one (way 1), which is then held for good; Result 0 done,
+        /// 1 no such skin held, 2 it has run out, -1 no role
+        /// </summary>
+        private Action1016.Action1016_ResponseContent UseItem(Account account, Action1016.Action1016_RequestContent req)
+        {
+            Action1016.Action1016_ResponseContent rsp = new Action1016.Action1016_ResponseContent();
+            rsp.ItemId = req.ItemId;
+            DataProps prop = DataCache.GetPropsById(req.ItemId);
+            ItemBuff own = account == null ? null : account.Items.Find(b => b.ItemId == req.ItemId);
+            if (account == null || account.Role == null)
+            {
+                rsp.Result = -1;
+            }
+            else if (prop == null || prop.type != (int)ItemType.Skin || (own == null && prop.way != 1))
+            {
+                rsp.Result = 1;
+            }
+            else if (own != null && own.EndTime <= DateTime.Now)
+            {
+                rsp.Result = 2;
+            }
+            else
+            {
+                if (own == null)
+                {
+                    own = new ItemBuff();
+                    own.ItemId = prop.id;
+                    own.ItemType = prop.type;
+                    own.ItemCount = 1;
+                    own.EndTime = DateTime.MaxValue;
+                    own = m_State.AddItem(account, own);
+                }
+                rsp.ItemBuff = m_State.UseSkin(account, own);
+            }
             return rsp;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: starts them from settings.json beside the executable and runs until killed.
+// Stand-in for the game's servers: starts them from settings.json beside the executable and runs until killed, taking commands typed on the console.
 using System;
 using System.IO;
 using System.Threading;
@@ -24,6 +24,20 @@ namespace Servers
                 Console.WriteLine("server list    http://{0}:{1}/DirService.asmx/GetServerList", settings.Host, settings.AccountPort);
                 Console.WriteLine("game service   {0}", settings.ServiceUrl);
                 Console.WriteLine("push socket    {0}:{1}", settings.Host, servers.PushPort);
+                Thread console = new Thread(delegate ()
+                {
+                    string line;
+                    while ((line = Console.ReadLine()) != null)
+                    {
+                        string result = servers.Command(line);
+                        if (result.Length > 0)
+                        {
+                            Console.WriteLine(result);
+                        }
+                    }
+                });
+                console.IsBackground = true;
+                console.Start();
                 quit.WaitOne();
             }
             return 0;

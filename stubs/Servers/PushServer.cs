@@ -64,6 +64,19 @@ namespace Servers
         }
 
         /// <summary>
+        /// the uids with a connection, lowest first
+        /// </summary>
+        public List<int> Online()
+        {
+            lock (m_Lock)
+            {
+                List<int> uids = new List<int>(m_Connections.Keys);
+                uids.Sort();
+                return uids;
+            }
+        }
+
+        /// <summary>
         /// writes "actionId json" to the connection of uid; false when it has none
         /// </summary>
         public bool Push(int uid, int actionId, object content)

@@ -74,6 +74,11 @@ namespace Servers
     /// </summary>
     public class ServerState
     {
+        /// <summary>
+        /// the skin item every account holds, in use until another is (UserSkin's default)
+        /// </summary>
+        public const int DefaultSkin = 10002;
+
         public readonly object Lock = new object();
 
         private Seed m_Seed;
@@ -171,6 +176,7 @@ namespace Servers
             account.UserId = m_NextUserId++;
             account.PassportId = (m_NextPassport++).ToString();
             account.Day = DateTime.Today;
+            UseSkin(account, null);
             for (int i = 0; i < m_Seed.Mails.Count; i++)
             {
                 SeedMail seed = m_Seed.Mails[i];
@@ -230,6 +236,34 @@ namespace Servers
                 own.EndTime = item.EndTime;
             }
             return own;
+        }
+
+        /// <summary>
+        /// puts skin in use and the other skins out of use; the default skin (given when not held) when skin is null
+        /// </summary>
+        public ItemBuff UseSkin(Account account, ItemBuff skin)
+        {
+            if (skin == null)
+            {
+                skin = account.Items.Find(b => b.ItemId == DefaultSkin);
+            }
+            if (skin == null)
+            {
+                skin = new ItemBuff();
+                skin.ItemId = DefaultSkin;
+                skin.ItemType = (int)ItemType.Skin;
+                skin.ItemCount = 1;
+                skin.EndTime = DateTime.MaxValue;
+                skin = AddItem(account, skin);
+            }
+            for (int i = 0; i < account.Items.Count; i++)
+            {
+                if (account.Items[i].ItemType == (int)ItemType.Skin)
+                {
+                    account.Items[i].IsInUse = account.Items[i] == skin;
+                }
+            }
+            return skin;
         }
 
         /// <summary>

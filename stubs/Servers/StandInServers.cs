@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using EVVONEX.Protocol;
 
 namespace Servers
 {
@@ -150,6 +151,66 @@ namespace Servers
         public bool Push(int uid, int actionId, object content)
         {
             return m_Push.Push(uid, actionId, content);
+        }
+
+        /// <summary>
+        /// a line typed on the console: "push UID|all TYPE [TEXT]" sends Action1025 of TYPE to the connection of UID or of
+        /// everyone connected (1 mail, with a system mail of TEXT added first; 2 tip; 3 world tip; 4 marquee; 5 the
+        /// account's coins, diamonds and match score); answers what it did, or what was wrong
+        /// </summary>
+        public string Command(string line)
+        {
+            string[] parts = line.Trim().Split(new char[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+            bool all = parts.Length > 1 && parts[1] == "all";
+            int uid = 0;
+            int type;
+            if (parts.Length == 0)
+            {
+                return string.Empty;
+            }
+            if (parts[0] != "push" || parts.Length < 3 || (!all && !int.TryParse(parts[1], out uid))
+                || !int.TryParse(parts[2], out type) || type < 1 || type > 5)
+            {
+                return "usage: push UID|all TYPE [TEXT]  (TYPE 1 mail, 2 tip, 3 world tip, 4 marquee, 5 coins and diamonds)";
+            }
+            string text = parts.Length > 3 ? parts[3].Trim() : string.Empty;
+            List<int> uids = all ? m_Push.Online() : new List<int>(new int[] { uid });
+            List<int> sent = new List<int>();
+            for (int i = 0; i < uids.Count; i++)
+            {
+                Action1025.Action1025_ResponseContent push = new Action1025.Action1025_ResponseContent();
+                push.type = type;
+                push.tips = text;
+                push.notify = text;
+                lock (m_State.Lock)
+                {
+                    Account account = m_State.FindByUserId(uids[i]);
+                    if (account == null || !m_Push.IsOnline(uids[i]) || (type == 5 && account.Role == null))
+                    {
+                        continue;
+                    }
+                    if (type == 1)
+                    {
+                        m_State.AddMail(account, "系统消息", "系统", 0, text, 0, 0, null);
+                    }
+                    else if (type == 5)
+                    {
+                        push.property = new UserSimpleProperty();
+                        push.property.Coin = account.Role.Coin;
+                        push.property.Diamonds = account.Role.Diamonds;
+                        push.property.MatchScore = account.Role.MatchScore;
+                    }
+                }
+                if (m_Push.Push(uids[i], 1025, push))
+                {
+                    sent.Add(uids[i]);
+                }
+            }
+            if (sent.Count == 0)
+            {
+                return all ? "push: nobody is connected" : string.Format("push: uid {0} is not connected", uid);
+            }
+            return string.Format("push type {0} sent to {1}", type, string.Join(", ", sent));
         }
 
         public void Dispose()

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    // screen | click PATH | type PATH TEXT | key KEYCODE | touch X Y | release | wait SECONDS | quit
+    // screen | click PATH | type PATH TEXT (or a slider's value) | key KEYCODE | touch X Y | release | wait SECONDS | quit
     public static class PlayerConsole
     {
         static float s_WaitUntil;
@@ -70,7 +70,7 @@ namespace UnityEngine
                     case "click":
                         return Click(line.Trim().Substring(6).Trim());
                     case "type":
-                        Find(words[1]).GetComponent<InputField>().Type(words.Length > 2 ? words[2] : "");
+                        Type(Find(words[1]), words.Length > 2 ? words[2] : "");
                         return "";
                     case "key":
                         Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -112,6 +112,16 @@ namespace UnityEngine
             if (go == null)
                 throw new ArgumentException("nothing shown at " + path);
             return go;
+        }
+
+        // Into an input field as typed, or a slider's value as dragged to.
+        static void Type(GameObject go, string text)
+        {
+            Slider slider = go.GetComponent<Slider>();
+            if (slider != null)
+                slider.value = float.Parse(text);
+            else
+                go.GetComponent<InputField>().Type(text);
         }
 
         static string Click(string path)
@@ -180,6 +190,8 @@ namespace UnityEngine
                     sb.AppendLine(string.Format("  {0} [input] \"{1}\"", path, ((InputField)c).text));
                 else if (c is Toggle)
                     sb.AppendLine(string.Format("  {0} [{1}]", path, ((Toggle)c).isOn ? "on" : "off"));
+                else if (c is Slider)
+                    sb.AppendLine(string.Format("  {0} [slider {1}]", path, ((Slider)c).value));
                 else if (c is Button)
                     sb.AppendLine(string.Format("  {0} [button]", path));
                 else if (c is Text && !string.IsNullOrEmpty(((Text)c).text) && c.GetComponentInParent<InputField>() == null)
