@@ -12,7 +12,7 @@ public class BagTests
     }
 
     // A guest in the lobby with the bag open, the pop-ups left out.
-    public static void OpenBag(string name)
+    static void OpenBag(string name)
     {
         Player.Start();
         LoginTests.GuestWithRole(name);

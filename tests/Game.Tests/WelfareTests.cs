@@ -3,7 +3,7 @@ using Xunit;
 
 public class WelfareTests
 {
-    static void Lobby(string name)
+    internal static void Lobby(string name)
     {
         Player.Start();
         LoginTests.GuestWithRole(name);
