@@ -1,0 +1,33 @@
+using UnityEngine;
+using Xunit;
+
+public class RankingTests
+{
+    [Fact]
+    public void BoardsRankTheRolesAndARowOpensItsProfile()
+    {
+        Player.Start();
+        LoginTests.GuestWithRole("魅力蛇");
+        Servers.Account first = Player.Servers.State.FindByUserId(PlayerSelf.Instance.m_PlayerInfo.UserId);
+        first.Role.Charm = 9;
+        first.Role.MatchScore = 300;
+        Player.NewPhone();
+        Player.Restart();
+        LoginTests.GuestWithRole("看榜蛇");
+        PlayerSelf.Instance.m_AutoPopNotice = true;
+        PlayerSelf.Instance.m_AutoPopSign = true;
+        Player.Run(1f);
+        Player.Do("click UILogin/btnLeaderBoard");
+        string screen = Player.RunUntil("m_TxtDuanWei \"白银III\"");
+        screen = screen.Substring(screen.IndexOf("== UILeaderBoard"));
+        Assert.True(screen.IndexOf("\"魅力蛇\"") < screen.IndexOf("\"看榜蛇\""));
+        Assert.Contains("m_MyDuanWeiName \"青铜III\"", screen);
+        Player.Do("click UILeaderBoard/m_DuanWeiPanel/m_DwBackBtn");
+        Player.Do("click UILeaderBoard/m_Panel/Kinds/toggleCharm");
+        Player.Do("click UILeaderBoard/m_Panel/Times/toggleWeek");
+        Player.RunUntil("Rank1/txtName \"魅力蛇\"");
+        Player.Do("click UILeaderBoard/m_Panel/m_ListObj/leaders/Rank1");
+        screen = Player.RunUntil("== UIRoleInfo");
+        Assert.Contains("\"魅力蛇\"", screen.Substring(screen.IndexOf("== UIRoleInfo")));
+    }
+}
