@@ -212,6 +212,20 @@ namespace Servers
                         rsp1024.EnemyList = new List<P_Enemy>();
                         rsp = rsp1024;
                         break;
+                    case 1206:
+                        Account player = m_State.FindByUserId(Parse<Action1206.Action1206_RequestContent>(arg).userid);
+                        if (player != null && player.Role != null)
+                        {
+                            Action1206.Action1206_ResponseContent rsp1206 = new Action1206.Action1206_ResponseContent();
+                            rsp1206.userid = player.UserId;
+                            rsp1206.sex = player.Role.Sex;
+                            rsp1206.name = player.Role.RoleName;
+                            rsp1206.icon = player.Role.HeadImg;
+                            rsp1206.iconIndex = player.Role.HeadImgIndex;
+                            rsp1206.matchScore = player.Role.MatchScore;
+                            rsp = rsp1206;
+                        }
+                        break;
                     case 1026:
                         rsp = Welfare(account, Parse<Action1026.Action1026_RequestContent>(arg));
                         break;

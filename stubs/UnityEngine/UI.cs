@@ -7,9 +7,25 @@ namespace UnityEngine.UI
 {
     public class Graphic : UIBehaviour
     {
+        static Material s_DefaultMaterial;
+
         public Color color = Color.white;
-        public Material material;
         public bool raycastTarget = true;
+        Material m_Material;
+
+        // The graphic's own material, or the default one all graphics share when it has none.
+        public Material material
+        {
+            get
+            {
+                if (m_Material != null)
+                    return m_Material;
+                if (s_DefaultMaterial == null)
+                    s_DefaultMaterial = new Material((Shader)null);
+                return s_DefaultMaterial;
+            }
+            set { m_Material = value; }
+        }
 
         public virtual void SetNativeSize()
         {

@@ -28,4 +28,19 @@ public class ActivityTests
         Assert.Equal("100000001", SampleTools.Instance.ParseFromClipboard());
         Player.RunUntil(() => PlayerSelf.Instance.m_PlayerInfo.TargetSign == TargetMgr.TARGET7);
     }
+
+    [Fact]
+    public void TeamBattleOpensTheTeamRoomWithTheHostInSlotOne()
+    {
+        WelfareTests.Lobby("团战蛇");
+        PlayerSelf.Instance.m_AutoPopSign = true;
+        Player.Do("click UINoticeBoard/m_Panel/btnIKnow");
+        Player.Run(1f);
+        Player.Do("click UILogin/btnAct");
+        Player.Do("click UIAct/m_CgGoldTip/m_BtnTuanZhan");
+        string screen = Player.RunUntil("Player1/m_InfoPanel/m_InfoObj/m_TxtName \"团战蛇\"");
+        Assert.DoesNotContain("== UIAct", screen);
+        Assert.Equal(4, screen.Split(new[] { "/m_BtnAdd [button]" }, System.StringSplitOptions.None).Length - 1);
+        Assert.Contains("m_BtnEnter [button]", screen);
+    }
 }
