@@ -462,7 +462,7 @@ public class RoomClientHandle : NetworkManager
                     type = UIResultType.TuanZhanResult;
                     break;
             }
-            SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIResult, data: new ShowUIData
+            SingletonMonoAllScene<UIManager>.Instance.ShowUI(type == UIResultType.DuoqiResult || type == UIResultType.TuanZhanResult ? UIId.UIDuoqiResult : UIId.UIResult, data: new ShowUIData
             {
                 m_Data = new UIResultData()
                 {
