@@ -1273,6 +1273,7 @@ public class GameLogic : MonoBehaviour
         RequestNoticeBoardInfo();
         PlayerSelf.Instance.m_PlayerInfo.RequestBuffs();
         PlayerSelf.Instance.m_PlayerInfo.Email.RequestEmails();
+        PlayerSelf.Instance.m_PlayerInfo.Email.RegistUpdateHandler();
         RequestTargetInfo(PlayerSelf.Instance.m_PlayerInfo.UserId, (data) =>
         {
             SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UIWaitingBlock);

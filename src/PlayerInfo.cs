@@ -212,6 +212,7 @@ public class PlayerInfo
     {
         Valid = false;
         UserId = 0;
+        Email.UnregistUpdateHandler();
     }
 }
 

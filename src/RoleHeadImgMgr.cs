@@ -159,6 +159,7 @@ public class RoleHeadImgMgr : MonoBehaviour
             {
                 if (www.texture != null)
                 {
+                    SaveImg(filePath, www.texture);
                     AddToImgPool(res.imgUrl, www.texture, res.isPlayerSelf);
                     if (onImgLoadComplete != null)
                     {

@@ -649,7 +649,8 @@ namespace UnityEngine
             {
                 if (url.StartsWith("file://"))
                 {
-                    m_Bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+                    // as Unity does, any number of slashes after the scheme: file:////data/x is /data/x
+                    m_Bytes = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring("file://".Length)));
                     return;
                 }
                 HttpResponseMessage rsp;

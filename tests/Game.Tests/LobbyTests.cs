@@ -60,5 +60,8 @@ public class LobbyTests
         Assert.Contains("\"服务器版本:1.1.0\"", screen);
         Assert.Contains("UIPreLogin/btnLogin [button]", screen);
         Assert.DoesNotContain("btnGuest", screen);
+        Player.Do("click UIUpdate/m_UpdateBtn");
+        Assert.Contains("Phone OpenWeb http://download.example/index_new.html",
+            System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "log.txt")));
     }
 }

@@ -38,7 +38,7 @@ public static class Player
         PlayerLoop.Reset();
         Application.Restart();
         PlayerPrefs.Reload();
-        foreach (Type t in new[] { typeof(PlayerSelf), typeof(TuanZhanMgr), typeof(WorldTip), typeof(GameVersion) })
+        foreach (Type t in new[] { typeof(PlayerSelf), typeof(TuanZhanMgr), typeof(WorldTip), typeof(GameVersion), typeof(CLogger), typeof(RoleHeadImgMgr) })
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             {
@@ -48,6 +48,7 @@ public static class Player
                 }
             }
         }
+        ((System.Collections.IDictionary)typeof(TimerHandler).GetField("timerMap", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         typeof(GameVersion).GetField("VersionStatus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
         GameVersion.SetServerVer("-.-.-");
         Scene.Apply(File.ReadAllText("settings.json").Replace("127.0.0.1:8801", "127.0.0.1:" + Servers.AccountPort)

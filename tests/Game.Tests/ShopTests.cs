@@ -23,6 +23,7 @@ public class ShopTests
 
         Player.Do("click UIShop/btnShare");
         Player.RunUntil("分享成功");
+        Player.RunUntil(() => TargetMgr.TargetComplete(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET9));
         Assert.DoesNotContain("== UIShop", Player.Screen());
         Assert.False(GameObject.FindGameObjectWithTag("ShopCamera").GetComponent<Camera>().enabled);
     }
