@@ -1,7 +1,12 @@
-// Stand-in for UnityEngine.Networking (UNet's high-level API): messages, readers and writers, client and scene.
+// Stand-in for UnityEngine.Networking (UNet's high-level API): messages, readers and writers, and the client side
+// (NetworkManager, NetworkClient, ClientScene) over one TCP connection on loopback, frames handed to the player loop.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 
 namespace UnityEngine.Networking
 {
@@ -359,9 +364,12 @@ namespace UnityEngine.Networking
             IsStarted = true;
         }
 
+        // Closes every client's connection, as shutting down the transport layer does.
         public static void Shutdown()
         {
             IsStarted = false;
+            foreach (NetworkClient client in NetworkClient.allClients.ToArray())
+                client.Shutdown();
         }
     }
 
@@ -377,6 +385,58 @@ namespace UnityEngine.Networking
         }
     }
 
+    // The stand-in's own messages, numbered apart from the game's (1000 and up). Connect and Disconnect never
+    // go on the wire: the client raises them itself.
+    public class MsgType
+    {
+        public const short ObjectDestroy = 30001;
+        public const short ObjectSpawn = 30003;
+        public const short UpdateVars = 30008;
+        public const short Connect = 30032;
+        public const short Disconnect = 30033;
+        public const short Ready = 30035;
+        public const short AddPlayer = 30037;
+    }
+
+    // A frame on the stand-in's TCP connection: the payload's length (int), the message type (short), the payload.
+    public static class NetworkFrame
+    {
+        public static void Write(Stream stream, short msgType, byte[] payload)
+        {
+            byte[] frame = new byte[6 + payload.Length];
+            BitConverter.GetBytes(payload.Length).CopyTo(frame, 0);
+            BitConverter.GetBytes(msgType).CopyTo(frame, 4);
+            payload.CopyTo(frame, 6);
+            stream.Write(frame, 0, frame.Length);
+        }
+
+        // false at the end of the stream
+        public static bool Read(Stream stream, out short msgType, out byte[] payload)
+        {
+            byte[] head = new byte[6];
+            msgType = 0;
+            payload = null;
+            if (!Fill(stream, head))
+                return false;
+            msgType = BitConverter.ToInt16(head, 4);
+            payload = new byte[BitConverter.ToInt32(head, 0)];
+            return Fill(stream, payload);
+        }
+
+        static bool Fill(Stream stream, byte[] buffer)
+        {
+            int got = 0;
+            while (got < buffer.Length)
+            {
+                int n = stream.Read(buffer, got, buffer.Length - got);
+                if (n <= 0)
+                    return false;
+                got += n;
+            }
+            return true;
+        }
+    }
+
     public class NetworkConnection
     {
         public int connectionId = -1;
@@ -384,15 +444,20 @@ namespace UnityEngine.Networking
         public bool isReady;
         public float lastMessageTime;
         public List<PlayerController> playerControllers = new List<PlayerController>();
+        internal TcpClient m_Client;
+        internal bool m_Closed;
+        readonly object m_SendLock = new object();
 
         public virtual bool isConnected
         {
-            get { return false; }
+            get { return m_Client != null && !m_Closed; }
         }
 
         public virtual bool SendByChannel(short msgType, MessageBase msg, int channelId)
         {
-            return false;
+            NetworkWriter writer = new NetworkWriter();
+            msg.Serialize(writer);
+            return SendBytes(msgType, writer.ToArray());
         }
 
         public bool Send(short msgType, MessageBase msg)
@@ -400,14 +465,43 @@ namespace UnityEngine.Networking
             return SendByChannel(msgType, msg, 0);
         }
 
+        internal bool SendBytes(short msgType, byte[] payload)
+        {
+            if (!isConnected)
+                return false;
+            try
+            {
+                lock (m_SendLock)
+                    NetworkFrame.Write(m_Client.GetStream(), msgType, payload);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        // Closes the connection from this side: no disconnect message follows.
         public virtual void Disconnect()
         {
+            lock (this)
+            {
+                m_Closed = true;
+                if (m_Client != null)
+                    m_Client.Close();
+            }
+            isReady = false;
+            ClientScene.HandleClientDisconnect(this);
         }
     }
 
     public class NetworkClient
     {
+        public static List<NetworkClient> allClients = new List<NetworkClient>();
+
         internal Dictionary<short, NetworkMessageDelegate> m_Handlers = new Dictionary<short, NetworkMessageDelegate>();
+        int m_MsgsIn;
+        int m_BytesIn;
 
         public NetworkConnection connection { get; internal set; }
 
@@ -416,9 +510,111 @@ namespace UnityEngine.Networking
             get { return connection != null && connection.isConnected; }
         }
 
+        public NetworkClient()
+        {
+            allClients.Add(this);
+        }
+
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler)
         {
             m_Handlers[msgType] = handler;
+        }
+
+        // Connects on a thread of its own, which then reads frames and hands each to the player loop.
+        public void Connect(string serverIp, int serverPort)
+        {
+            NetworkConnection conn = new NetworkConnection();
+            conn.connectionId = 1;
+            conn.address = serverIp;
+            connection = conn;
+            Thread reader = new Thread(() => Run(conn, serverIp == "localhost" ? "127.0.0.1" : serverIp, serverPort));
+            reader.IsBackground = true;
+            reader.Start();
+        }
+
+        void Run(NetworkConnection conn, string host, int port)
+        {
+            TcpClient tcp = new TcpClient();
+            try
+            {
+                tcp.NoDelay = true;
+                tcp.Connect(host, port);
+            }
+            catch (Exception)
+            {
+                tcp.Close();
+                PlayerLoop.Post(() => Lost(conn));
+                return;
+            }
+            lock (conn)
+            {
+                if (conn.m_Closed)
+                {
+                    tcp.Close();
+                    return;
+                }
+                conn.m_Client = tcp;
+            }
+            PlayerLoop.Post(() => Dispatch(conn, MsgType.Connect, new byte[0]));
+            try
+            {
+                Stream stream = tcp.GetStream();
+                short msgType;
+                byte[] payload;
+                while (NetworkFrame.Read(stream, out msgType, out payload))
+                {
+                    short type = msgType;
+                    byte[] data = payload;
+                    PlayerLoop.Post(() => Dispatch(conn, type, data));
+                }
+            }
+            catch (Exception)
+            {
+            }
+            PlayerLoop.Post(() => Lost(conn));
+        }
+
+        void Dispatch(NetworkConnection conn, short msgType, byte[] payload)
+        {
+            if (conn != connection || conn.m_Closed)
+                return;
+            conn.lastMessageTime = Time.realtimeSinceStartup;
+            m_MsgsIn++;
+            m_BytesIn += payload.Length + 6;
+            NetworkReader reader = new NetworkReader(payload);
+            if (ClientScene.HandleSystemMessage(conn, msgType, reader))
+                return;
+            NetworkMessageDelegate handler;
+            if (!m_Handlers.TryGetValue(msgType, out handler))
+            {
+                Debug.LogError("Unknown message ID " + msgType + " connId:" + conn.connectionId);
+                return;
+            }
+            NetworkMessage msg = new NetworkMessage();
+            msg.msgType = msgType;
+            msg.conn = conn;
+            msg.reader = reader;
+            msg.channelId = 2;
+            handler(msg);
+        }
+
+        // The server closed the connection, or it never opened.
+        void Lost(NetworkConnection conn)
+        {
+            if (conn != connection || conn.m_Closed)
+                return;
+            conn.m_Closed = true;
+            conn.isReady = false;
+            ClientScene.HandleClientDisconnect(conn);
+            NetworkMessageDelegate handler;
+            if (m_Handlers.TryGetValue(MsgType.Disconnect, out handler))
+            {
+                NetworkMessage msg = new NetworkMessage();
+                msg.msgType = MsgType.Disconnect;
+                msg.conn = conn;
+                msg.reader = new NetworkReader();
+                handler(msg);
+            }
         }
 
         public bool Send(short msgType, MessageBase msg)
@@ -438,8 +634,8 @@ namespace UnityEngine.Networking
 
         public void GetStatsIn(out int numMsgs, out int numBytes)
         {
-            numMsgs = 0;
-            numBytes = 0;
+            numMsgs = m_MsgsIn;
+            numBytes = m_BytesIn;
         }
 
         public void Disconnect()
@@ -451,6 +647,8 @@ namespace UnityEngine.Networking
         public void Shutdown()
         {
             Disconnect();
+            connection = null;
+            allClients.Remove(this);
         }
     }
 
@@ -471,6 +669,8 @@ namespace UnityEngine.Networking
 
     public class NetworkBehaviour : MonoBehaviour
     {
+        static Dictionary<Type, List<FieldInfo>> s_SyncVars = new Dictionary<Type, List<FieldInfo>>();
+
         public uint syncVarDirtyBits { get; private set; }
 
         NetworkIdentity Identity
@@ -513,11 +713,66 @@ namespace UnityEngine.Networking
         public virtual bool OnCheckObserver(NetworkConnection conn) { return true; }
         public virtual bool OnRebuildObservers(HashSet<NetworkConnection> observers, bool initialize) { return false; }
         public virtual bool OnSerialize(NetworkWriter writer, bool initialState) { return false; }
-        public virtual void OnDeserialize(NetworkReader reader, bool initialState) { }
+
+        // What UNet's weaver generates for a script's [SyncVar] fields, base class first, each in the order declared:
+        // all of them in the initial state, else a packed mask of dirty bits and the fields it names.
+        public virtual void OnDeserialize(NetworkReader reader, bool initialState)
+        {
+            List<FieldInfo> fields = SyncVars(GetType());
+            uint dirty = initialState ? uint.MaxValue : reader.ReadPackedUInt32();
+            for (int i = 0; i < fields.Count; i++)
+                if ((dirty & (1u << i)) != 0)
+                    fields[i].SetValue(this, ReadSyncVar(reader, fields[i].FieldType));
+        }
+
+        static List<FieldInfo> SyncVars(Type type)
+        {
+            List<FieldInfo> fields;
+            if (s_SyncVars.TryGetValue(type, out fields))
+                return fields;
+            fields = type.BaseType == typeof(NetworkBehaviour) ? new List<FieldInfo>() : new List<FieldInfo>(SyncVars(type.BaseType));
+            List<FieldInfo> own = new List<FieldInfo>();
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (f.IsDefined(typeof(SyncVarAttribute), false))
+                    own.Add(f);
+            own.Sort((a, b) => a.MetadataToken.CompareTo(b.MetadataToken));
+            fields.AddRange(own);
+            s_SyncVars[type] = fields;
+            return fields;
+        }
+
+        static object ReadSyncVar(NetworkReader reader, Type type)
+        {
+            if (type.IsEnum)
+                return Enum.ToObject(type, (int)reader.ReadPackedUInt32());
+            if (type == typeof(int))
+                return (int)reader.ReadPackedUInt32();
+            if (type == typeof(uint))
+                return reader.ReadPackedUInt32();
+            if (type == typeof(bool))
+                return reader.ReadBoolean();
+            if (type == typeof(float))
+                return reader.ReadSingle();
+            if (type == typeof(string))
+                return reader.ReadString();
+            if (type == typeof(Vector2))
+                return reader.ReadVector2();
+            if (type == typeof(Vector3))
+                return reader.ReadVector3();
+            if (type == typeof(NetworkInstanceId))
+                return reader.ReadNetworkId();
+            throw new NotSupportedException("SyncVar of type " + type.Name);
+        }
     }
 
+    // Spawn:   netId (packed), the prefab's name, position (Vector3), local player (bool), then each
+    //          NetworkBehaviour's OnSerialize(initialState) in the order of its components.
+    // Update:  netId, then each NetworkBehaviour's OnSerialize(false).
+    // Destroy: netId.
     public static class ClientScene
     {
+        static Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+
         public static bool ready { get; internal set; }
         public static NetworkConnection readyConnection { get; internal set; }
         public static List<PlayerController> localPlayers = new List<PlayerController>();
@@ -528,29 +783,136 @@ namespace UnityEngine.Networking
             ready = true;
             readyConnection = conn;
             conn.isReady = true;
-            return true;
+            return conn.SendBytes(MsgType.Ready, new byte[0]);
         }
 
         public static bool AddPlayer(NetworkConnection readyConn, short playerControllerId, MessageBase extraMessage)
         {
-            return false;
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write(playerControllerId);
+            if (extraMessage != null)
+                extraMessage.Serialize(writer);
+            return readyConn.SendBytes(MsgType.AddPlayer, writer.ToArray());
         }
 
         public static void RegisterPrefab(GameObject prefab)
         {
+            s_Prefabs[prefab.name] = prefab;
         }
 
         public static void ClearSpawners()
         {
+            s_Prefabs.Clear();
         }
 
         public static void DestroyAllClientObjects()
         {
-            foreach (NetworkIdentity id in objects.Values)
+            foreach (NetworkIdentity id in new List<NetworkIdentity>(objects.Values))
                 if (id != null)
+                {
+                    foreach (NetworkBehaviour b in id.GetComponents<NetworkBehaviour>())
+                        b.OnNetworkDestroy();
                     Object.Destroy(id.gameObject);
+                }
             objects.Clear();
             localPlayers.Clear();
+        }
+
+        // A fresh start of the player: no connection, no objects, no prefabs.
+        internal static void Shutdown()
+        {
+            ready = false;
+            readyConnection = null;
+            objects.Clear();
+            localPlayers.Clear();
+            s_Prefabs.Clear();
+        }
+
+        internal static void HandleClientDisconnect(NetworkConnection conn)
+        {
+            if (readyConnection == conn)
+            {
+                ready = false;
+                readyConnection = null;
+            }
+        }
+
+        internal static bool HandleSystemMessage(NetworkConnection conn, short msgType, NetworkReader reader)
+        {
+            if (msgType == MsgType.ObjectSpawn)
+                OnObjectSpawn(conn, reader);
+            else if (msgType == MsgType.UpdateVars)
+                OnUpdateVars(reader);
+            else if (msgType == MsgType.ObjectDestroy)
+                OnObjectDestroy(reader);
+            else
+                return false;
+            return true;
+        }
+
+        static void OnObjectSpawn(NetworkConnection conn, NetworkReader reader)
+        {
+            NetworkInstanceId netId = reader.ReadNetworkId();
+            string assetName = reader.ReadString();
+            Vector3 position = reader.ReadVector3();
+            bool localPlayer = reader.ReadBoolean();
+            GameObject prefab;
+            if (!s_Prefabs.TryGetValue(assetName, out prefab))
+            {
+                Debug.LogError("Failed to spawn server object, did you forget to add it to the NetworkManager? asset=" + assetName + " netId=" + netId);
+                return;
+            }
+            GameObject go = (GameObject)Object.Instantiate(prefab, position, Quaternion.identity);
+            NetworkIdentity identity = go.GetComponent<NetworkIdentity>();
+            identity.netId = netId;
+            identity.isClient = true;
+            identity.isLocalPlayer = localPlayer;
+            identity.connectionToServer = conn;
+            objects[netId] = identity;
+            NetworkBehaviour[] behaviours = go.GetComponents<NetworkBehaviour>();
+            foreach (NetworkBehaviour b in behaviours)
+                b.OnDeserialize(reader, true);
+            foreach (NetworkBehaviour b in behaviours)
+                b.OnStartClient();
+            if (localPlayer)
+            {
+                PlayerController player = new PlayerController();
+                player.playerControllerId = 0;
+                player.unetView = identity;
+                player.gameObject = go;
+                localPlayers.RemoveAll(p => p.playerControllerId == 0);
+                localPlayers.Add(player);
+                conn.playerControllers.RemoveAll(p => p.playerControllerId == 0);
+                conn.playerControllers.Add(player);
+                foreach (NetworkBehaviour b in behaviours)
+                    b.OnStartLocalPlayer();
+            }
+        }
+
+        static void OnUpdateVars(NetworkReader reader)
+        {
+            NetworkIdentity identity;
+            if (!objects.TryGetValue(reader.ReadNetworkId(), out identity) || identity == null)
+                return;
+            foreach (NetworkBehaviour b in identity.GetComponents<NetworkBehaviour>())
+                b.OnDeserialize(reader, false);
+        }
+
+        static void OnObjectDestroy(NetworkReader reader)
+        {
+            NetworkInstanceId netId = reader.ReadNetworkId();
+            NetworkIdentity identity;
+            if (!objects.TryGetValue(netId, out identity))
+                return;
+            objects.Remove(netId);
+            if (identity == null)
+                return;
+            foreach (NetworkBehaviour b in identity.GetComponents<NetworkBehaviour>())
+                b.OnNetworkDestroy();
+            localPlayers.RemoveAll(p => p.gameObject == identity.gameObject);
+            if (identity.connectionToServer != null)
+                identity.connectionToServer.playerControllers.RemoveAll(p => p.gameObject == identity.gameObject);
+            Object.Destroy(identity.gameObject);
         }
     }
 }
@@ -585,7 +947,18 @@ namespace UnityEngine.Networking
         public NetworkClient StartClient(MatchInfo info, ConnectionConfig config)
         {
             singleton = this;
+            LogFilter.currentLogLevel = logLevel;
+            if (client != null)
+                client.Shutdown();
             client = new NetworkClient();
+            if (playerPrefab != null)
+                ClientScene.RegisterPrefab(playerPrefab);
+            foreach (GameObject prefab in spawnPrefabs)
+                if (prefab != null)
+                    ClientScene.RegisterPrefab(prefab);
+            client.RegisterHandler(MsgType.Connect, OnClientConnectInternal);
+            client.RegisterHandler(MsgType.Disconnect, OnClientDisconnectInternal);
+            client.Connect(networkAddress, networkPort);
             OnStartClient(client);
             return client;
         }
@@ -601,6 +974,16 @@ namespace UnityEngine.Networking
             if (client != null)
                 client.Shutdown();
             client = null;
+        }
+
+        void OnClientConnectInternal(NetworkMessage netMsg)
+        {
+            OnClientConnect(netMsg.conn);
+        }
+
+        void OnClientDisconnectInternal(NetworkMessage netMsg)
+        {
+            OnClientDisconnect(netMsg.conn);
         }
 
         public virtual void OnStartClient(NetworkClient client) { }

@@ -46,6 +46,8 @@ namespace UnityEngine
             s_Destroy.Clear();
             lock (s_MainThread)
                 s_MainThread.Clear();
+            Networking.NetworkTransport.Shutdown();
+            Networking.ClientScene.Shutdown();
             Time.Restart();
         }
 
