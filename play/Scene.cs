@@ -90,6 +90,8 @@ public static class Scene
         RoomClientHandle handle = room.GetComponent<RoomClientHandle>();
         handle.preMap1 = Resources.Load<GameObject>("Prefabs/Objects/Map1");
         handle.preMap2 = Resources.Load<GameObject>("Prefabs/Objects/Map2");
+        handle.playerPrefab = Resources.Load<GameObject>("Prefabs/Objects/Snake");
+        handle.spawnPrefabs.Add(Resources.Load<GameObject>("Prefabs/Objects/FoodArea"));
         all.Add(room);
 
         all.Add(Add("GameControllerClient", typeof(ColorPool), typeof(GameControllerClient)));
@@ -99,7 +101,7 @@ public static class Scene
         all.Add(bodies);
         GameObject pool = Add("PoolManager", typeof(PoolManager));
         PoolManager pm = pool.GetComponent<PoolManager>();
-        pm.snakePrefab = new GameObject[0];
+        pm.snakePrefab = new[] { Resources.Load<GameObject>("Prefabs/Objects/SnakeHead"), Resources.Load<GameObject>("Prefabs/Objects/SnakeBody") };
         pm.foodPrefab = Resources.Load<GameObject>("Prefabs/Objects/Food");
         all.Add(pool);
 

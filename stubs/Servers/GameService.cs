@@ -19,12 +19,14 @@ namespace Servers
 
         private ServerState m_State;
         private PushServer m_Push;
+        private RoomServer m_Room;
         private ServerSettings m_Settings;
 
-        public GameService(ServerState state, PushServer push, ServerSettings settings)
+        public GameService(ServerState state, PushServer push, RoomServer room, ServerSettings settings)
         {
             m_State = state;
             m_Push = push;
+            m_Room = room;
             m_Settings = settings;
         }
 
@@ -214,6 +216,9 @@ namespace Servers
                         break;
                     case 1026:
                         rsp = Welfare(account, Parse<Action1026.Action1026_RequestContent>(arg));
+                        break;
+                    case 1101:
+                        rsp = EnterRoom(account, Parse<Action1101.Action1101_RequestContent>(arg));
                         break;
                 }
                 return rsp == null ? "{}" : JsonConvert.SerializeObject(rsp);
@@ -828,6 +833,27 @@ namespace Servers
             rsp.LotterySignTime = role.LotterySignTime;
             rsp.TargetSign = role.TargetSign;
             rsp.ShareAwardNum = role.ShareAwardNum;
+            return rsp;
+        }
+
+        /// <summary>
+        /// the room server's address for a room of the type asked (1 endless, 2 timed, 3 props, 4 flag); the props room
+        /// wants Global.PropRoomEnterLevel
+        /// </summary>
+        private Action1101.Action1101_ResponseContent EnterRoom(Account account, Action1101.Action1101_RequestContent req)
+        {
+            Action1101.Action1101_ResponseContent rsp = new Action1101.Action1101_ResponseContent();
+            if (account != null && account.Role != null && req.type == 3 && account.Role.LvNum < Global.PropRoomEnterLevel)
+            {
+                rsp.Result = 1;
+                rsp.lvLimit = Global.PropRoomEnterLevel;
+                return rsp;
+            }
+            if (account != null)
+            {
+                m_Room.Expect(account.UserId, req.type);
+            }
+            rsp.Addr = string.Format("{0}:{1}", m_Settings.Host, m_Settings.RoomPort);
             return rsp;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: starts the account server, the game service and its push socket together.
+// Stand-in for the game's servers: starts the account server, the game service and its push socket, and the room server together.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +22,10 @@ namespace Servers
         /// </summary>
         public int GamePort = 10010;
         public int RoomPort = 9206;
+        /// <summary>
+        /// the length of a match in seconds; 0 each room type's own (RoomServer.RoomSeconds)
+        /// </summary>
+        public int RoomSeconds = 0;
         public string AppVersion = "1.0.9";
         /// <summary>
         /// 0 formal build, else test (the client then plays on IosTestPlayServer)
@@ -58,13 +62,16 @@ namespace Servers
         private AccountServer m_Account;
         private GameService m_Game;
         private PushServer m_Push;
+        private RoomServer m_Room;
 
         public ServerSettings Settings { get { return m_Settings; } }
         public ServerState State { get { return m_State; } }
         public GameService Game { get { return m_Game; } }
+        public RoomServer Room { get { return m_Room; } }
         public int AccountPort { get { return m_Settings.AccountPort; } }
         public int GamePort { get { return m_Settings.GamePort; } }
         public int PushPort { get { return m_Settings.GamePort + 1; } }
+        public int RoomPort { get { return m_Settings.RoomPort; } }
 
         /// <summary>
         /// seed.json is read from beside this assembly
@@ -76,10 +83,15 @@ namespace Servers
             servers.m_Settings = settings;
             servers.m_State = new ServerState(ServerState.LoadSeed(Path.Combine(dir, "seed.json")));
             servers.m_Push = new PushServer(servers.m_State);
-            servers.m_Game = new GameService(servers.m_State, servers.m_Push, settings);
+            servers.m_Room = new RoomServer(servers.m_State, settings);
+            servers.m_Game = new GameService(servers.m_State, servers.m_Push, servers.m_Room, settings);
             servers.m_Account = new AccountServer(servers.m_State, settings);
             try
             {
+                settings.RoomPort = Bind(settings.RoomPort, delegate (int port)
+                {
+                    servers.m_Room.Start(IPAddress.Parse(settings.Host), port);
+                });
                 servers.StartGame();
                 settings.AccountPort = Bind(settings.AccountPort, delegate (int port)
                 {
@@ -154,7 +166,8 @@ namespace Servers
         }
 
         /// <summary>
-        /// a line typed on the console: "push UID|all TYPE [TEXT]" sends Action1025 of TYPE to the connection of UID or of
+        /// a line typed on the console: "broadcast tip|world TEXT" sends BroadcastMsg to everyone in a room (a tip, or a
+        /// world tip); "push UID|all TYPE [TEXT]" sends Action1025 of TYPE to the connection of UID or of
         /// everyone connected (1 mail, with a system mail of TEXT added first; 2 tip; 3 world tip; 4 marquee; 5 the
         /// account's coins, diamonds and match score); answers what it did, or what was wrong
         /// </summary>
@@ -167,6 +180,10 @@ namespace Servers
             if (parts.Length == 0)
             {
                 return string.Empty;
+            }
+            if (parts[0] == "broadcast")
+            {
+                return Broadcast(line);
             }
             if (parts[0] != "push" || parts.Length < 3 || (!all && !int.TryParse(parts[1], out uid))
                 || !int.TryParse(parts[2], out type) || type < 1 || type > 5)
@@ -213,11 +230,23 @@ namespace Servers
             return string.Format("push type {0} sent to {1}", type, string.Join(", ", sent));
         }
 
+        private string Broadcast(string line)
+        {
+            string[] parts = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length < 3 || (parts[1] != "tip" && parts[1] != "world"))
+            {
+                return "usage: broadcast tip|world TEXT";
+            }
+            int sent = m_Room.Broadcast(parts[2].Trim(), parts[1] == "tip");
+            return sent == 0 ? "broadcast: nobody is in a room" : string.Format("broadcast {0} sent to {1} in rooms", parts[1], sent);
+        }
+
         public void Dispose()
         {
             m_Account.Stop();
             m_Game.Stop();
             m_Push.Stop();
+            m_Room.Stop();
         }
     }
 

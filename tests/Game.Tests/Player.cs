@@ -27,6 +27,7 @@ public static class Player
         }
         settings.AccountPort = 0;
         settings.GamePort = 0;
+        settings.RoomPort = 0;
         Servers = StandInServers.Start(settings);
         NewPhone();
         Restart();

@@ -1,0 +1,890 @@
+// Stand-in for the game's room server: the UNet messages of a match over the UNet stand-in's TCP frames, one room per room type.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Game;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Servers
+{
+    public class RoomServer
+    {
+        private const float TickSeconds = 0.1f;
+        private const float Speed = 30f;
+        private const float AccSpeed = 50f;
+        private const float StartLength = 50f;
+        private const float EatRadius = 4f;
+        private const int RectSize = 250;
+        /// <summary>
+        /// food cells of 2 units, 125 a side in an area (FoodAreaImpl.foodRectNum)
+        /// </summary>
+        private const int Cells = 125;
+        private const int FoodPerArea = 300;
+        /// <summary>
+        /// how far from a player's head an area is spawned on its client (the client's view is 64 by 36)
+        /// </summary>
+        private const float ViewX = 80f;
+        private const float ViewY = 50f;
+        private const int BuffQuick = 6;
+
+        private class Snake
+        {
+            public uint NetId;
+            public Vector2 Head;
+            public Vector2 Dir = Vector2.right;
+            public bool Acc;
+            public float Length = StartLength;
+            public bool Dead;
+            /// <summary>
+            /// the head's past positions, newest first
+            /// </summary>
+            public List<Vector2> Trail = new List<Vector2>();
+        }
+
+        private class FoodArea
+        {
+            public uint NetId;
+            public int Index;
+            /// <summary>
+            /// cell (x &lt;&lt; 8 | y) to its food state (colour &lt;&lt; 4 | type)
+            /// </summary>
+            public Dictionary<int, int> Foods = new Dictionary<int, int>();
+        }
+
+        private class Player
+        {
+            public TcpClient Client;
+            public readonly object SendLock = new object();
+            public Room Room;
+            public int UserId;
+            public string Name;
+            public int SkinId;
+            public string Region;
+            public Snake Snake;
+            /// <summary>
+            /// the areas spawned on its client, and those whose food it has been sent
+            /// </summary>
+            public HashSet<int> Areas = new HashSet<int>();
+            public HashSet<int> AreasFed = new HashSet<int>();
+        }
+
+        private class Room
+        {
+            public int Type;
+            public float Radius;
+            public float Seconds;
+            public float EndTime;
+            public List<Player> Players = new List<Player>();
+            public Dictionary<int, FoodArea> Areas = new Dictionary<int, FoodArea>();
+
+            public int RectNum
+            {
+                get { return (int)(Radius * 2f / RectSize); }
+            }
+        }
+
+        private readonly object m_Lock = new object();
+        private ServerState m_State;
+        private ServerSettings m_Settings;
+        private TcpListener m_Listener;
+        private Thread m_Ticker;
+        private bool m_Stopped;
+        private Stopwatch m_Clock = Stopwatch.StartNew();
+        private System.Random m_Random = new System.Random();
+        private uint m_NextNetId = 1;
+        private Dictionary<int, Room> m_Rooms = new Dictionary<int, Room>();
+        private List<Player> m_Players = new List<Player>();
+        /// <summary>
+        /// the room type each user last asked the game service for (Action1101)
+        /// </summary>
+        private Dictionary<int, int> m_Expected = new Dictionary<int, int>();
+
+        public RoomServer(ServerState state, ServerSettings settings)
+        {
+            m_State = state;
+            m_Settings = settings;
+        }
+
+        public void Start(IPAddress address, int port)
+        {
+            TcpListener listener = new TcpListener(address, port);
+            listener.Start();
+            m_Listener = listener;
+            Thread accept = new Thread(Accept);
+            accept.IsBackground = true;
+            accept.Start();
+            m_Ticker = new Thread(Tick);
+            m_Ticker.IsBackground = true;
+            m_Ticker.Start();
+        }
+
+        public void Stop()
+        {
+            m_Stopped = true;
+            if (m_Listener != null)
+            {
+                m_Listener.Stop();
+                m_Listener = null;
+            }
+            lock (m_Lock)
+            {
+                foreach (Player player in m_Players)
+                {
+                    player.Client.Close();
+                }
+                m_Players.Clear();
+            }
+        }
+
+        /// <summary>
+        /// the game service sent uid to a room of this type
+        /// </summary>
+        public void Expect(int uid, int roomType)
+        {
+            lock (m_Lock)
+            {
+                m_Expected[uid] = roomType;
+            }
+        }
+
+        /// <summary>
+        /// sends BroadcastMsg to everyone in a room; answers how many got it
+        /// </summary>
+        public int Broadcast(string content, bool tip)
+        {
+            BroadcastMsg msg = new BroadcastMsg();
+            msg.content = content;
+            msg.level = 1;
+            msg.tip = tip;
+            int sent = 0;
+            lock (m_Lock)
+            {
+                foreach (Player player in m_Players)
+                {
+                    if (player.Room != null)
+                    {
+                        Send(player, BroadcastMsg.MsgId, msg);
+                        sent++;
+                    }
+                }
+            }
+            return sent;
+        }
+
+        /// <summary>
+        /// the length of a room of this type: the setting, else the endless room an hour and the others as GameConfig names them
+        /// </summary>
+        public float RoomSeconds(int type)
+        {
+            if (m_Settings.RoomSeconds > 0)
+            {
+                return m_Settings.RoomSeconds;
+            }
+            if (type == 1)
+            {
+                return 3600f;
+            }
+            if (type == 3)
+            {
+                return GameConfig.RoomDaojuTime;
+            }
+            if (type == 4)
+            {
+                return GameConfig.RoomDuoqiTime;
+            }
+            return GameConfig.RoomTimeTime;
+        }
+
+        private float Now
+        {
+            get { return (float)m_Clock.Elapsed.TotalSeconds; }
+        }
+
+        private void Accept()
+        {
+            TcpListener listener = m_Listener;
+            while (true)
+            {
+                TcpClient client;
+                try
+                {
+                    client = listener.AcceptTcpClient();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                client.NoDelay = true;
+                Thread thread = new Thread(() => Receive(client));
+                thread.IsBackground = true;
+                thread.Start();
+            }
+        }
+
+        private void Receive(TcpClient client)
+        {
+            Player player = new Player();
+            player.Client = client;
+            lock (m_Lock)
+            {
+                m_Players.Add(player);
+            }
+            try
+            {
+                short msgType;
+                byte[] payload;
+                while (NetworkFrame.Read(client.GetStream(), out msgType, out payload))
+                {
+                    lock (m_Lock)
+                    {
+                        Handle(player, msgType, new NetworkReader(payload));
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                if (!(e is System.IO.IOException) && !(e is ObjectDisposedException))
+                {
+                    Console.WriteLine("room: {0}", e);
+                }
+            }
+            lock (m_Lock)
+            {
+                Leave(player);
+                m_Players.Remove(player);
+            }
+            client.Close();
+        }
+
+        private void Handle(Player player, short msgType, NetworkReader reader)
+        {
+            if (msgType == C2S_Login.MsgId)
+            {
+                Login(player, reader.ReadMessage<C2S_Login>());
+            }
+            else if (msgType == MsgType.AddPlayer && player.Room != null)
+            {
+                reader.ReadInt16();
+                C2S_AddPlayer add = reader.ReadMessage<C2S_AddPlayer>();
+                player.SkinId = add.skinId;
+                Play(player);
+            }
+            else if (msgType == C2S_UpdatePos.MsgId && player.Snake != null)
+            {
+                C2S_UpdatePos pos = reader.ReadMessage<C2S_UpdatePos>();
+                Vector2 dir = new Vector2((pos.dir >> 8) / 100f - 1f, (pos.dir & 0xFF) / 100f - 1f);
+                if (dir.magnitude > 0.01f)
+                {
+                    player.Snake.Dir = dir.normalized;
+                }
+            }
+            else if (msgType == C2S_OptAcc.MsgId && player.Snake != null)
+            {
+                player.Snake.Acc = reader.ReadMessage<C2S_OptAcc>().acc;
+            }
+            else if (msgType == C2S_ReqSnakeBody.MsgId && player.Room != null)
+            {
+                uint netId = reader.ReadMessage<C2S_ReqSnakeBody>().netId.Value;
+                foreach (Player other in player.Room.Players)
+                {
+                    if (other.Snake != null && other.Snake.NetId == netId)
+                    {
+                        SendBody(player, other);
+                    }
+                }
+            }
+            else if (msgType == C2S_ReqAreaFood.MsgId && player.Room != null)
+            {
+                uint netId = reader.ReadMessage<C2S_ReqAreaFood>().netId.Value;
+                foreach (FoodArea area in player.Room.Areas.Values)
+                {
+                    if (area.NetId == netId && player.Areas.Contains(area.Index) && !player.AreasFed.Contains(area.Index))
+                    {
+                        SendAreaFood(player, area);
+                    }
+                }
+            }
+            else if (msgType == C2S_OptCmd.MsgId && player.Snake != null)
+            {
+                Command(player, reader.ReadMessage<C2S_OptCmd>().cmd);
+            }
+            else if (msgType == C2S_OptPlayAgain.MsgId && player.Room != null && (player.Snake == null || player.Snake.Dead))
+            {
+                Play(player);
+            }
+            else if (msgType == C2S_Logout.MsgId)
+            {
+                Leave(player);
+            }
+        }
+
+        private void Login(Player player, C2S_Login login)
+        {
+            Leave(player);
+            int type;
+            if (!m_Expected.TryGetValue(login.userId, out type))
+            {
+                type = 1;
+            }
+            Room room;
+            if (!m_Rooms.TryGetValue(type, out room))
+            {
+                room = new Room();
+                room.Type = type;
+                room.Radius = type == 1 ? 2500f : 500f;
+                room.Seconds = RoomSeconds(type);
+                room.EndTime = Now + room.Seconds;
+                m_Rooms[type] = room;
+            }
+            player.Room = room;
+            player.UserId = login.userId;
+            player.Name = login.name;
+            player.SkinId = login.skinId;
+            player.Region = login.region;
+            room.Players.Add(player);
+            Console.WriteLine("room {0}: {1} uid={2} entered", type, login.name, login.userId);
+
+            EntryRoomResult result = new EntryRoomResult();
+            result.ret = true;
+            result.reason = string.Empty;
+            result.userId = login.userId;
+            result.skinId = login.skinId;
+            result.roomId = type;
+            result.name = login.name;
+            result.roomtype = type;
+            result.region = login.region;
+            Send(player, EntryRoomResult.MsgId, result);
+            EntryResult entry = new EntryResult();
+            entry.ret = true;
+            entry.sign = string.Empty;
+            entry.teamName = string.Empty;
+            Send(player, EntryResult.MsgId, entry);
+        }
+
+        /// <summary>
+        /// a new snake for the player, its local player; the old one goes
+        /// </summary>
+        private void Play(Player player)
+        {
+            Room room = player.Room;
+            bool first = player.Snake == null;
+            if (!first)
+            {
+                DestroyEverywhere(room, player.Snake.NetId);
+            }
+            Snake snake = new Snake();
+            snake.NetId = m_NextNetId++;
+            float angle = (float)(m_Random.NextDouble() * Math.PI * 2);
+            float distance = (float)m_Random.NextDouble() * room.Radius * 0.5f;
+            snake.Head = new Vector2(room.Radius + Mathf.Cos(angle) * distance, room.Radius + Mathf.Sin(angle) * distance);
+            snake.Dir = new Vector2(-Mathf.Cos(angle), -Mathf.Sin(angle));
+            for (int i = 0; i < 20; i++)
+            {
+                snake.Trail.Add(snake.Head - snake.Dir * 3f * i);
+            }
+            player.Snake = snake;
+            SendSpawn(player, player, true);
+            // the client never asks for its own snake's body
+            SendBody(player, player);
+            foreach (Player other in room.Players)
+            {
+                if (other == player || other.Snake == null)
+                {
+                    continue;
+                }
+                SendSpawn(other, player, false);
+                // a client asks for the bodies of the snakes spawned after its own
+                if (first)
+                {
+                    SendSpawn(player, other, false);
+                }
+            }
+            UpdateAreas(player);
+            ReadyPlay ready = new ReadyPlay();
+            ready.TimeLeft = Mathf.CeilToInt(room.EndTime - Now);
+            ready.showTip = string.Empty;
+            Send(player, ReadyPlay.MsgId, ready);
+        }
+
+        private void Command(Player player, string cmd)
+        {
+            Snake snake = player.Snake;
+            if (cmd == "killself" && !snake.Dead)
+            {
+                Die(player);
+            }
+            else if (cmd == "changepos")
+            {
+                snake.Head = new Vector2(player.Room.Radius, player.Room.Radius);
+                snake.Trail.Clear();
+                snake.Trail.Add(snake.Head);
+            }
+            else if (cmd == "add")
+            {
+                snake.Length += 10f;
+            }
+        }
+
+        private void Die(Player player)
+        {
+            Snake snake = player.Snake;
+            snake.Dead = true;
+            SnakeDead dead = new SnakeDead();
+            dead.id = new NetworkInstanceId(snake.NetId);
+            dead.deadReason = 1;
+            dead.name = player.Name;
+            dead.len = snake.Length;
+            dead.pos = snake.Head;
+            foreach (Player other in player.Room.Players)
+            {
+                Send(other, SnakeDead.MsgId, dead);
+            }
+        }
+
+        private void Leave(Player player)
+        {
+            Room room = player.Room;
+            if (room == null)
+            {
+                return;
+            }
+            if (player.Snake != null)
+            {
+                DestroyEverywhere(room, player.Snake.NetId);
+            }
+            room.Players.Remove(player);
+            player.Room = null;
+            player.Snake = null;
+            player.Areas.Clear();
+            player.AreasFed.Clear();
+            Console.WriteLine("room {0}: {1} left", room.Type, player.Name);
+        }
+
+        private void Tick()
+        {
+            float lastSecond = Now;
+            while (!m_Stopped)
+            {
+                Thread.Sleep((int)(TickSeconds * 1000));
+                lock (m_Lock)
+                {
+                    bool second = Now - lastSecond >= 1f;
+                    if (second)
+                    {
+                        lastSecond = Now;
+                    }
+                    foreach (Room room in m_Rooms.Values)
+                    {
+                        try
+                        {
+                            TickRoom(room, second);
+                        }
+                        catch (Exception e)
+                        {
+                            Console.WriteLine("room {0}: {1}", room.Type, e);
+                        }
+                    }
+                }
+            }
+        }
+
+        private void TickRoom(Room room, bool second)
+        {
+            if (Now >= room.EndTime)
+            {
+                GameOver(room);
+                room.EndTime = Now + room.Seconds;
+                return;
+            }
+            foreach (Player player in room.Players)
+            {
+                if (player.Snake != null && !player.Snake.Dead)
+                {
+                    Move(room, player);
+                }
+            }
+            foreach (Player player in room.Players)
+            {
+                foreach (Player other in room.Players)
+                {
+                    if (other.Snake != null && !other.Snake.Dead && player.Snake != null)
+                    {
+                        SyncSnakePosMsg pos = new SyncSnakePosMsg();
+                        pos.time = TickSeconds;
+                        pos.pos = other.Snake.Head;
+                        pos.testPos = other.Snake.Head;
+                        pos.len = other.Snake.Length;
+                        pos.bs = other.Snake.Acc ? 1 << BuffQuick : 0;
+                        pos.netId = new NetworkInstanceId(other.Snake.NetId);
+                        Send(player, SyncSnakePosMsg.MsgId, pos);
+                    }
+                }
+            }
+            if (second)
+            {
+                EverySecond(room);
+            }
+        }
+
+        private void Move(Room room, Player player)
+        {
+            Snake snake = player.Snake;
+            Vector2 center = new Vector2(room.Radius, room.Radius);
+            Vector2 next = snake.Head + snake.Dir * (snake.Acc ? AccSpeed : Speed) * TickSeconds;
+            if ((next - center).magnitude > room.Radius - 10f)
+            {
+                snake.Dir = (center - snake.Head).normalized;
+                next = snake.Head + snake.Dir * Speed * TickSeconds;
+            }
+            snake.Head = next;
+            snake.Trail.Insert(0, next);
+            int keep = GameConfig.GetCurrentCount(snake.Length) * 2 + 2;
+            if (snake.Trail.Count > keep)
+            {
+                snake.Trail.RemoveRange(keep, snake.Trail.Count - keep);
+            }
+            int rectNum = room.RectNum;
+            int ax = Mathf.FloorToInt(next.x / RectSize);
+            int ay = Mathf.FloorToInt(next.y / RectSize);
+            FoodArea area;
+            if (ax < 0 || ay < 0 || ax >= rectNum || ay >= rectNum || !room.Areas.TryGetValue(ay * rectNum + ax, out area))
+            {
+                return;
+            }
+            Vector2 anchor = new Vector2(ax * RectSize, ay * RectSize);
+            List<ushort> eaten = new List<ushort>();
+            foreach (KeyValuePair<int, int> food in area.Foods)
+            {
+                Vector2 at = anchor + new Vector2((food.Key >> 8) * 2 + 1, (food.Key & 0xFF) * 2 + 1);
+                if ((at - next).magnitude <= EatRadius)
+                {
+                    eaten.Add((ushort)food.Key);
+                    int type = food.Value & 0xF;
+                    snake.Length += type == 1 ? GameConfig.foodLowE : type == 2 ? GameConfig.foodMiddleE : GameConfig.foodHightE;
+                }
+            }
+            if (eaten.Count == 0)
+            {
+                return;
+            }
+            foreach (ushort cell in eaten)
+            {
+                area.Foods.Remove(cell);
+            }
+            SnakesEatFoodsMsg eat = new SnakesEatFoodsMsg();
+            eat.list = eaten.ToArray();
+            eat.eatInfo = new byte[] { (byte)eaten.Count };
+            eat.eaterList = new NetworkInstanceId[] { new NetworkInstanceId(snake.NetId) };
+            eat.netId = new NetworkInstanceId(area.NetId);
+            List<uint> added = new List<uint>();
+            while (area.Foods.Count < FoodPerArea)
+            {
+                int cell = AddFood(area);
+                added.Add((uint)((area.Foods[cell] << 16) | cell));
+            }
+            AddNewFoodToClient add = new AddNewFoodToClient();
+            add.list = added.ToArray();
+            add.netId = eat.netId;
+            foreach (Player other in room.Players)
+            {
+                if (other.Areas.Contains(area.Index))
+                {
+                    Send(other, SnakesEatFoodsMsg.MsgId, eat);
+                    Send(other, AddNewFoodToClient.MsgId, add);
+                }
+            }
+        }
+
+        private void EverySecond(Room room)
+        {
+            List<Player> ranked = new List<Player>();
+            foreach (Player player in room.Players)
+            {
+                if (player.Snake != null)
+                {
+                    ranked.Add(player);
+                }
+            }
+            ranked.Sort((a, b) => b.Snake.Length.CompareTo(a.Snake.Length));
+            string[] names = new string[Math.Min(10, ranked.Count)];
+            uint[] scores = new uint[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                names[i] = ranked[i].Name;
+                scores[i] = (uint)ranked[i].Snake.Length;
+            }
+            int timeLeft = Mathf.CeilToInt(room.EndTime - Now);
+            foreach (Player player in room.Players)
+            {
+                if (player.Snake == null)
+                {
+                    continue;
+                }
+                UpdateAreas(player);
+                LeaderBroadData board = new LeaderBroadData();
+                board.leaderBoardName = names;
+                board.leaderBoardScore = scores;
+                board.fps = (int)(1f / TickSeconds);
+                board.TimeLeft = timeLeft;
+                board.myRanking = ranked.IndexOf(player) + 1;
+                board.myScore = (int)player.Snake.Length;
+                board.playerNumber = room.Players.Count;
+                Send(player, LeaderBroadData.MsgId, board);
+                StatInfo stat = new StatInfo();
+                stat.len = player.Snake.Length;
+                stat.ranking = board.myRanking;
+                Send(player, StatInfo.MsgId, stat);
+                List<int> ids = new List<int>();
+                List<Vector2> positions = new List<Vector2>();
+                foreach (Player other in ranked)
+                {
+                    if (other != player && !other.Snake.Dead && ids.Count < 10)
+                    {
+                        ids.Add((int)other.Snake.NetId);
+                        positions.Add(other.Snake.Head);
+                    }
+                }
+                SyncOtherPos others = new SyncOtherPos();
+                others.Ids = ids.ToArray();
+                others.Pos = positions.ToArray();
+                Send(player, SyncOtherPos.MsgId, others);
+                Send(player, Heartbeat.MsgId, new Heartbeat());
+            }
+        }
+
+        /// <summary>
+        /// every player in the room gets its result; the snakes and the food go, and the room starts again
+        /// </summary>
+        private void GameOver(Room room)
+        {
+            List<Player> ranked = new List<Player>();
+            foreach (Player player in room.Players)
+            {
+                if (player.Snake != null)
+                {
+                    ranked.Add(player);
+                }
+            }
+            ranked.Sort((a, b) => b.Snake.Length.CompareTo(a.Snake.Length));
+            string[] names = new string[ranked.Count];
+            uint[] scores = new uint[ranked.Count];
+            for (int i = 0; i < ranked.Count; i++)
+            {
+                names[i] = ranked[i].Name;
+                scores[i] = (uint)ranked[i].Snake.Length;
+            }
+            foreach (Player player in ranked)
+            {
+                GameOverBc over = new GameOverBc();
+                over.leaderBoardName = names;
+                over.leaderBoardScore = scores;
+                over.qzOwnerName = string.Empty;
+                over.myScore = (int)player.Snake.Length;
+                over.myRanking = ranked.IndexOf(player) + 1;
+                over.exp = over.myScore / 10;
+                over.gold = over.myScore / 5;
+                over.room_type = room.Type;
+                over.teamName = string.Empty;
+                lock (m_State.Lock)
+                {
+                    Account account = m_State.FindByUserId(player.UserId);
+                    if (account != null && account.Role != null)
+                    {
+                        account.Role.Coin += over.gold;
+                        account.Role.Exp += over.exp;
+                    }
+                }
+                Send(player, GameOverBc.MsgId, over);
+                Console.WriteLine("room {0}: {1} ends with {2}", room.Type, player.Name, over.myScore);
+            }
+            foreach (Player player in room.Players)
+            {
+                if (player.Snake != null)
+                {
+                    DestroyEverywhere(room, player.Snake.NetId);
+                    player.Snake = null;
+                }
+            }
+            foreach (FoodArea area in room.Areas.Values)
+            {
+                DestroyEverywhere(room, area.NetId);
+            }
+            foreach (Player player in room.Players)
+            {
+                player.Areas.Clear();
+                player.AreasFed.Clear();
+            }
+            room.Areas.Clear();
+        }
+
+        /// <summary>
+        /// spawns the areas near the player's head on its client and destroys those gone far
+        /// </summary>
+        private void UpdateAreas(Player player)
+        {
+            Room room = player.Room;
+            int rectNum = room.RectNum;
+            Vector2 head = player.Snake.Head;
+            HashSet<int> near = new HashSet<int>();
+            for (int x = Mathf.FloorToInt((head.x - ViewX) / RectSize); x <= Mathf.FloorToInt((head.x + ViewX) / RectSize); x++)
+            {
+                for (int y = Mathf.FloorToInt((head.y - ViewY) / RectSize); y <= Mathf.FloorToInt((head.y + ViewY) / RectSize); y++)
+                {
+                    if (x >= 0 && y >= 0 && x < rectNum && y < rectNum)
+                    {
+                        near.Add(y * rectNum + x);
+                    }
+                }
+            }
+            foreach (int index in new List<int>(player.Areas))
+            {
+                if (!near.Contains(index))
+                {
+                    player.Areas.Remove(index);
+                    player.AreasFed.Remove(index);
+                    SendDestroy(player, room.Areas[index].NetId);
+                }
+            }
+            foreach (int index in near)
+            {
+                if (player.Areas.Contains(index))
+                {
+                    continue;
+                }
+                FoodArea area;
+                if (!room.Areas.TryGetValue(index, out area))
+                {
+                    area = new FoodArea();
+                    area.NetId = m_NextNetId++;
+                    area.Index = index;
+                    while (area.Foods.Count < FoodPerArea)
+                    {
+                        AddFood(area);
+                    }
+                    room.Areas[index] = area;
+                }
+                player.Areas.Add(index);
+                NetworkWriter writer = SpawnHeader(area.NetId, "FoodArea", new Vector2(index % rectNum, index / rectNum) * RectSize, false);
+                // FoodAreaImpl's one SyncVar, syncAreaIndex
+                writer.WritePackedUInt32((uint)index);
+                SendBytes(player, MsgType.ObjectSpawn, writer.ToArray());
+                // the client asks only once it has its own snake, so its food goes along with the area
+                SendAreaFood(player, area);
+            }
+        }
+
+        /// <summary>
+        /// a random free cell gets a food of type 1..3 and colour 0..15; answers the cell
+        /// </summary>
+        private int AddFood(FoodArea area)
+        {
+            int cell;
+            do
+            {
+                cell = (m_Random.Next(Cells) << 8) | m_Random.Next(Cells);
+            }
+            while (area.Foods.ContainsKey(cell));
+            area.Foods[cell] = (m_Random.Next(16) << 4) | (1 + m_Random.Next(3));
+            return cell;
+        }
+
+        private void SendAreaFood(Player player, FoodArea area)
+        {
+            List<int> foods = new List<int>();
+            foreach (KeyValuePair<int, int> food in area.Foods)
+            {
+                foods.Add((food.Value << 16) | food.Key);
+            }
+            SyncAreaFoodMsg msg = new SyncAreaFoodMsg();
+            msg.foodsInfo = foods.ToArray();
+            msg.netId = new NetworkInstanceId(area.NetId);
+            Send(player, SyncAreaFoodMsg.MsgId, msg);
+            player.AreasFed.Add(area.Index);
+        }
+
+        private void SendSpawn(Player to, Player owner, bool localPlayer)
+        {
+            NetworkWriter writer = SpawnHeader(owner.Snake.NetId, "Snake", owner.Snake.Head, localPlayer);
+            // SnakeController.OnDeserialize(initialState): state, userId, region
+            writer.Write((int)(owner.Snake.Dead ? SnakeState.DEAD : SnakeState.PLAY));
+            writer.WritePackedUInt32((uint)owner.UserId);
+            writer.Write(owner.Region);
+            SendBytes(to, MsgType.ObjectSpawn, writer.ToArray());
+        }
+
+        private static NetworkWriter SpawnHeader(uint netId, string prefab, Vector2 position, bool localPlayer)
+        {
+            NetworkWriter writer = new NetworkWriter();
+            writer.WritePackedUInt32(netId);
+            writer.Write(prefab);
+            writer.Write((Vector3)position);
+            writer.Write(localPlayer);
+            return writer;
+        }
+
+        /// <summary>
+        /// the points of the snake's trail, head first, spaced as its segments
+        /// </summary>
+        private void SendBody(Player to, Player owner)
+        {
+            Snake snake = owner.Snake;
+            int count = Math.Max(2, Math.Min(snake.Trail.Count, GameConfig.GetCurrentCount(snake.Length) / 2 + 1));
+            uint[] body = new uint[count];
+            for (int i = 0; i < count; i++)
+            {
+                Vector2 p = snake.Trail[Math.Min(i, snake.Trail.Count - 1)];
+                body[i] = ((uint)Mathf.RoundToInt(p.x * 10f) << 16) | (uint)Mathf.RoundToInt(p.y * 10f);
+            }
+            SyncSnakeBodyMsg msg = new SyncSnakeBodyMsg();
+            msg.snakeBodyInfo = body;
+            msg.pos = snake.Head;
+            msg.isTail = false;
+            msg.name = owner.Name;
+            msg.skinId = owner.SkinId;
+            msg.length = snake.Length;
+            msg.netId = new NetworkInstanceId(snake.NetId);
+            Send(to, SyncSnakeBodyMsg.MsgId, msg);
+        }
+
+        private void DestroyEverywhere(Room room, uint netId)
+        {
+            foreach (Player player in room.Players)
+            {
+                SendDestroy(player, netId);
+            }
+        }
+
+        private void SendDestroy(Player player, uint netId)
+        {
+            NetworkWriter writer = new NetworkWriter();
+            writer.WritePackedUInt32(netId);
+            SendBytes(player, MsgType.ObjectDestroy, writer.ToArray());
+        }
+
+        private void Send(Player player, short msgType, MessageBase msg)
+        {
+            NetworkWriter writer = new NetworkWriter();
+            msg.Serialize(writer);
+            SendBytes(player, msgType, writer.ToArray());
+        }
+
+        private void SendBytes(Player player, short msgType, byte[] payload)
+        {
+            try
+            {
+                lock (player.SendLock)
+                {
+                    NetworkFrame.Write(player.Client.GetStream(), msgType, payload);
+                }
+            }
+            catch (Exception)
+            {
+                // the reader thread sees the connection gone
+            }
+        }
+    }
+}
