@@ -64,6 +64,8 @@ namespace Servers
             public string Name;
             public int SkinId;
             public string Region;
+            public int HeadImgIndex;
+            public string HeadImg;
             public Snake Snake;
             /// <summary>
             /// the areas spawned on its client, and those whose food it has been sent
@@ -312,6 +314,38 @@ namespace Servers
             {
                 Command(player, reader.ReadMessage<C2S_OptCmd>().cmd);
             }
+            else if (msgType == C2S_BulletScreen.MsgId && player.Room != null)
+            {
+                BulletScreen bullet = new BulletScreen();
+                bullet.uid = player.UserId;
+                bullet.name = player.Name;
+                bullet.HeadImgIndex = player.HeadImgIndex;
+                bullet.HeadImg = player.HeadImg;
+                bullet.content = reader.ReadMessage<C2S_BulletScreen>().content;
+                foreach (Player other in player.Room.Players)
+                {
+                    Send(other, BulletScreen.MsgId, bullet);
+                }
+            }
+            else if (msgType == C2S_Query.MsgId && player.Room != null)
+            {
+                QueryRsp rsp = new QueryRsp();
+                rsp.qt = reader.ReadMessage<C2S_Query>().qt;
+                List<PlayerSimple> players = new List<PlayerSimple>();
+                foreach (Player other in player.Room.Players)
+                {
+                    if (other.Snake != null && !other.Snake.Dead)
+                    {
+                        PlayerSimple simple = new PlayerSimple();
+                        simple.nid = other.Snake.NetId;
+                        simple.name = other.Name;
+                        players.Add(simple);
+                    }
+                }
+                rsp.players = players.ToArray();
+                rsp.WatcherTargetName = string.Empty;
+                Send(player, QueryRsp.MsgId, rsp);
+            }
             else if (msgType == C2S_OptPlayAgain.MsgId && player.Room != null && (player.Snake == null || player.Snake.Dead))
             {
                 Play(player);
@@ -345,6 +379,8 @@ namespace Servers
             player.Name = login.name;
             player.SkinId = login.skinId;
             player.Region = login.region;
+            player.HeadImgIndex = login.HeadImgIndex;
+            player.HeadImg = login.HeadImg;
             room.Players.Add(player);
             Console.WriteLine("room {0}: {1} uid={2} entered", type, login.name, login.userId);
 

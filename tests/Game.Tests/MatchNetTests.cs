@@ -25,6 +25,15 @@ public class MatchNetTests
 
         Assert.Equal("broadcast tip sent to 1 in rooms", Player.Servers.Command("broadcast tip 房间广播"));
         Player.RunUntil("房间广播");
+        string danmu = null;
+        PlayerSimple[] players = null;
+        RoomClientHandle.onDanmuReceived += data => danmu = data.RoleName + ":" + data.Content;
+        RoomClientHandle.onViewerListUpdate += list => players = list;
+        ClientScene.readyConnection.SendByChannel(C2S_BulletScreen.MsgId, new C2S_BulletScreen { content = "冲呀" }, 2);
+        ClientScene.readyConnection.SendByChannel(C2S_Query.MsgId, new C2S_Query { qt = QueryType.PLAYERLISET }, 2);
+        Player.RunUntil(() => danmu != null && players != null);
+        Assert.Equal("房间蛇:冲呀", danmu);
+        Assert.Equal(snake.netId.Value, players[0].nid);
 
         ClientScene.readyConnection.SendByChannel(C2S_OptCmd.MsgId, new C2S_OptCmd { cmd = "killself" }, 2);
         Player.RunUntil(() => snake.state == SnakeState.DEAD);
