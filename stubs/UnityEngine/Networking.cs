@@ -446,6 +446,7 @@ namespace UnityEngine.Networking
         public List<PlayerController> playerControllers = new List<PlayerController>();
         internal TcpClient m_Client;
         internal bool m_Closed;
+        internal readonly object m_Lock = new object();
         readonly object m_SendLock = new object();
 
         public virtual bool isConnected
@@ -484,7 +485,7 @@ namespace UnityEngine.Networking
         // Closes the connection from this side: no disconnect message follows.
         public virtual void Disconnect()
         {
-            lock (this)
+            lock (m_Lock)
             {
                 m_Closed = true;
                 if (m_Client != null)
@@ -546,7 +547,7 @@ namespace UnityEngine.Networking
                 PlayerLoop.Post(() => Lost(conn));
                 return;
             }
-            lock (conn)
+            lock (conn.m_Lock)
             {
                 if (conn.m_Closed)
                 {
