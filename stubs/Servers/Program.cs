@@ -24,6 +24,7 @@ namespace Servers
                 Console.WriteLine("server list    http://{0}:{1}/DirService.asmx/GetServerList", settings.Host, settings.AccountPort);
                 Console.WriteLine("game service   {0}", settings.ServiceUrl);
                 Console.WriteLine("push socket    {0}:{1}", settings.Host, servers.PushPort);
+                Console.WriteLine("room server    {0}:{1}", settings.Host, servers.RoomPort);
                 Thread console = new Thread(delegate ()
                 {
                     string line;
