@@ -99,7 +99,11 @@ public class UIResult : UIBase
 
     private void OnAgain(GameObject go)
     {
-        Game.GameControllerClient.current.player.connectionToServer.SendByChannel(C2S_OptPlayAgain.MsgId, new C2S_OptPlayAgain(), 2);
+        // after the room's end the room has been left: enter one of its type again
+        if (Game.GameControllerClient.current.player == null)
+            GameLogic.Instance.EnterUNETRoom(RoomClientHandle.Instance.CurRoomType);
+        else
+            Game.GameControllerClient.current.player.connectionToServer.SendByChannel(C2S_OptPlayAgain.MsgId, new C2S_OptPlayAgain(), 2);
         UIManager.Instance.HideUI(UIId.UIResult);
     }
 }

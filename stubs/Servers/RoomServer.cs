@@ -30,6 +30,9 @@ namespace Servers
         private const float ViewX = 80f;
         private const float ViewY = 50f;
         private const int BuffQuick = 6;
+        private const int PropsRoom = 3;
+        private const int BoxEvery = 5;
+        private const float BuffSeconds = 10f;
 
         private class Snake
         {
@@ -39,6 +42,7 @@ namespace Servers
             public bool Acc;
             public float Length = StartLength;
             public bool Dead;
+            public int Eaten;
             /// <summary>
             /// the head's past positions, newest first
             /// </summary>
@@ -633,6 +637,28 @@ namespace Servers
                     Send(other, AddNewFoodToClient.MsgId, add);
                 }
             }
+            // in the props room every BoxEvery-th food a snake eats is a treasure box, giving a buff for BuffSeconds
+            snake.Eaten += eaten.Count;
+            if (room.Type != PropsRoom || snake.Eaten < BoxEvery)
+            {
+                return;
+            }
+            snake.Eaten = 0;
+            SnakeEatPropMsg box = new SnakeEatPropMsg();
+            box.pos = next;
+            box.eaterId = eat.eaterList[0];
+            box.netId = eat.netId;
+            box.type = m_Random.Next(0, BuffQuick);
+            box.buf = box.type;
+            foreach (Player other in room.Players)
+            {
+                Send(other, SnakeEatPropMsg.MsgId, box);
+            }
+            StateSync buff = new StateSync();
+            buff.type = box.type;
+            buff.startTime = Now;
+            buff.endTime = Now + BuffSeconds;
+            Send(player, StateSync.MsgId, buff);
         }
 
         private void EverySecond(Room room)

@@ -49,6 +49,17 @@ public static class Player
                 }
             }
         }
+        // a new process: no handler of the last run's objects is left on a static event
+        foreach (Type t in typeof(Global).Assembly.GetTypes())
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!t.ContainsGenericParameters && !f.IsInitOnly && typeof(Delegate).IsAssignableFrom(f.FieldType))
+                {
+                    f.SetValue(null, null);
+                }
+            }
+        }
         ((System.Collections.IDictionary)typeof(TimerHandler).GetField("timerMap", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         typeof(GameVersion).GetField("VersionStatus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
         GameVersion.SetServerVer("-.-.-");

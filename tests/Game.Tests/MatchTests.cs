@@ -1,0 +1,195 @@
+using System.Reflection;
+using Game;
+using Servers;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Networking;
+using Xunit;
+
+public class MatchTests
+{
+    const string Hud = "UIOnline/";
+
+    // A guest in the lobby, the pop-ups left out, with a level the props room lets in.
+    static void Lobby(string name, int roomSeconds = 0)
+    {
+        Player.Start(new ServerSettings { VersionStatus = 0, RoomSeconds = roomSeconds });
+        LoginTests.GuestWithRole(name);
+        Player.Servers.State.FindByUserId(PlayerSelf.Instance.m_PlayerInfo.UserId).Role.LvNum = Global.PropRoomEnterLevel;
+        PlayerSelf.Instance.m_AutoPopNotice = true;
+        PlayerSelf.Instance.m_AutoPopSign = true;
+        Player.Run(1f);
+    }
+
+    static SnakeController Snake()
+    {
+        Player.RunUntil(() => GameControllerClient.current.player != null && GameControllerClient.current.player.bodyList.Count > 0);
+        return GameControllerClient.current.player;
+    }
+
+    static float Length()
+    {
+        return float.Parse(GameObject.Find(Hud + "txtLength").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    // The return button takes no press in UIOnline's first half second.
+    static void Return()
+    {
+        Player.Run(0.5f);
+        Player.Do("click " + Hud + "btnReturn");
+        Player.Do("click UITipsWithCancle/btnSure");
+        Player.RunUntil("== UILogin");
+    }
+
+    [Fact]
+    public void EachRoomButtonEntersItsRoomAndReturningAsksFirst()
+    {
+        Player.Start();
+        LoginTests.GuestWithRole("入场蛇");
+        PlayerSelf.Instance.m_AutoPopNotice = true;
+        PlayerSelf.Instance.m_AutoPopSign = true;
+        Player.Run(1f);
+        Player.Do("click UILogin/btnPropsRoom");
+        Player.RunUntil("等级不足,5级才能进入该房间");
+        Player.Servers.State.FindByUserId(PlayerSelf.Instance.m_PlayerInfo.UserId).Role.LvNum = Global.PropRoomEnterLevel;
+
+        // the endless room shows no room tip
+        string[,] rooms = { { "btnEnterGame", "txtLength" }, { "btnLimitRoom", "m_RoomTip/m_LimitRoomTip" }, { "btnPropsRoom", "m_RoomTip/m_PropRoomTip" }, { "btnDuoqiRoom", "m_RoomTip/m_DuoqiRoomTip" } };
+        for (int i = 0; i < rooms.GetLength(0); i++)
+        {
+            Player.Run(3f);
+            Player.Do("click UILogin/" + rooms[i, 0]);
+            string screen = Player.RunUntil(Hud + rooms[i, 1]);
+            Assert.Contains(Hud + "txtLength \"", screen);
+            Assert.Contains(Hud + "txtRank \"", screen);
+            Return();
+        }
+        // the lobby's buttons wait out the three seconds themselves; the activity window does not
+        Player.Do("click UILogin/btnAct");
+        Player.Do("click UIAct/m_CgGoldTip/m_BtnNormal");
+        Player.RunUntil("点的太快了");
+        Player.Run(3f);
+        Player.Do("click UILogin/btnAct");
+        Player.Do("click UIAct/m_CgGoldTip/m_BtnNormal");
+        Player.RunUntil(Hud + "txtLength");
+    }
+
+    [Fact]
+    public void TouchesSteerAndAccelerateTheSnakeAndTheCameraFollows()
+    {
+        Lobby("转向蛇");
+        Player.Do("click UILogin/btnEnterGame");
+        SnakeController snake = Snake();
+        Player.Do("touch 100 300");
+        Player.Run(1f);
+        Vector3 from = snake.transform.position;
+        Player.Run(1f);
+        Vector3 slow = snake.transform.position - from;
+        TouchCanvas stick = Object.FindObjectOfType<TouchCanvas>();
+        Vector2 aim = stick.joyStickCenter.anchoredPosition - stick.joyStickPanel.anchoredPosition;
+        Assert.True(slow.magnitude > 20f && Vector2.Angle(aim, slow) < 10f, slow + " " + aim);
+        Assert.True(Vector2.Distance(Camera.main.transform.position, snake.transform.position) < 5f);
+        UIMapSpot spot = (UIMapSpot)typeof(UILittleMap).GetField("m_MineSpot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Object.FindObjectOfType<UILittleMap>());
+        Vector3 spotAt = spot.transform.localPosition;
+
+        GameObject acc = GameObject.Find(Hud + "TouchCanvas/btnAcc");
+        EventSystem.Press(acc, Vector2.zero);
+        Player.Run(1f);
+        from = snake.transform.position;
+        Player.Run(1f);
+        Assert.True((snake.transform.position - from).magnitude > slow.magnitude * 1.3f);
+        EventSystem.Release(acc, Vector2.zero, true);
+        Player.Do("release");
+        Assert.NotEqual(spotAt, spot.transform.localPosition);
+    }
+
+    [Fact]
+    public void FoodLengthensTheSnakeAndABoxPlaysAndGivesABuff()
+    {
+        Lobby("宝箱蛇");
+        Player.Do("click UILogin/btnPropsRoom");
+        Snake();
+        float length = Length();
+        Player.RunUntil(() => GameObject.Find("BaoXiangAni(Clone)") != null, 20f);
+        Assert.True(Length() > length);
+        string screen = Player.RunUntil(Hud + "buffBar/buff1/time");
+        Assert.Contains(Hud + "leaderBoard/rank1/Name \"宝箱蛇\"", screen);
+    }
+
+    [Fact]
+    public void BroadcastsShowAsTipsAndWorldTips()
+    {
+        Lobby("广播蛇");
+        Player.Do("click UILogin/btnEnterGame");
+        Snake();
+        Assert.StartsWith("broadcast tip sent to 1", Player.Servers.Command("broadcast tip 今晚双倍经验"));
+        Player.RunUntil("UITips/Bg/tips \"今晚双倍经验\"");
+        Player.Servers.Command("broadcast world 欢迎新玩家");
+        Player.RunUntil("UIWorldTip");
+        Player.RunUntil("欢迎新玩家");
+    }
+
+    [Fact]
+    public void DeathCountsDownThenRevives()
+    {
+        Lobby("复活蛇");
+        Player.Do("click UILogin/btnEnterGame");
+        SnakeController snake = Snake();
+        Player.Do("key K");
+        Player.RunUntil("UIDead/m_TimeLeftText \"3秒后复活\"");
+        Player.RunUntil(() => !snake && ClientScene.localPlayers.Count == 1, 6f);
+        Assert.DoesNotContain("== UIDead", Player.RunUntil("== UIOnline"));
+        Assert.NotNull(Snake());
+    }
+
+    [Fact]
+    public void TheRoomsEndShowsTheResultToPlayAgainOrGoBack()
+    {
+        Lobby("结算蛇", 4);
+        Player.Do("click UILogin/btnLimitRoom");
+        Snake();
+        string screen = Player.RunUntil("== UIResult", 10f);
+        Assert.Contains("UIResult/txtSocre \"", screen);
+        Assert.Contains("UIResult/txtKillNum \"0\"", screen);
+        Player.Do("click UIResult/btnAgain");
+        Snake();
+        Player.RunUntil("== UIResult", 10f);
+        Player.Do("click UIResult/btnBack");
+        Player.RunUntil("== UILogin");
+        foreach (Transform body in GameObject.FindGameObjectWithTag("SnakeBodyHandler").transform)
+        {
+            Assert.False(body.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ALostRoomServerShowsDisconnectAndItsCloseReturnsToTheLobby()
+    {
+        Lobby("断线蛇");
+        Player.Do("click UILogin/btnEnterGame");
+        Snake();
+        Player.Servers.Room.Stop();
+        Player.RunUntil("== UIDisconnect", 6f);
+        Player.Do("click UIDisconnect/btnClose");
+        Player.RunUntil("== UILogin");
+    }
+
+    [Fact]
+    public void DebugKeysSendTheirCommands()
+    {
+        Lobby("调试蛇");
+        Player.Do("click UILogin/btnEnterGame");
+        SnakeController snake = Snake();
+        float length = Length();
+        Player.Do("key W");
+        Player.RunUntil(() => Length() >= length + 10f);
+        Player.Do("key Q");
+        Vector3 center = new Vector3(GameConfig.mapRadius, GameConfig.mapRadius, 0f);
+        Player.RunUntil(() => Vector3.Distance(center, snake.transform.position) < 20f);
+        Player.Do("key M");
+        Player.Do("key N");
+        Player.Do("key P");
+        Player.RunUntil("== UILogin");
+        Assert.DoesNotContain("== UIOnline", Player.Screen());
+    }
+}
