@@ -234,6 +234,12 @@ namespace Servers
                     case 1101:
                         rsp = EnterRoom(account, Parse<Action1101.Action1101_RequestContent>(arg));
                         break;
+                    case 1103:
+                        rsp = RoomView(Parse<Action1103.Action1103_RequestContent>(arg).type);
+                        break;
+                    case 1104:
+                        rsp = PlayerRoom(account, Parse<Action1104.Action1104_RequestContent>(arg).userid);
+                        break;
                 }
                 return rsp == null ? "{}" : JsonConvert.SerializeObject(rsp);
             }
@@ -516,7 +522,7 @@ namespace Servers
             info.FansId = role.UserId;
             info.RoleName = role.RoleName;
             info.Sex = role.Sex;
-            info.OnlineState = m_Push.IsOnline(role.UserId) ? 1 : 0;
+            info.OnlineState = InGame(role.UserId) ? 2 : m_Push.IsOnline(role.UserId) ? 1 : 0;
             info.Lvl = role.LvNum;
             info.HeadImg = role.HeadImg;
             info.HeadImgIndex = role.HeadImgIndex;
@@ -869,6 +875,93 @@ namespace Servers
             }
             rsp.Addr = string.Format("{0}:{1}", m_Settings.Host, m_Settings.RoomPort);
             return rsp;
+        }
+
+        /// <summary>
+        /// type 0: the players in matches, type 1: the rooms with players, from the room server
+        /// </summary>
+        private Action1103.Action1103_ResponseContent RoomView(int type)
+        {
+            Action1103.Action1103_ResponseContent rsp = new Action1103.Action1103_ResponseContent();
+            rsp.type = type;
+            rsp.playerList = new List<WatchUser>();
+            rsp.roomList = new List<P_RoomInfo>();
+            Dictionary<int, P_RoomInfo> rooms = new Dictionary<int, P_RoomInfo>();
+            foreach (RoomServer.Seat seat in m_Room.Seats())
+            {
+                P_RoomInfo room;
+                if (!rooms.TryGetValue(seat.RoomType, out room))
+                {
+                    room = new P_RoomInfo();
+                    room.Ip = m_Settings.Host;
+                    room.Port = m_Settings.RoomPort;
+                    room.RoomId = seat.RoomType;
+                    room.ServerNo = seat.RoomType.ToString();
+                    room.type = seat.RoomType;
+                    room.RoomWatherMaxCount = 50;
+                    rooms[seat.RoomType] = room;
+                    rsp.roomList.Add(room);
+                }
+                if (seat.Watcher)
+                {
+                    room.RoomOnlineWather++;
+                    continue;
+                }
+                room.RoomOnlineCount++;
+                Account account = m_State.FindByUserId(seat.UserId);
+                if (account == null || account.Role == null)
+                {
+                    continue;
+                }
+                WatchUser user = new WatchUser();
+                user.userid = seat.UserId;
+                user.sex = account.Role.Sex;
+                user.name = account.Role.RoleName;
+                user.icon = account.Role.HeadImg;
+                user.iconIndex = account.Role.HeadImgIndex;
+                user.matchScore = account.Role.MatchScore;
+                user.LvNum = account.Role.LvNum;
+                user.roomType = seat.RoomType;
+                user.watchNum = seat.Watchers;
+                rsp.playerList.Add(user);
+            }
+            return rsp;
+        }
+
+        /// <summary>
+        /// the room server's address when userId plays in a room (the asker, joining, is sent to that room), else the error
+        /// </summary>
+        private Action1104.Action1104_ResponseContent PlayerRoom(Account account, int userId)
+        {
+            Action1104.Action1104_ResponseContent rsp = new Action1104.Action1104_ResponseContent();
+            rsp.userid = userId;
+            foreach (RoomServer.Seat seat in m_Room.Seats())
+            {
+                if (seat.UserId == userId && !seat.Watcher)
+                {
+                    rsp.ret = true;
+                    rsp.addr = string.Format("{0}:{1}", m_Settings.Host, m_Settings.RoomPort);
+                    if (account != null)
+                    {
+                        m_Room.Expect(account.UserId, seat.RoomType);
+                    }
+                    return rsp;
+                }
+            }
+            rsp.err = "该玩家不在游戏中";
+            return rsp;
+        }
+
+        private bool InGame(int userId)
+        {
+            foreach (RoomServer.Seat seat in m_Room.Seats())
+            {
+                if (seat.UserId == userId && !seat.Watcher)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>

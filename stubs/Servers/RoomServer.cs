@@ -68,6 +68,12 @@ namespace Servers
             public string HeadImg;
             public Snake Snake;
             /// <summary>
+            /// a watcher's own object, a snake without a body in the LOOK state that follows its target's head
+            /// </summary>
+            public Snake Look;
+            public bool Watcher;
+            public Player Target;
+            /// <summary>
             /// the areas spawned on its client, and those whose food it has been sent
             /// </summary>
             public HashSet<int> Areas = new HashSet<int>();
@@ -100,6 +106,20 @@ namespace Servers
         private uint m_NextNetId = 1;
         private Dictionary<int, Room> m_Rooms = new Dictionary<int, Room>();
         private List<Player> m_Players = new List<Player>();
+
+        /// <summary>
+        /// a user in a room: a player with a snake, or a watcher
+        /// </summary>
+        public class Seat
+        {
+            public int UserId;
+            public int RoomType;
+            public bool Watcher;
+            /// <summary>
+            /// the watchers following this player
+            /// </summary>
+            public int Watchers;
+        }
         /// <summary>
         /// the room type each user last asked the game service for (Action1101)
         /// </summary>
@@ -151,6 +171,33 @@ namespace Servers
             {
                 m_Expected[uid] = roomType;
             }
+        }
+
+        /// <summary>
+        /// every user in a room now
+        /// </summary>
+        public List<Seat> Seats()
+        {
+            List<Seat> seats = new List<Seat>();
+            lock (m_Lock)
+            {
+                foreach (Room room in m_Rooms.Values)
+                {
+                    foreach (Player player in room.Players)
+                    {
+                        if (player.Watcher || player.Snake != null)
+                        {
+                            Seat seat = new Seat();
+                            seat.UserId = player.UserId;
+                            seat.RoomType = room.Type;
+                            seat.Watcher = player.Watcher;
+                            seat.Watchers = WatcherCount(room, player);
+                            seats.Add(seat);
+                        }
+                    }
+                }
+            }
+            return seats;
         }
 
         /// <summary>
@@ -273,7 +320,14 @@ namespace Servers
                 reader.ReadInt16();
                 C2S_AddPlayer add = reader.ReadMessage<C2S_AddPlayer>();
                 player.SkinId = add.skinId;
-                Play(player);
+                if (player.Watcher)
+                {
+                    Watch(player);
+                }
+                else
+                {
+                    Play(player);
+                }
             }
             else if (msgType == C2S_UpdatePos.MsgId && player.Snake != null)
             {
@@ -327,10 +381,27 @@ namespace Servers
                     Send(other, BulletScreen.MsgId, bullet);
                 }
             }
+            else if (msgType == C2S_SetWatcher.MsgId && player.Watcher && player.Room != null)
+            {
+                uint nid = reader.ReadMessage<C2S_SetWatcher>().nid;
+                foreach (Player other in player.Room.Players)
+                {
+                    if (other.Snake != null && other.Snake.NetId == nid)
+                    {
+                        player.Target = other;
+                        SendTarget(player);
+                    }
+                }
+            }
             else if (msgType == C2S_Query.MsgId && player.Room != null)
             {
                 QueryRsp rsp = new QueryRsp();
                 rsp.qt = reader.ReadMessage<C2S_Query>().qt;
+                if (rsp.qt == QueryType.WATCHERTARGET)
+                {
+                    SendTarget(player);
+                    return;
+                }
                 List<PlayerSimple> players = new List<PlayerSimple>();
                 foreach (Player other in player.Room.Players)
                 {
@@ -346,7 +417,7 @@ namespace Servers
                 rsp.WatcherTargetName = string.Empty;
                 Send(player, QueryRsp.MsgId, rsp);
             }
-            else if (msgType == C2S_OptPlayAgain.MsgId && player.Room != null && (player.Snake == null || player.Snake.Dead))
+            else if (msgType == C2S_OptPlayAgain.MsgId && player.Room != null && !player.Watcher && (player.Snake == null || player.Snake.Dead))
             {
                 Play(player);
             }
@@ -363,6 +434,23 @@ namespace Servers
             if (!m_Expected.TryGetValue(login.userId, out type))
             {
                 type = 1;
+            }
+            player.Watcher = login.watcher;
+            player.Target = null;
+            if (login.watcher)
+            {
+                player.Target = FindTarget(login.watcherId);
+                if (player.Target == null)
+                {
+                    EntryRoomResult refused = new EntryRoomResult();
+                    refused.ret = false;
+                    refused.reason = "该玩家不在游戏中";
+                    refused.name = login.name;
+                    refused.region = login.region;
+                    Send(player, EntryRoomResult.MsgId, refused);
+                    return;
+                }
+                type = player.Target.Room.Type;
             }
             Room room;
             if (!m_Rooms.TryGetValue(type, out room))
@@ -382,7 +470,7 @@ namespace Servers
             player.HeadImgIndex = login.HeadImgIndex;
             player.HeadImg = login.HeadImg;
             room.Players.Add(player);
-            Console.WriteLine("room {0}: {1} uid={2} entered", type, login.name, login.userId);
+            Console.WriteLine("room {0}: {1} uid={2} entered{3}", type, login.name, login.userId, login.watcher ? " watching " + player.Target.Name : string.Empty);
 
             EntryRoomResult result = new EntryRoomResult();
             result.ret = true;
@@ -428,13 +516,13 @@ namespace Servers
             SendBody(player, player);
             foreach (Player other in room.Players)
             {
-                if (other == player || other.Snake == null)
+                if (other == player || (other.Snake == null && other.Look == null))
                 {
                     continue;
                 }
                 SendSpawn(other, player, false);
                 // a client asks for the bodies of the snakes spawned after its own
-                if (first)
+                if (first && other.Snake != null)
                 {
                     SendSpawn(player, other, false);
                 }
@@ -444,6 +532,102 @@ namespace Servers
             ready.TimeLeft = Mathf.CeilToInt(room.EndTime - Now);
             ready.showTip = string.Empty;
             Send(player, ReadyPlay.MsgId, ready);
+        }
+
+        /// <summary>
+        /// the watcher's own snake in the LOOK state at its target's head, the snakes in the room, the area around, and its target
+        /// </summary>
+        private void Watch(Player player)
+        {
+            Room room = player.Room;
+            if (player.Look != null || player.Target == null || player.Target.Snake == null)
+            {
+                return;
+            }
+            Snake look = new Snake();
+            look.NetId = m_NextNetId++;
+            look.Head = player.Target.Snake.Head;
+            player.Look = look;
+            NetworkWriter writer = SpawnHeader(look.NetId, "Snake", look.Head, true);
+            writer.Write((int)SnakeState.LOOK);
+            writer.WritePackedUInt32((uint)player.UserId);
+            writer.Write(player.Region);
+            SendBytes(player, MsgType.ObjectSpawn, writer.ToArray());
+            foreach (Player other in room.Players)
+            {
+                if (other.Snake != null)
+                {
+                    SendSpawn(player, other, false);
+                }
+            }
+            UpdateAreas(player);
+            ReadyPlay ready = new ReadyPlay();
+            ready.TimeLeft = Mathf.CeilToInt(room.EndTime - Now);
+            ready.showTip = string.Empty;
+            Send(player, ReadyPlay.MsgId, ready);
+            SendTarget(player);
+        }
+
+        /// <summary>
+        /// the watcher's target, as QueryRsp WATCHERTARGET
+        /// </summary>
+        private void SendTarget(Player player)
+        {
+            QueryRsp rsp = new QueryRsp();
+            rsp.qt = QueryType.WATCHERTARGET;
+            rsp.players = new PlayerSimple[0];
+            rsp.WatcherTargetName = player.Target != null ? player.Target.Name : string.Empty;
+            rsp.WatcherId = player.Target != null ? player.Target.UserId : 0;
+            Send(player, QueryRsp.MsgId, rsp);
+        }
+
+        /// <summary>
+        /// the player with a snake that uid plays, or for uid 0 the first of the room with the most players
+        /// </summary>
+        private Player FindTarget(int uid)
+        {
+            Player found = null;
+            int most = 0;
+            foreach (Room room in m_Rooms.Values)
+            {
+                int count = 0;
+                Player first = null;
+                foreach (Player player in room.Players)
+                {
+                    if (player.Snake == null)
+                    {
+                        continue;
+                    }
+                    if (player.UserId == uid)
+                    {
+                        return player;
+                    }
+                    count++;
+                    if (first == null)
+                    {
+                        first = player;
+                    }
+                }
+                if (uid == 0 && count > most)
+                {
+                    most = count;
+                    found = first;
+                }
+            }
+            return found;
+        }
+
+        private static int WatcherCount(Room room, Player target)
+        {
+            int count = 0;
+            foreach (Player player in room.Players)
+            {
+                if (player.Watcher && target != null && player.Target == target)
+                {
+                    count++;
+                }
+            }
+            return count;
         }
 
         private void Command(Player player, string cmd)
@@ -493,8 +677,21 @@ namespace Servers
                 DestroyEverywhere(room, player.Snake.NetId);
             }
             room.Players.Remove(player);
+            foreach (Player other in room.Players)
+            {
+                if (other.Target == player)
+                {
+                    other.Target = null;
+                    WatcherExit exit = new WatcherExit();
+                    exit.WatcherId = player.UserId;
+                    exit.WatcherName = player.Name;
+                    Send(other, WatcherExit.MsgId, exit);
+                }
+            }
             player.Room = null;
             player.Snake = null;
+            player.Look = null;
+            player.Target = null;
             player.Areas.Clear();
             player.AreasFed.Clear();
             Console.WriteLine("room {0}: {1} left", room.Type, player.Name);
@@ -545,9 +742,20 @@ namespace Servers
             }
             foreach (Player player in room.Players)
             {
+                if (player.Look != null && player.Target != null && player.Target.Snake != null)
+                {
+                    player.Look.Head = player.Target.Snake.Head;
+                    SyncSnakePosMsg look = new SyncSnakePosMsg();
+                    look.time = TickSeconds;
+                    look.pos = player.Look.Head;
+                    look.testPos = player.Look.Head;
+                    look.len = player.Target.Snake.Length;
+                    look.netId = new NetworkInstanceId(player.Look.NetId);
+                    Send(player, SyncSnakePosMsg.MsgId, look);
+                }
                 foreach (Player other in room.Players)
                 {
-                    if (other.Snake != null && !other.Snake.Dead && player.Snake != null)
+                    if (other.Snake != null && !other.Snake.Dead && (player.Snake != null || player.Look != null))
                     {
                         SyncSnakePosMsg pos = new SyncSnakePosMsg();
                         pos.time = TickSeconds;
@@ -656,29 +864,35 @@ namespace Servers
             int timeLeft = Mathf.CeilToInt(room.EndTime - Now);
             foreach (Player player in room.Players)
             {
-                if (player.Snake == null)
+                if (player.Snake == null && player.Look == null)
                 {
                     continue;
                 }
+                // a watcher sees what its target sees
+                Player seen = player.Look != null ? player.Target : player;
                 UpdateAreas(player);
                 LeaderBroadData board = new LeaderBroadData();
                 board.leaderBoardName = names;
                 board.leaderBoardScore = scores;
                 board.fps = (int)(1f / TickSeconds);
                 board.TimeLeft = timeLeft;
-                board.myRanking = ranked.IndexOf(player) + 1;
-                board.myScore = (int)player.Snake.Length;
+                board.myRanking = ranked.IndexOf(seen) + 1;
+                board.myScore = seen != null && seen.Snake != null ? (int)seen.Snake.Length : 0;
                 board.playerNumber = room.Players.Count;
+                board.watcherNumber = WatcherCount(room, seen);
                 Send(player, LeaderBroadData.MsgId, board);
-                StatInfo stat = new StatInfo();
-                stat.len = player.Snake.Length;
-                stat.ranking = board.myRanking;
-                Send(player, StatInfo.MsgId, stat);
+                if (seen != null && seen.Snake != null)
+                {
+                    StatInfo stat = new StatInfo();
+                    stat.len = seen.Snake.Length;
+                    stat.ranking = board.myRanking;
+                    Send(player, StatInfo.MsgId, stat);
+                }
                 List<int> ids = new List<int>();
                 List<Vector2> positions = new List<Vector2>();
                 foreach (Player other in ranked)
                 {
-                    if (other != player && !other.Snake.Dead && ids.Count < 10)
+                    if (other != seen && !other.Snake.Dead && ids.Count < 10)
                     {
                         ids.Add((int)other.Snake.NetId);
                         positions.Add(other.Snake.Head);
@@ -739,6 +953,19 @@ namespace Servers
             }
             foreach (Player player in room.Players)
             {
+                if (player.Look != null)
+                {
+                    GameOverBc over = new GameOverBc();
+                    over.leaderBoardName = names;
+                    over.leaderBoardScore = scores;
+                    over.qzOwnerName = string.Empty;
+                    over.room_type = room.Type;
+                    over.teamName = string.Empty;
+                    Send(player, GameOverBc.MsgId, over);
+                }
+            }
+            foreach (Player player in room.Players)
+            {
                 if (player.Snake != null)
                 {
                     DestroyEverywhere(room, player.Snake.NetId);
@@ -764,7 +991,7 @@ namespace Servers
         {
             Room room = player.Room;
             int rectNum = room.RectNum;
-            Vector2 head = player.Snake.Head;
+            Vector2 head = player.Look != null ? player.Look.Head : player.Snake.Head;
             HashSet<int> near = new HashSet<int>();
             for (int x = Mathf.FloorToInt((head.x - ViewX) / RectSize); x <= Mathf.FloorToInt((head.x + ViewX) / RectSize); x++)
             {
