@@ -6,7 +6,7 @@ using Servers;
 using UnityEngine.Networking;
 using Xunit;
 
-public class SpectateTests
+public class SpectateTests : IDisposable
 {
     const string Rooms = "UIRoomView/m_Panel/";
     const string View = "UIOnline/m_ViewModePanel/";
@@ -121,6 +121,12 @@ public class SpectateTests
         FirstPhone phone = new FirstPhone(First, "甲蛇");
         Player.RunUntil(() => phone.Watchers == 0);
         return phone;
+    }
+
+    // A match left on the screen keeps UIOnline's handlers on the room client's events into the next test.
+    public void Dispose()
+    {
+        UIFramework.UIManager.Instance.HideUI(UIFramework.UIId.UIOnline);
     }
 
     static void WatchFirst()
