@@ -12,13 +12,38 @@ public static class Scene
 {
     static JObject s_Setting = new JObject();
 
-    // Points the addresses the code names at this machine: each class's static fields, and the
-    // fields of a test scene's script when it is built.
+    // What a test scene's object holds besides its script.
+    static readonly Dictionary<string, Type[]> s_TestComponents = new Dictionary<string, Type[]>
+    {
+        { "TestPrint", new[] { typeof(Text) } },
+    };
+
+    // The buttons a test scene's inspector binds: a button's path under the script's object, then
+    // the script's method it calls.
+    static readonly Dictionary<string, string[]> s_TestButtons = new Dictionary<string, string[]>
+    {
+        { "MessagePush", new[] { "m_LoginPanel/btnLogin", "OnLoginClick", "m_RoleInfoPanel/btnRoleInfo", "OnRoleInfoClick" } },
+        { "TestPrint", new[] { "m_CleanBtn", "OnCleanBtn" } },
+        { "NoticeEdit", new[] { "btnRefresh", "Refresh" } },
+        { "BF_OtherTest", new[] { "btnGotoUrl", "gotourl" } },
+        { "BF_Sharesdk_test", new[] { "btnShare", "share" } },
+    };
+
+    // Points the addresses the code names at this machine: each class's static fields, the fields
+    // of a test scene's script when it is built, and under "addresses" the ones named only in code.
     public static void Apply(string settingJson)
     {
         s_Setting = JObject.Parse(settingJson);
         foreach (JProperty cls in s_Setting.Properties())
         {
+            if (cls.Name == "addresses")
+            {
+                foreach (JProperty a in ((JObject)cls.Value).Properties())
+                {
+                    WWW.addresses[a.Name] = (string)a.Value;
+                }
+                continue;
+            }
             Type type = typeof(Global).Assembly.GetType(cls.Name);
             foreach (JProperty f in ((JObject)cls.Value).Properties())
             {
@@ -131,22 +156,59 @@ public static class Scene
         test.transform.SetParent(root.transform, false);
         Type type = typeof(Global).Assembly.GetType(className);
         Component script = test.AddComponent(type);
-        foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+        Type[] components;
+        if (s_TestComponents.TryGetValue(className, out components))
+        {
+            foreach (Type t in components)
+            {
+                test.AddComponent(t);
+            }
+        }
+        foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
         {
             JToken value = s_Setting[className] != null ? s_Setting[className][f.Name] : null;
             if (value != null)
             {
                 f.SetValue(script, value.ToObject(f.FieldType));
             }
-            else if (f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+            else if (f.IsPublic && f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
             {
                 GameObject child = new GameObject(f.Name);
                 child.transform.SetParent(test.transform, false);
                 f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)child : child.AddComponent(f.FieldType));
             }
         }
+        string[] buttons;
+        if (s_TestButtons.TryGetValue(className, out buttons))
+        {
+            for (int i = 0; i < buttons.Length; i += 2)
+            {
+                Bind(test.transform, buttons[i], script, buttons[i + 1]);
+            }
+        }
         all.Add(canvas);
         Activate(all);
+    }
+
+    // The button at path under parent (made where missing) calls the script's method when clicked.
+    static void Bind(Transform parent, string path, Component script, string method)
+    {
+        foreach (string name in path.Split('/'))
+        {
+            Transform t = parent.Find(name);
+            if (t == null)
+            {
+                t = new GameObject(name).transform;
+                t.SetParent(parent, false);
+            }
+            parent = t;
+        }
+        Button button = parent.GetComponent<Button>();
+        if (button == null)
+        {
+            button = parent.gameObject.AddComponent<Button>();
+        }
+        button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), script, method));
     }
 
     // As a scene loads: every object is awake before any Start runs.

@@ -58,7 +58,7 @@ public class BaseHttp  : MonoBehaviour
             Action1004 request = new Action1004();
             request.RequestContent.pid = uname;
             request.RequestContent.token = token;
-            ProtocolManager.HttpPackageRequest("http://127.0.0.1:9001/Service.aspx", request, callback);
+            ProtocolManager.HttpPackageRequest(gs, request, callback);
     }
 
     IEnumerator DoGetServerList(int gameId, NotifyServerListFun func) {

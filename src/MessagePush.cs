@@ -215,7 +215,7 @@ public class MessagePush : MonoBehaviour
             var rsp = actionResult.GetValue<Action1014.Action1014_ResponseContent>();
             if (rsp != null && rsp.RoleInfo != null)
             {
-                if (rsp.RoleInfo.UserId == PlayerSelf.Instance.m_PlayerInfo.UserId)
+                if (rsp.RoleInfo.UserId == m_PlayerInfo.UserId)
                 {
                     Debug.Log ("[RoleInfo] 获取成功");
                     SyncRoleInfo(rsp.RoleInfo, false);

@@ -21,6 +21,7 @@ namespace Servers
         private PushServer m_Push;
         private RoomServer m_Room;
         private ServerSettings m_Settings;
+        private RoomManager m_Manager;
 
         public GameService(ServerState state, PushServer push, RoomServer room, ServerSettings settings)
         {
@@ -28,7 +29,10 @@ namespace Servers
             m_Push = push;
             m_Room = room;
             m_Settings = settings;
+            m_Manager = new RoomManager(settings);
         }
+
+        public RoomManager Manager { get { return m_Manager; } }
 
         protected override bool FormBody(string path)
         {
@@ -233,6 +237,10 @@ namespace Servers
                         break;
                     case 1101:
                         rsp = EnterRoom(account, Parse<Action1101.Action1101_RequestContent>(arg));
+                        break;
+                    case 2100:
+                    case 2101:
+                        rsp = m_Manager.Answer(actionId, arg);
                         break;
                 }
                 return rsp == null ? "{}" : JsonConvert.SerializeObject(rsp);

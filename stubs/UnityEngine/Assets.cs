@@ -615,6 +615,9 @@ namespace UnityEngine
     {
         static HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
+        // As a hosts file on the phone: a "host:port" the code names, reached at another; the start sets it.
+        public static readonly Dictionary<string, string> addresses = new Dictionary<string, string>();
+
         Task m_Task;
         byte[] m_Bytes = new byte[0];
 
@@ -640,10 +643,18 @@ namespace UnityEngine
         WWW(WWWForm form, string url, byte[] postData)
         {
             this.url = url;
-            m_Task = Fetch(postData, form);
+            m_Task = Fetch(Reach(url), postData, form);
         }
 
-        async Task Fetch(byte[] postData, WWWForm form)
+        static string Reach(string url)
+        {
+            foreach (KeyValuePair<string, string> a in addresses)
+                if (url.Contains("://" + a.Key + "/"))
+                    return url.Replace("://" + a.Key + "/", "://" + a.Value + "/");
+            return url;
+        }
+
+        async Task Fetch(string url, byte[] postData, WWWForm form)
         {
             try
             {
