@@ -1,4 +1,4 @@
-// Stand-in for the game's Android activity: clipboard, picture picker, web page and traffic counters.
+// Stand-in for the game's Android activity: clipboard, picture picker, web page, traffic counters and the network observer.
 using System;
 using System.Collections;
 using System.IO;
@@ -43,11 +43,14 @@ namespace UnityEngine
                     return false;
                 case "GetTDChannelID":
                     return "default";
+                case "StartNetworkObserver":
+                    Debug.Log("Phone StartNetworkObserver");
+                    NetworkNow();
+                    return null;
                 case "OpenWeb":
                 case "Vibrate":
                 case "StartScreenObserver":
                 case "EndScreenObserver":
-                case "StartNetworkObserver":
                 case "EndNetworkObserver":
                     Debug.Log(string.Format("Phone {0} {1}", methodName, string.Join(" ", args)));
                     return null;
@@ -64,8 +67,21 @@ namespace UnityEngine
             {
                 data["path"] = Path.GetFullPath(path);
             }
+            Send(103, data);
+        }
+
+        // As a registered network callback is told at once: the phone is on Wi-Fi (NetworkState 1).
+        private void NetworkNow()
+        {
+            Hashtable data = new Hashtable();
+            data["state"] = 1;
+            Send(102, data);
+        }
+
+        private void Send(int type, Hashtable data)
+        {
             Hashtable msg = new Hashtable();
-            msg["type"] = 103;
+            msg["type"] = type;
             msg["data"] = data;
             GameObject target = GameObject.Find(m_CallbackObject);
             if (target != null)
