@@ -21,6 +21,7 @@ namespace Servers
         private PushServer m_Push;
         private RoomServer m_Room;
         private ServerSettings m_Settings;
+        private RoomManager m_Manager;
 
         public GameService(ServerState state, PushServer push, RoomServer room, ServerSettings settings)
         {
@@ -28,7 +29,10 @@ namespace Servers
             m_Push = push;
             m_Room = room;
             m_Settings = settings;
+            m_Manager = new RoomManager(settings);
         }
+
+        public RoomManager Manager { get { return m_Manager; } }
 
         protected override bool FormBody(string path)
         {
@@ -239,6 +243,10 @@ namespace Servers
                         break;
                     case 1104:
                         rsp = PlayerRoom(account, Parse<Action1104.Action1104_RequestContent>(arg).userid);
+                        break;
+                    case 2100:
+                    case 2101:
+                        rsp = m_Manager.Answer(actionId, arg);
                         break;
                 }
                 return rsp == null ? "{}" : JsonConvert.SerializeObject(rsp);
