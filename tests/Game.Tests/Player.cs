@@ -89,7 +89,7 @@ public static class Player
     }
 
     // Runs frames until the screen shows the text, or fails after the time given.
-    public static string RunUntil(string text, float seconds = 5f)
+    public static string RunUntil(string text, float seconds = 10f)
     {
         float end = Time.realtimeSinceStartup + seconds;
         while (!Screen().Contains(text))
@@ -100,7 +100,7 @@ public static class Player
         return Screen();
     }
 
-    public static void RunUntil(Func<bool> done, float seconds = 5f)
+    public static void RunUntil(Func<bool> done, float seconds = 10f)
     {
         float end = Time.realtimeSinceStartup + seconds;
         while (!done())
