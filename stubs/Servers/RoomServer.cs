@@ -319,6 +319,10 @@ namespace Servers
             {
                 Login(player, reader.ReadMessage<C2S_Login>());
             }
+            else if (msgType == MsgType.Ping)
+            {
+                SendBytes(player, MsgType.Ping, new byte[0]);
+            }
             else if (msgType == MsgType.AddPlayer && player.Room != null)
             {
                 reader.ReadInt16();

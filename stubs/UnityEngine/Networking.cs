@@ -396,6 +396,7 @@ namespace UnityEngine.Networking
         public const short Disconnect = 30033;
         public const short Ready = 30035;
         public const short AddPlayer = 30037;
+        public const short Ping = 30040;
     }
 
     // A frame on the stand-in's TCP connection: the payload's length (int), the message type (short), the payload.
@@ -502,6 +503,8 @@ namespace UnityEngine.Networking
 
         internal Dictionary<short, NetworkMessageDelegate> m_Handlers = new Dictionary<short, NetworkMessageDelegate>();
         int m_MsgsIn;
+        float m_PingSent = -1f;
+        int m_Rtt;
         int m_BytesIn;
 
         public NetworkConnection connection { get; internal set; }
@@ -582,6 +585,12 @@ namespace UnityEngine.Networking
             conn.lastMessageTime = Time.realtimeSinceStartup;
             m_MsgsIn++;
             m_BytesIn += payload.Length + 6;
+            if (msgType == MsgType.Ping)
+            {
+                m_Rtt = Mathf.RoundToInt((Time.realtimeSinceStartup - m_PingSent) * 1000f);
+                m_PingSent = -1f;
+                return;
+            }
             NetworkReader reader = new NetworkReader(payload);
             if (ClientScene.HandleSystemMessage(conn, msgType, reader))
                 return;
@@ -628,9 +637,12 @@ namespace UnityEngine.Networking
             return connection != null && connection.SendByChannel(msgType, msg, channelId);
         }
 
+        // A ping goes out when none is on its way; the answer is the last one's round trip.
         public int GetRTT()
         {
-            return 0;
+            if (m_PingSent < 0f && connection != null && connection.SendBytes(MsgType.Ping, new byte[0]))
+                m_PingSent = Time.realtimeSinceStartup;
+            return m_Rtt;
         }
 
         public void GetStatsIn(out int numMsgs, out int numBytes)

@@ -102,4 +102,17 @@ public class ServicesTests
         Player.Do("click UISetting/m_Panel/btnLoginOut");
         Assert.False(timers.Contains("email_update_timer"));
     }
+
+    [Fact]
+    public void AMatchShowsItsDelayAndTraffic()
+    {
+        Lobby("流量蛇");
+        Player.Do("click UILogin/btnEnterGame");
+        Player.RunUntil("== UIOnline");
+        // the test panel that shows them has no button that opens it
+        Player.Run(2.5f);
+        UIOnline hud = Object.FindObjectOfType<UIOnline>();
+        Assert.Matches("^[1-9][0-9]*ms$", hud.txtDelay.text);
+        Assert.Matches("^[0-9]+/[0-9]+$", hud.txtFlow.text);
+    }
 }
