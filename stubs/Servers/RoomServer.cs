@@ -969,6 +969,8 @@ namespace Servers
                 over.gold = over.myScore / 5;
                 over.room_type = room.Type;
                 over.teamName = string.Empty;
+                // every match's end offers the award for sharing it
+                over.shareAward = true;
                 lock (m_State.Lock)
                 {
                     Account account = m_State.FindByUserId(player.UserId);

@@ -115,4 +115,21 @@ public class ServicesTests
         Assert.Matches("^[1-9][0-9]*ms$", hud.txtDelay.text);
         Assert.Matches("^[0-9]+/[0-9]+$", hud.txtFlow.text);
     }
+
+    [Fact]
+    public void SharingAResultPaysTheShareAward()
+    {
+        Player.Start(new Servers.ServerSettings { VersionStatus = 0, RoomSeconds = 3 });
+        LoginTests.GuestWithRole("分享蛇");
+        PlayerSelf.Instance.m_AutoPopNotice = true;
+        PlayerSelf.Instance.m_AutoPopSign = true;
+        Player.Run(1f);
+        Player.Do("click UILogin/btnLimitRoom");
+        Player.RunUntil("== UIResult");
+        int diamonds = PlayerSelf.Instance.m_PlayerInfo.Diamond;
+        Player.Do("click UIResult/btnShare");
+        // five for the share award and ten for the sharing target
+        Player.RunUntil(() => PlayerSelf.Instance.m_PlayerInfo.Diamond == diamonds + 15);
+        Assert.Equal(1, Player.Servers.State.FindByUserId(PlayerSelf.Instance.m_PlayerInfo.UserId).Role.ShareAwardNum);
+    }
 }
