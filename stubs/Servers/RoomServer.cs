@@ -488,7 +488,7 @@ namespace Servers
             Send(player, EntryRoomResult.MsgId, result);
             EntryResult entry = new EntryResult();
             entry.ret = true;
-            entry.sign = string.Empty;
+            entry.sign = string.Format("room{0}_{1}", ((IPEndPoint)m_Listener.LocalEndpoint).Port, type);
             entry.teamName = string.Empty;
             Send(player, EntryResult.MsgId, entry);
         }

@@ -1,4 +1,6 @@
-// Stand-in for the Yunva IM SDK: login and channels succeed, a sent voice message comes back to the channel.
+// Stand-in for the Yunva IM SDK: login and channels succeed; the voice server is a folder under the temp
+// directory that every process on this machine shares, so a sent voice message reaches every client
+// logged in to its channel, the sender's own too.
 using UnityEngine;
 using System;
 using System.Collections;
@@ -17,7 +19,15 @@ namespace YunvaIM
         private const byte AmrNoDataFrame = 0x7C;
         private const int FrameMilliseconds = 20;
 
+        // The recorder is refused, as when the phone denies the microphone, while this is "denied".
+        private const string RecordPermission = "RECORD_AUDIO";
+        private const int RecordRefused = 1911;
+        private const float PollSeconds = 0.1f;
+        private static readonly TimeSpan MessageLife = TimeSpan.FromMinutes(1);
+
         private string m_ServerPath;
+        private HashSet<string> m_Seen = new HashSet<string>();
+        private float m_PollTime;
         private bool m_IsLogin = false;
         private uint m_UserId;
         private string m_NickName;
@@ -34,9 +44,9 @@ namespace YunvaIM
 
         public int YunVa_Init(int context, uint appId, string path, bool isTest)
         {
-            // Sent voice files are kept here, as the voice server would keep them.
-            m_ServerPath = Path.Combine(path, "yunva");
-            Directory.CreateDirectory(m_ServerPath);
+            // Sent voice files and channel messages are kept here, as the voice server would keep them.
+            m_ServerPath = Path.Combine(Path.GetTempPath(), "yunva-im", appId.ToString());
+            Directory.CreateDirectory(Path.Combine(m_ServerPath, "files"));
             Debug.Log(string.Format("YunVa init appId={0} path={1}", appId, path));
             return 0;
         }
@@ -59,7 +69,10 @@ namespace YunvaIM
             }
             m_IsLogin = true;
             m_Channels.Clear();
-            m_Channels.AddRange(wildCard);
+            foreach (string channel in wildCard)
+            {
+                Enter(channel);
+            }
             resp.userId = m_UserId;
             resp.nickName = m_NickName;
             response(resp);
@@ -87,7 +100,7 @@ namespace YunvaIM
             }
             else if (!m_Channels.Contains(wildcard))
             {
-                m_Channels.Add(wildcard);
+                Enter(wildcard);
             }
             resp.wildcard.AddRange(m_Channels);
             response(resp);
@@ -107,6 +120,10 @@ namespace YunvaIM
 
         public int RecordStartRequest(string filePath, Action<ImRecordStopResp> response, string ext)
         {
+            if (Environment.GetEnvironmentVariable(RecordPermission) == "denied")
+            {
+                return RecordRefused;
+            }
             m_RecordPath = filePath;
             m_RecordStartTime = Time.realtimeSinceStartup;
             return 0;
@@ -148,7 +165,8 @@ namespace YunvaIM
                 response(resp);
                 return resp.result;
             }
-            string url = Path.Combine(m_ServerPath, DateTime.Now.ToFileTime() + ".amr");
+            string name = DateTime.UtcNow.Ticks + "_" + m_UserId;
+            string url = Path.Combine(m_ServerPath, "files", name + ".amr");
             File.Copy(voicePath, url, true);
             response(resp);
 
@@ -160,8 +178,56 @@ namespace YunvaIM
             notify.wildcard = wildcard;
             notify.attach = text;
             notify.ext1 = expand;
-            EventListenerManager.Invoke(ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, notify);
+            string folder = ChannelPath(wildcard);
+            foreach (string old in Directory.GetFiles(folder))
+            {
+                if (DateTime.UtcNow - File.GetLastWriteTimeUtc(old) > MessageLife)
+                {
+                    File.Delete(old);
+                }
+            }
+            // Written whole under another name first, so no reader sees half a message.
+            string message = Path.Combine(folder, name + ".json");
+            File.WriteAllText(message + ".part", JsonConvert.SerializeObject(notify));
+            File.Move(message + ".part", message);
             return 0;
+        }
+
+        // Messages already in a channel when it is entered are not delivered.
+        private void Enter(string wildcard)
+        {
+            m_Channels.Add(wildcard);
+            m_Seen.UnionWith(Directory.GetFiles(ChannelPath(wildcard), "*.json"));
+        }
+
+        private string ChannelPath(string wildcard)
+        {
+            string folder = Path.Combine(m_ServerPath, "channels", wildcard);
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        // Delivers each new message of the channels logged in to, as the SDK's notify thread does.
+        void Update()
+        {
+            if (!m_IsLogin || Time.realtimeSinceStartup < m_PollTime)
+            {
+                return;
+            }
+            m_PollTime = Time.realtimeSinceStartup + PollSeconds;
+            foreach (string channel in m_Channels.ToArray())
+            {
+                string[] messages = Directory.GetFiles(ChannelPath(channel), "*.json");
+                Array.Sort(messages, StringComparer.Ordinal);
+                foreach (string message in messages)
+                {
+                    if (m_Seen.Add(message))
+                    {
+                        ImChannelMessageNotify notify = JsonConvert.DeserializeObject<ImChannelMessageNotify>(File.ReadAllText(message));
+                        EventListenerManager.Invoke(ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, notify);
+                    }
+                }
+            }
         }
 
         public void DownLoadFileRequest(string url, string filePath, string fileid, Action<ImDownLoadFileResp> response)
