@@ -90,6 +90,11 @@ public class UITuanDui : UIBase
 		}
     }
 
+    public override void OnHide()
+    {
+        GameControllerClient.current.YunVaLogout();
+    }
+
     private void UpdatePlayers()
     {
         if (!m_Valid)

@@ -20,7 +20,7 @@ public class SceneTests
     }
 
     // Starts a test scene as play/ does when given its class name, against new stand-in servers.
-    static void Start(string className)
+    internal static void Start(string className)
     {
         if (Player.Servers != null)
         {
@@ -44,7 +44,7 @@ public class SceneTests
         Player.Run(0.5f);
     }
 
-    static int Logged(string text)
+    internal static int Logged(string text)
     {
         int n = 0;
         lock (s_Log)
