@@ -214,6 +214,16 @@ namespace Servers
                         rsp1024.EnemyList = new List<P_Enemy>();
                         rsp = rsp1024;
                         break;
+                    // a team message's reply runs the sender's own push handler, which takes null as nothing to do
+                    case 1203:
+                        Invite(account, Parse<Action1203.Action1203_RequestContent>(arg));
+                        return "null";
+                    case 1204:
+                        JoinOrLeave(account, Parse<Action1204.Action1204_RequestContent>(arg));
+                        return "null";
+                    case 1205:
+                        SyncTeam(account, Parse<Action1205.Action1205_RequestContent>(arg));
+                        return "null";
                     case 1206:
                         Account player = m_State.FindByUserId(Parse<Action1206.Action1206_RequestContent>(arg).userid);
                         if (player != null && player.Role != null)
@@ -227,6 +237,18 @@ namespace Servers
                             rsp1206.matchScore = player.Role.MatchScore;
                             rsp = rsp1206;
                         }
+                        break;
+                    case 1207:
+                        rsp = StartTeam(account, Parse<Action1207.Action1207_RequestContent>(arg));
+                        break;
+                    case 1208:
+                        JoinResult(account, Parse<Action1208.Action1208_RequestContent>(arg));
+                        return "null";
+                    case 1209:
+                        Disband(account, Parse<Action1209.Action1209_RequestContent>(arg));
+                        return "null";
+                    case 1210:
+                        rsp = TeamSelection(account, Parse<Action1210.Action1210_RequestContent>(arg).type);
                         break;
                     case 1026:
                         rsp = Welfare(account, Parse<Action1026.Action1026_RequestContent>(arg));
@@ -869,6 +891,201 @@ namespace Servers
             }
             rsp.Addr = string.Format("{0}:{1}", m_Settings.Host, m_Settings.RoomPort);
             return rsp;
+        }
+
+        /// <summary>
+        /// type 0 the friends (followed and following back), 1 the other players online; each a role
+        /// </summary>
+        private Action1210.Action1210_ResponseContent TeamSelection(Account account, int type)
+        {
+            Action1210.Action1210_ResponseContent rsp = new Action1210.Action1210_ResponseContent();
+            rsp.type = type;
+            rsp.list = new List<SimpleUser>();
+            if (account == null || account.Role == null)
+            {
+                return rsp;
+            }
+            List<int> ids = type == 0 ? account.Follows : m_Push.Online();
+            for (int i = 0; i < ids.Count; i++)
+            {
+                Account other = m_State.FindByUserId(ids[i]);
+                if (other == null || other == account || other.Role == null || (type == 0 && !other.Follows.Contains(account.UserId)))
+                {
+                    continue;
+                }
+                SimpleUser user = new SimpleUser();
+                user.userid = other.UserId;
+                user.sex = other.Role.Sex;
+                user.name = other.Role.RoleName;
+                user.icon = other.Role.HeadImg;
+                user.iconIndex = other.Role.HeadImgIndex;
+                user.matchScore = other.Role.MatchScore;
+                user.LvNum = other.Role.LvNum;
+                rsp.list.Add(user);
+            }
+            return rsp;
+        }
+
+        /// <summary>
+        /// the team of guid and teamid whose host is account, or null
+        /// </summary>
+        private Team HostedTeam(Account account, string guid, int teamid)
+        {
+            Team team;
+            if (account == null || account.UserId != teamid || !m_State.Teams.TryGetValue(teamid, out team) || team.Guid != guid)
+            {
+                return null;
+            }
+            return team;
+        }
+
+        /// <summary>
+        /// the host invites toid: its team is kept (a new guid starts a new team) and the invite pushed to toid
+        /// </summary>
+        private void Invite(Account account, Action1203.Action1203_RequestContent req)
+        {
+            Account target = m_State.FindByUserId(req.toid);
+            if (account == null || account.UserId != req.teamid || string.IsNullOrEmpty(req.guid) || target == null || target.Role == null)
+            {
+                return;
+            }
+            Team team = HostedTeam(account, req.guid, req.teamid);
+            if (team == null)
+            {
+                team = NewTeam(account, req.guid);
+                m_State.Teams[req.teamid] = team;
+            }
+            if (!team.Invited.Contains(req.toid))
+            {
+                team.Invited.Add(req.toid);
+            }
+            m_Push.Push(req.toid, 1203, req);
+        }
+
+        /// <summary>
+        /// an invited player joins, or a member leaves: pushed to the host, whose client decides; joining a team
+        /// that is gone is answered at once
+        /// </summary>
+        private void JoinOrLeave(Account account, Action1204.Action1204_RequestContent req)
+        {
+            Team team;
+            if (account == null || account.UserId != req.userid)
+            {
+                return;
+            }
+            if (!m_State.Teams.TryGetValue(req.teamid, out team) || team.Guid != req.guid)
+            {
+                if (req.join)
+                {
+                    Action1208.Action1208_RequestContent fail = new Action1208.Action1208_RequestContent();
+                    fail.guid = req.guid;
+                    fail.teamid = req.teamid;
+                    fail.toid = req.userid;
+                    fail.err = "队伍不存在";
+                    m_Push.Push(req.userid, 1208, fail);
+                }
+                return;
+            }
+            if (req.join && !team.Invited.Remove(req.userid))
+            {
+                return;
+            }
+            m_Push.Push(team.TeamId, 1204, req);
+        }
+
+        /// <summary>
+        /// the host's roster, kept and pushed to the other members
+        /// </summary>
+        private void SyncTeam(Account account, Action1205.Action1205_RequestContent req)
+        {
+            Team team = HostedTeam(account, req.guid, req.teamid);
+            if (team == null || req.teamPlayers == null)
+            {
+                return;
+            }
+            for (int i = 0; i < team.Players.Length; i++)
+            {
+                team.Players[i] = i < req.teamPlayers.Length ? req.teamPlayers[i] : 0;
+            }
+            PushToMembers(team, 1205, req);
+        }
+
+        /// <summary>
+        /// the host's answer to a join, pushed to the player who asked
+        /// </summary>
+        private void JoinResult(Account account, Action1208.Action1208_RequestContent req)
+        {
+            if (HostedTeam(account, req.guid, req.teamid) != null)
+            {
+                m_Push.Push(req.toid, 1208, req);
+            }
+        }
+
+        private void Disband(Account account, Action1209.Action1209_RequestContent req)
+        {
+            Team team = HostedTeam(account, req.guid, req.teamid);
+            if (team != null)
+            {
+                m_State.Teams.Remove(team.TeamId);
+                PushToMembers(team, 1209, req);
+            }
+        }
+
+        /// <summary>
+        /// the room server's address and the team's id in it, answered to the host and pushed to the other members,
+        /// who are all expected in the team room under the host's name; the lobby ends
+        /// </summary>
+        private Action1207.Action1207_ResponseContent StartTeam(Account account, Action1207.Action1207_RequestContent req)
+        {
+            Action1207.Action1207_ResponseContent rsp = new Action1207.Action1207_ResponseContent();
+            rsp.guid = req.guid;
+            rsp.teamid = req.teamid;
+            Team team = HostedTeam(account, req.guid, req.teamid);
+            if (team == null && account != null && account.UserId == req.teamid && !string.IsNullOrEmpty(req.guid))
+            {
+                // a host who invited nobody plays alone
+                team = NewTeam(account, req.guid);
+            }
+            if (team == null)
+            {
+                rsp.err = "队伍不存在";
+                return rsp;
+            }
+            m_State.Teams.Remove(team.TeamId);
+            rsp.ret = true;
+            rsp.teamPlayers = team.Players;
+            rsp.roomAddr = string.Format("{0}:{1}", m_Settings.Host, m_Settings.RoomPort);
+            rsp.roomTeamId = team.TeamId;
+            string teamName = account.Role == null ? string.Empty : account.Role.RoleName + "的队伍";
+            for (int i = 0; i < team.Players.Length; i++)
+            {
+                if (team.Players[i] > 0)
+                {
+                    m_Room.ExpectTeam(team.Players[i], team.TeamId, teamName);
+                }
+            }
+            PushToMembers(team, 1207, rsp);
+            return rsp;
+        }
+
+        private static Team NewTeam(Account host, string guid)
+        {
+            Team team = new Team();
+            team.Guid = guid;
+            team.TeamId = host.UserId;
+            team.Players[0] = host.UserId;
+            return team;
+        }
+
+        private void PushToMembers(Team team, int actionId, object content)
+        {
+            for (int i = 0; i < team.Players.Length; i++)
+            {
+                if (team.Players[i] > 0 && team.Players[i] != team.TeamId)
+                {
+                    m_Push.Push(team.Players[i], actionId, content);
+                }
+            }
         }
 
         /// <summary>

@@ -66,6 +66,10 @@ namespace Servers
             public string Region;
             public int HeadImgIndex;
             public string HeadImg;
+            /// <summary>
+            /// the team it entered the team room with, else 0
+            /// </summary>
+            public int TeamId;
             public Snake Snake;
             /// <summary>
             /// the areas spawned on its client, and those whose food it has been sent
@@ -104,6 +108,10 @@ namespace Servers
         /// the room type each user last asked the game service for (Action1101)
         /// </summary>
         private Dictionary<int, int> m_Expected = new Dictionary<int, int>();
+        /// <summary>
+        /// the names of the teams started by the game service (Action1207), by team id
+        /// </summary>
+        private Dictionary<int, string> m_TeamNames = new Dictionary<int, string>();
 
         public RoomServer(ServerState state, ServerSettings settings)
         {
@@ -150,6 +158,18 @@ namespace Servers
             lock (m_Lock)
             {
                 m_Expected[uid] = roomType;
+            }
+        }
+
+        /// <summary>
+        /// the game service started a team: uid enters the team room with teamId
+        /// </summary>
+        public void ExpectTeam(int uid, int teamId, string teamName)
+        {
+            lock (m_Lock)
+            {
+                m_Expected[uid] = global::Room.ROOM_TZ;
+                m_TeamNames[teamId] = teamName;
             }
         }
 
@@ -381,6 +401,7 @@ namespace Servers
             player.Region = login.region;
             player.HeadImgIndex = login.HeadImgIndex;
             player.HeadImg = login.HeadImg;
+            player.TeamId = type == global::Room.ROOM_TZ ? login.teamid : 0;
             room.Players.Add(player);
             Console.WriteLine("room {0}: {1} uid={2} entered", type, login.name, login.userId);
 
@@ -397,7 +418,8 @@ namespace Servers
             EntryResult entry = new EntryResult();
             entry.ret = true;
             entry.sign = string.Empty;
-            entry.teamName = string.Empty;
+            entry.teamid = player.TeamId;
+            entry.teamName = TeamName(player);
             Send(player, EntryResult.MsgId, entry);
         }
 
@@ -720,11 +742,11 @@ namespace Servers
                 over.leaderBoardScore = scores;
                 over.qzOwnerName = string.Empty;
                 over.myScore = (int)player.Snake.Length;
-                over.myRanking = ranked.IndexOf(player) + 1;
+                over.myRanking = room.Type == global::Room.ROOM_TZ ? TeamRanking(ranked, player.TeamId) : ranked.IndexOf(player) + 1;
                 over.exp = over.myScore / 10;
                 over.gold = over.myScore / 5;
                 over.room_type = room.Type;
-                over.teamName = string.Empty;
+                over.teamName = TeamName(player);
                 lock (m_State.Lock)
                 {
                     Account account = m_State.FindByUserId(player.UserId);
@@ -755,6 +777,39 @@ namespace Servers
                 player.AreasFed.Clear();
             }
             room.Areas.Clear();
+        }
+
+        private string TeamName(Player player)
+        {
+            string name;
+            if (player.TeamId == 0 || !m_TeamNames.TryGetValue(player.TeamId, out name))
+            {
+                return string.Empty;
+            }
+            return name;
+        }
+
+        /// <summary>
+        /// the place of a team in the team room by the length of its snakes together, 1 the longest
+        /// </summary>
+        private static int TeamRanking(List<Player> players, int teamId)
+        {
+            Dictionary<int, float> lengths = new Dictionary<int, float>();
+            foreach (Player player in players)
+            {
+                float length;
+                lengths.TryGetValue(player.TeamId, out length);
+                lengths[player.TeamId] = length + player.Snake.Length;
+            }
+            int ranking = 1;
+            foreach (float length in lengths.Values)
+            {
+                if (length > lengths[teamId])
+                {
+                    ranking++;
+                }
+            }
+            return ranking;
         }
 
         /// <summary>

@@ -39,6 +39,23 @@ namespace Servers
         public List<ItemBuff> Items = new List<ItemBuff>();
     }
 
+    /// <summary>
+    /// a team battle lobby (团战) as its host last told: TeamId is the host's user id
+    /// </summary>
+    public class Team
+    {
+        public string Guid;
+        public int TeamId;
+        /// <summary>
+        /// the five slots, the host first and 0 for an empty one
+        /// </summary>
+        public int[] Players = new int[5];
+        /// <summary>
+        /// the users invited who have not joined yet
+        /// </summary>
+        public List<int> Invited = new List<int>();
+    }
+
     public class SeedReward
     {
         public int Coin;
@@ -93,6 +110,11 @@ namespace Servers
         /// the uploaded pictures by name
         /// </summary>
         public readonly Dictionary<string, byte[]> Pictures = new Dictionary<string, byte[]>();
+
+        /// <summary>
+        /// the team battle lobbies by their TeamId, until started or disbanded
+        /// </summary>
+        public readonly Dictionary<int, Team> Teams = new Dictionary<int, Team>();
 
         public ServerState(Seed seed)
         {
