@@ -39,11 +39,22 @@ public static class Player
         PlayerLoop.Reset();
         Application.Restart();
         PlayerPrefs.Reload();
-        foreach (Type t in new[] { typeof(PlayerSelf), typeof(TuanZhanMgr), typeof(WorldTip), typeof(GameVersion), typeof(CLogger), typeof(RoleHeadImgMgr) })
+        foreach (Type t in new[] { typeof(PlayerSelf), typeof(TuanZhanMgr), typeof(WorldTip), typeof(GameVersion), typeof(CLogger), typeof(RoleHeadImgMgr), typeof(RoleInfoHandle) })
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             {
                 if (f.Name == "instance")
+                {
+                    f.SetValue(null, null);
+                }
+            }
+        }
+        // The last start's views leave without OnDisable, so their handlers of these static events go here.
+        foreach (Type t in new[] { typeof(GameLogic), typeof(RoleInfoHandle), typeof(RoleHeadImgMgr) })
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType))
                 {
                     f.SetValue(null, null);
                 }
