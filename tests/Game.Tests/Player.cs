@@ -50,7 +50,7 @@ public static class Player
             }
         }
         // The last start's views leave without OnDisable, so their handlers of these static events go here.
-        foreach (Type t in new[] { typeof(GameLogic), typeof(RoleInfoHandle), typeof(RoleHeadImgMgr) })
+        foreach (Type t in new[] { typeof(GameLogic), typeof(RoleInfoHandle), typeof(RoleHeadImgMgr), typeof(RoomClientHandle), typeof(DelegateEventHandler) })
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             {
