@@ -39,7 +39,7 @@ public static class Player
         PlayerLoop.Reset();
         Application.Restart();
         PlayerPrefs.Reload();
-        foreach (Type t in new[] { typeof(PlayerSelf), typeof(TuanZhanMgr), typeof(WorldTip), typeof(GameVersion), typeof(CLogger), typeof(RoleHeadImgMgr) })
+        foreach (Type t in new[] { typeof(PlayerSelf), typeof(TuanZhanMgr), typeof(WorldTip), typeof(GameVersion), typeof(CLogger), typeof(RoleHeadImgMgr), typeof(RoleInfoHandle) })
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
             {
