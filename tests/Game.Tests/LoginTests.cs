@@ -10,7 +10,7 @@ public class LoginTests
         Player.RunUntil("== UICreateRole");
         Player.Do("type UICreateRole/m_InputField " + name);
         Player.Do("click UICreateRole/m_ConfirmBtn");
-        return Player.RunUntil("\"" + name + "\"");
+        return Player.RunUntil("m_HeadFrame/m_TxtName \"" + name + "\"");
     }
 
     [Fact]
