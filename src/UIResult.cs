@@ -101,9 +101,13 @@ public class UIResult : UIBase
     {
         // after the room's end the room has been left: enter one of its type again
         if (Game.GameControllerClient.current.player == null)
+        {
             GameLogic.Instance.EnterUNETRoom(RoomClientHandle.Instance.CurRoomType);
+        }
         else
+        {
             Game.GameControllerClient.current.player.connectionToServer.SendByChannel(C2S_OptPlayAgain.MsgId, new C2S_OptPlayAgain(), 2);
+        }
         UIManager.Instance.HideUI(UIId.UIResult);
     }
 }
