@@ -543,6 +543,24 @@ namespace Servers
                     rsp.FansList.FansMe.Add(FansInfo(fan.Role));
                 }
             }
+            foreach (KeyValuePair<int, int> killer in target.Enemies)
+            {
+                Account enemy = m_State.FindByUserId(killer.Key);
+                if (enemy != null && enemy.Role != null)
+                {
+                    P_FansInfo info = FansInfo(enemy.Role);
+                    P_Enemy item = new P_Enemy();
+                    item.Id = info.FansId;
+                    item.RoleName = info.RoleName;
+                    item.Sex = info.Sex;
+                    item.OnlineState = info.OnlineState;
+                    item.Lvl = info.Lvl;
+                    item.HeadImg = info.HeadImg;
+                    item.HeadImgIndex = info.HeadImgIndex;
+                    item.KillCount = killer.Value;
+                    rsp.EnemyList.Add(item);
+                }
+            }
             return rsp;
         }
 
@@ -903,7 +921,7 @@ namespace Servers
             {
                 m_Room.Expect(account.UserId, req.type);
             }
-            rsp.Addr = string.Format("{0}:{1}", m_Settings.Host, m_Settings.RoomPort);
+            rsp.Addr = string.Format("{0}:{1}", m_Settings.Host, m_Room.Port(req.type));
             return rsp;
         }
 
@@ -924,7 +942,7 @@ namespace Servers
                 {
                     room = new P_RoomInfo();
                     room.Ip = m_Settings.Host;
-                    room.Port = m_Settings.RoomPort;
+                    room.Port = m_Room.Port(seat.RoomType);
                     room.RoomId = seat.RoomType;
                     room.ServerNo = seat.RoomType.ToString();
                     room.type = seat.RoomType;
@@ -1003,7 +1021,7 @@ namespace Servers
                 if (seat.UserId == userId && !seat.Watcher)
                 {
                     rsp.ret = true;
-                    rsp.addr = string.Format("{0}:{1}", m_Settings.Host, m_Settings.RoomPort);
+                    rsp.addr = string.Format("{0}:{1}", m_Settings.Host, m_Room.Port(seat.RoomType));
                     if (account != null)
                     {
                         m_Room.Expect(account.UserId, seat.RoomType);

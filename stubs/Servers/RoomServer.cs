@@ -18,6 +18,10 @@ namespace Servers
         private const float AccSpeed = 50f;
         private const float StartLength = 50f;
         private const float EatRadius = 4f;
+        /// <summary>
+        /// how near a head comes to another snake's body to die on it
+        /// </summary>
+        private const float HitRadius = 4f;
         private const int RectSize = 250;
         /// <summary>
         /// food cells of 2 units, 125 a side in an area (FoodAreaImpl.foodRectNum)
@@ -43,6 +47,7 @@ namespace Servers
             public float Length = StartLength;
             public bool Dead;
             public int Eaten;
+            public int Kills;
             /// <summary>
             /// the head's past positions, newest first
             /// </summary>
@@ -64,6 +69,10 @@ namespace Servers
             public TcpClient Client;
             public readonly object SendLock = new object();
             public Room Room;
+            /// <summary>
+            /// the room whose own address it connected to, else null (the room server's port: the room type expected)
+            /// </summary>
+            public Room Entry;
             public int UserId;
             public string Name;
             public int SkinId;
@@ -91,6 +100,10 @@ namespace Servers
         private class Room
         {
             public int Type;
+            /// <summary>
+            /// the room's own address: a connection to it enters this room
+            /// </summary>
+            public TcpListener Listener;
             public float Radius;
             public float Seconds;
             public float EndTime;
@@ -106,6 +119,7 @@ namespace Servers
         private readonly object m_Lock = new object();
         private ServerState m_State;
         private ServerSettings m_Settings;
+        private IPAddress m_Address;
         private TcpListener m_Listener;
         private Thread m_Ticker;
         private bool m_Stopped;
@@ -114,6 +128,10 @@ namespace Servers
         private uint m_NextNetId = 1;
         private Dictionary<int, Room> m_Rooms = new Dictionary<int, Room>();
         private List<Player> m_Players = new List<Player>();
+        /// <summary>
+        /// what the rooms tell the game service's state, done after the tick under its lock, not under the rooms' lock
+        /// </summary>
+        private List<Action> m_Records = new List<Action>();
 
         /// <summary>
         /// a user in a room: a player with a snake, or a watcher
@@ -148,9 +166,8 @@ namespace Servers
             TcpListener listener = new TcpListener(address, port);
             listener.Start();
             m_Listener = listener;
-            Thread accept = new Thread(Accept);
-            accept.IsBackground = true;
-            accept.Start();
+            m_Address = address;
+            Accept(listener, null);
             m_Ticker = new Thread(Tick);
             m_Ticker.IsBackground = true;
             m_Ticker.Start();
@@ -166,6 +183,10 @@ namespace Servers
             }
             lock (m_Lock)
             {
+                foreach (Room room in m_Rooms.Values)
+                {
+                    room.Listener.Stop();
+                }
                 foreach (Player player in m_Players)
                 {
                     player.Client.Close();
@@ -183,6 +204,38 @@ namespace Servers
             {
                 m_Expected[uid] = roomType;
             }
+        }
+
+        /// <summary>
+        /// the port of the room of this type
+        /// </summary>
+        public int Port(int roomType)
+        {
+            lock (m_Lock)
+            {
+                return ((IPEndPoint)GetRoom(roomType).Listener.LocalEndpoint).Port;
+            }
+        }
+
+        /// <summary>
+        /// the room of this type, started on a free port of its own when there is none yet
+        /// </summary>
+        private Room GetRoom(int type)
+        {
+            Room room;
+            if (!m_Rooms.TryGetValue(type, out room))
+            {
+                room = new Room();
+                room.Type = type;
+                room.Radius = type == 1 ? 2500f : 500f;
+                room.Seconds = RoomSeconds(type);
+                room.EndTime = Now + room.Seconds;
+                room.Listener = new TcpListener(m_Address, 0);
+                room.Listener.Start();
+                Accept(room.Listener, room);
+                m_Rooms[type] = room;
+            }
+            return room;
         }
 
         /// <summary>
@@ -277,31 +330,36 @@ namespace Servers
             get { return (float)m_Clock.Elapsed.TotalSeconds; }
         }
 
-        private void Accept()
+        private void Accept(TcpListener listener, Room entry)
         {
-            TcpListener listener = m_Listener;
-            while (true)
+            Thread accept = new Thread(() =>
             {
-                TcpClient client;
-                try
+                while (true)
                 {
-                    client = listener.AcceptTcpClient();
+                    TcpClient client;
+                    try
+                    {
+                        client = listener.AcceptTcpClient();
+                    }
+                    catch (Exception)
+                    {
+                        return;
+                    }
+                    client.NoDelay = true;
+                    Thread thread = new Thread(() => Receive(client, entry));
+                    thread.IsBackground = true;
+                    thread.Start();
                 }
-                catch (Exception)
-                {
-                    return;
-                }
-                client.NoDelay = true;
-                Thread thread = new Thread(() => Receive(client));
-                thread.IsBackground = true;
-                thread.Start();
-            }
+            });
+            accept.IsBackground = true;
+            accept.Start();
         }
 
-        private void Receive(TcpClient client)
+        private void Receive(TcpClient client, Room entry)
         {
             Player player = new Player();
             player.Client = client;
+            player.Entry = entry;
             lock (m_Lock)
             {
                 m_Players.Add(player);
@@ -459,7 +517,11 @@ namespace Servers
         {
             Leave(player);
             int type;
-            if (!m_Expected.TryGetValue(login.userId, out type))
+            if (player.Entry != null)
+            {
+                type = player.Entry.Type;
+            }
+            else if (!m_Expected.TryGetValue(login.userId, out type))
             {
                 type = 1;
             }
@@ -467,7 +529,7 @@ namespace Servers
             player.Target = null;
             if (login.watcher)
             {
-                player.Target = FindTarget(login.watcherId);
+                player.Target = FindTarget(login.watcherId, player.Entry);
                 if (player.Target == null)
                 {
                     EntryRoomResult refused = new EntryRoomResult();
@@ -480,16 +542,7 @@ namespace Servers
                 }
                 type = player.Target.Room.Type;
             }
-            Room room;
-            if (!m_Rooms.TryGetValue(type, out room))
-            {
-                room = new Room();
-                room.Type = type;
-                room.Radius = type == 1 ? 2500f : 500f;
-                room.Seconds = RoomSeconds(type);
-                room.EndTime = Now + room.Seconds;
-                m_Rooms[type] = room;
-            }
+            Room room = GetRoom(type);
             player.Room = room;
             player.UserId = login.userId;
             player.Name = login.name;
@@ -612,14 +665,18 @@ namespace Servers
         }
 
         /// <summary>
-        /// the player with a snake that uid plays, or for uid 0 the first of the room with the most players
+        /// the player with a snake that uid plays, or for uid 0 the first of the room with the most players; only in entry when not null
         /// </summary>
-        private Player FindTarget(int uid)
+        private Player FindTarget(int uid, Room entry)
         {
             Player found = null;
             int most = 0;
             foreach (Room room in m_Rooms.Values)
             {
+                if (entry != null && room != entry)
+                {
+                    continue;
+                }
                 int count = 0;
                 Player first = null;
                 foreach (Player player in room.Players)
@@ -665,7 +722,7 @@ namespace Servers
             Snake snake = player.Snake;
             if (cmd == "killself" && !snake.Dead)
             {
-                Die(player);
+                Die(player, null);
             }
             else if (cmd == "changepos")
             {
@@ -679,20 +736,62 @@ namespace Servers
             }
         }
 
-        private void Die(Player player)
+        /// <summary>
+        /// the player whose live snake's body the snake's head touches, else null
+        /// </summary>
+        private static Player Killer(Room room, Snake snake)
+        {
+            foreach (Player other in room.Players)
+            {
+                if (other.Snake == null || other.Snake == snake || other.Snake.Dead)
+                {
+                    continue;
+                }
+                foreach (Vector2 point in other.Snake.Trail)
+                {
+                    if ((point - snake.Head).magnitude <= HitRadius)
+                    {
+                        return other;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// the player's snake dies, killed by killer's snake, or by itself when killer is null; the killer becomes its enemy
+        /// </summary>
+        private void Die(Player player, Player killer)
         {
             Snake snake = player.Snake;
             snake.Dead = true;
             SnakeDead dead = new SnakeDead();
             dead.id = new NetworkInstanceId(snake.NetId);
-            dead.deadReason = 1;
-            dead.name = player.Name;
+            dead.deadReason = killer == null ? 1 : 0;
+            dead.name = killer == null ? player.Name : killer.Name;
             dead.len = snake.Length;
+            dead.killNum = snake.Kills;
             dead.pos = snake.Head;
             foreach (Player other in player.Room.Players)
             {
                 Send(other, SnakeDead.MsgId, dead);
             }
+            if (killer == null)
+            {
+                return;
+            }
+            killer.Snake.Kills++;
+            Console.WriteLine("room {0}: {1} killed by {2}", player.Room.Type, player.Name, killer.Name);
+            m_Records.Add(delegate
+            {
+                Account account = m_State.FindByUserId(player.UserId);
+                if (account != null)
+                {
+                    int count;
+                    account.Enemies.TryGetValue(killer.UserId, out count);
+                    account.Enemies[killer.UserId] = count + 1;
+                }
+            });
         }
 
         private void Leave(Player player)
@@ -733,6 +832,7 @@ namespace Servers
             while (!m_Stopped)
             {
                 Thread.Sleep((int)(TickSeconds * 1000));
+                List<Action> records;
                 lock (m_Lock)
                 {
                     bool second = Now - lastSecond >= 1f;
@@ -751,6 +851,15 @@ namespace Servers
                             Console.WriteLine("room {0}: {1}", room.Type, e);
                         }
                     }
+                    records = m_Records;
+                    m_Records = new List<Action>();
+                }
+                lock (m_State.Lock)
+                {
+                    foreach (Action record in records)
+                    {
+                        record();
+                    }
                 }
             }
         }
@@ -768,6 +877,14 @@ namespace Servers
                 if (player.Snake != null && !player.Snake.Dead)
                 {
                     Move(room, player);
+                }
+            }
+            foreach (Player player in room.Players)
+            {
+                Player killer = player.Snake != null && !player.Snake.Dead ? Killer(room, player.Snake) : null;
+                if (killer != null)
+                {
+                    Die(player, killer);
                 }
             }
             foreach (Player player in room.Players)
@@ -938,6 +1055,7 @@ namespace Servers
                     StatInfo stat = new StatInfo();
                     stat.len = seen.Snake.Length;
                     stat.ranking = board.myRanking;
+                    stat.killNum = seen.Snake.Kills;
                     Send(player, StatInfo.MsgId, stat);
                 }
                 List<int> ids = new List<int>();
@@ -989,19 +1107,27 @@ namespace Servers
                 over.myRanking = room.Type == global::Room.ROOM_TZ ? TeamRanking(ranked, player.TeamId) : ranked.IndexOf(player) + 1;
                 over.exp = over.myScore / 10;
                 over.gold = over.myScore / 5;
+                over.killNum = player.Snake.Kills;
                 over.room_type = room.Type;
                 over.teamName = TeamName(player);
                 // every match's end offers the award for sharing it
                 over.shareAward = true;
-                lock (m_State.Lock)
+                m_Records.Add(delegate
                 {
                     Account account = m_State.FindByUserId(player.UserId);
                     if (account != null && account.Role != null)
                     {
-                        account.Role.Coin += over.gold;
-                        account.Role.Exp += over.exp;
+                        UserRole role = account.Role;
+                        role.Coin += over.gold;
+                        role.Exp += over.exp;
+                        // what a level needs (the role experience table, as the profile shows exp/expMax) goes, and the level rises
+                        while (DataCache.GetRoleExpUpgrade(role.LvNum) > 0 && role.Exp >= DataCache.GetRoleExpUpgrade(role.LvNum))
+                        {
+                            role.Exp -= DataCache.GetRoleExpUpgrade(role.LvNum);
+                            role.LvNum++;
+                        }
                     }
-                }
+                });
                 Send(player, GameOverBc.MsgId, over);
                 Console.WriteLine("room {0}: {1} ends with {2}", room.Type, player.Name, over.myScore);
             }

@@ -27,6 +27,10 @@ namespace Servers
         /// </summary>
         public List<int> Follows = new List<int>();
         /// <summary>
+        /// the users whose snakes killed this account's, with how many times
+        /// </summary>
+        public Dictionary<int, int> Enemies = new Dictionary<int, int>();
+        /// <summary>
         /// the day the daily counts belong to
         /// </summary>
         public DateTime Day;

@@ -143,6 +143,34 @@ public class MatchTests
     }
 
     [Fact]
+    public void AHeadOnAnotherSnakesBodyDiesKilledByItAndTheKillerIsAnEnemy()
+    {
+        using (SpectateTests.FirstPhone phone = SpectateTests.TwoPhones())
+        {
+            Player.Do("click UILogin/btnEnterGame");
+            SnakeController snake = Snake();
+            // both heads go to the room's centre, the second a few ticks later, onto the first one's body
+            phone.Send(C2S_OptCmd.MsgId, new C2S_OptCmd { cmd = "changepos" });
+            Player.Run(0.5f);
+            Player.Do("key Q");
+            Player.RunUntil("UIDead/m_Title \"你被<color=yellow>甲蛇</color> 击败了！\"");
+            Player.RunUntil(() => !snake, 6f);
+            Snake();
+            Player.Do("key Q");
+            Player.Run(0.5f);
+            phone.Send(C2S_OptCmd.MsgId, new C2S_OptCmd { cmd = "changepos" });
+            Player.RunUntil(Hud + "txtKill \"1\"");
+            Return();
+            // an enemy in a match shows its join button instead of its kills
+            phone.Dispose();
+            Player.Do("click UILogin/btnSocial");
+            Player.RunUntil("== UISocial");
+            Player.Do("click UISocial/m_Panel/m_SocialAndInvite/m_SocialContent/Tabs/m_ToggleChouren");
+            Player.RunUntil("被吃1次\"");
+        }
+    }
+
+    [Fact]
     public void TheRoomsEndShowsTheResultToPlayAgainOrGoBack()
     {
         Lobby("结算蛇", 4);
@@ -160,6 +188,18 @@ public class MatchTests
         {
             Assert.False(body.gameObject.activeSelf);
         }
+    }
+
+    [Fact]
+    public void TheRoomsExperienceRaisesTheLevelByTheTable()
+    {
+        Lobby("升级蛇", 4);
+        Player.Servers.State.FindByUserId(PlayerSelf.Instance.m_PlayerInfo.UserId).Role.Exp = DataCache.GetRoleExpUpgrade(Global.PropRoomEnterLevel) - 1;
+        Player.Do("click UILogin/btnLimitRoom");
+        Snake();
+        Player.RunUntil("== UIResult", 10f);
+        Player.Do("click UIResult/btnBack");
+        Player.RunUntil("m_TxtLevel \"" + (Global.PropRoomEnterLevel + 1) + "级\"");
     }
 
     [Fact]

@@ -13,7 +13,7 @@ public class SpectateTests : IDisposable
 
     // The first account plays through a connection of its own to the room server, as its phone would;
     // it keeps what the room server tells it.
-    class FirstPhone : IDisposable
+    internal class FirstPhone : IDisposable
     {
         TcpClient m_Client = new TcpClient();
         public int Watchers = -1;
@@ -110,7 +110,7 @@ public class SpectateTests : IDisposable
     // The first phone plays 甲蛇 in a room; the game runs on the second phone as 乙蛇, in the lobby.
     static int First;
 
-    static FirstPhone TwoPhones()
+    internal static FirstPhone TwoPhones()
     {
         Player.Start();
         LoginTests.GuestWithRole("甲蛇");
@@ -185,13 +185,24 @@ public class SpectateTests : IDisposable
     }
 
     [Fact]
-    public void WatchingARoomFollowsItsFirstPlayer()
+    public void WatchingARoomFollowsAPlayerOfThatRoom()
     {
         using (FirstPhone phone = TwoPhones())
         {
-            WatchRoom();
-            Assert.Contains(View + "m_BtnChangeViewer", Player.Screen());
-            Player.RunUntil(() => phone.Watchers == 1);
+            // 丙蛇 plays in the timed room, listed second
+            Player.Servers.Room.Expect(99999, 2);
+            using (FirstPhone third = new FirstPhone(99999, "丙蛇"))
+            {
+                Player.RunUntil(() => third.Watchers == 0);
+                Player.Do("click UILogin/btnGuanZhan");
+                Player.RunUntil("m_TxtName \"甲蛇\"");
+                Player.Do("click " + Rooms + "Tabs/m_ToggleRoom");
+                Player.RunUntil("m_TxtRoomNumber \"2\"");
+                Player.Do("click UIRoomViewItem(Clone)/m_BtnView:2");
+                Player.RunUntil("m_CurrentViewer \"丙蛇\"");
+                Assert.Contains(View + "m_BtnChangeViewer", Player.Screen());
+                Player.RunUntil(() => third.Watchers == 1 && phone.Watchers == 0);
+            }
         }
     }
 
