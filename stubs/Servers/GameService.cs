@@ -815,7 +815,6 @@ namespace Servers
                     {
                         diamond = UserSign.SignRewards[day, 1];
                     }
-                    role.Sign++;
                     role.SignLock = true;
                 }
             }

@@ -309,6 +309,11 @@ namespace Servers
                 role.Score_Day = 0;
                 role.Kill_Day = 0;
                 role.GeneralizeTodayCount = 0;
+                // Sign counts the days signed before today, as UISign reads it
+                if (role.SignLock)
+                {
+                    role.Sign++;
+                }
                 role.SignLock = false;
                 role.LotterySign = 0;
                 if (role.Sign >= UserSign.SignRewards.GetLength(0))

@@ -20,9 +20,20 @@ public class WelfareTests
         Player.Do("click UIFuli/UISign/Day1/Touch");
         Player.RunUntil(() => PlayerSelf.Instance.m_PlayerInfo.Sign.signToday);
         Assert.Equal(gold + 10, PlayerSelf.Instance.m_PlayerInfo.Gold);
+        Assert.DoesNotContain("Day2/GainedTip", Player.Screen());
         Player.Do("click UIFuli/UISign/Day3/Touch");
         Player.RunUntil("今日已签到，明日再来吧");
         Assert.Equal(gold + 10, PlayerSelf.Instance.m_PlayerInfo.Gold);
+
+        // the next day
+        Player.Servers.State.FindByUserId(PlayerSelf.Instance.m_PlayerInfo.UserId).Day = System.DateTime.Today.AddDays(-1);
+        Player.Restart();
+        Player.Do("click UIPreLogin/btnGuest");
+        Player.RunUntil("== UINoticeBoard");
+        Player.Do("click UINoticeBoard/m_Panel/btnIKnow");
+        string screen = Player.RunUntil("== UIFuli");
+        Assert.Contains("Day1/GainedTip", screen);
+        Assert.DoesNotContain("Day2/GainedTip", screen);
     }
 
     [Fact]
