@@ -475,8 +475,7 @@ namespace Servers
         }
 
         /// <summary>
-        /// puts a skin in use: one held, or a free one (way 1), which is then held for good; Result 0 done,
-        /// 1 no such skin held, 2 it has run out, -1 no role
+        /// puts a skin held in use; Result 0 done, 1 no such skin held, 2 it has run out, -1 no role
         /// </summary>
         private Action1016.Action1016_ResponseContent UseItem(Account account, Action1016.Action1016_RequestContent req)
         {
@@ -488,25 +487,16 @@ namespace Servers
             {
                 rsp.Result = -1;
             }
-            else if (prop == null || prop.type != (int)ItemType.Skin || (own == null && prop.way != 1))
+            else if (prop == null || prop.type != (int)ItemType.Skin || own == null)
             {
                 rsp.Result = 1;
             }
-            else if (own != null && own.EndTime <= DateTime.Now)
+            else if (own.EndTime <= DateTime.Now)
             {
                 rsp.Result = 2;
             }
             else
             {
-                if (own == null)
-                {
-                    own = new ItemBuff();
-                    own.ItemId = prop.id;
-                    own.ItemType = prop.type;
-                    own.ItemCount = 1;
-                    own.EndTime = DateTime.MaxValue;
-                    own = m_State.AddItem(account, own);
-                }
                 rsp.ItemBuff = m_State.UseSkin(account, own);
             }
             return rsp;

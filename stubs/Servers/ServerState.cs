@@ -187,7 +187,7 @@ namespace Servers
         }
 
         /// <summary>
-        /// a new account, with the first mails of the seed
+        /// a new account, with the free skins (way 1) held for good and the first mails of the seed
         /// </summary>
         public Account AddAccount(string retailId, string pid, string pwd)
         {
@@ -198,6 +198,18 @@ namespace Servers
             account.UserId = m_NextUserId++;
             account.PassportId = (m_NextPassport++).ToString();
             account.Day = DateTime.Today;
+            foreach (DataProps prop in DataCache.propsList)
+            {
+                if (prop.type == (int)ItemType.Skin && prop.way == 1)
+                {
+                    ItemBuff skin = new ItemBuff();
+                    skin.ItemId = prop.id;
+                    skin.ItemType = prop.type;
+                    skin.ItemCount = 1;
+                    skin.EndTime = DateTime.MaxValue;
+                    AddItem(account, skin);
+                }
+            }
             UseSkin(account, null);
             for (int i = 0; i < m_Seed.Mails.Count; i++)
             {

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using EVVONEX.Protocol;
 using Xunit;
 
@@ -29,7 +30,7 @@ public class BagTests
         OpenBag("皮肤蛇");
         Assert.Contains("\"烈焰橙\"", Player.Screen());
         Player.Do("click " + Skins + "1");
-        Player.RunUntil(() => Item(10001) != null && Item(10001).IsInUse);
+        Player.RunUntil(() => Regex.IsMatch(Player.Screen(), "\"青青草原\"\n.*\n.*\"使用中\""));
         Assert.False(Item(10002).IsInUse);
 
         Player.Do("click " + Skins + "3");
