@@ -35,6 +35,11 @@ namespace Servers
         private const float ViewY = 50f;
         private const int BuffQuick = 6;
         private const int PropsRoom = 3;
+        private const int FlagRoom = 4;
+        /// <summary>
+        /// the gold the flag's holder at the flag room's end gets besides its own
+        /// </summary>
+        private const int FlagGold = 100;
         private const int BoxEvery = 5;
         private const float BuffSeconds = 10f;
 
@@ -48,6 +53,10 @@ namespace Servers
             public bool Dead;
             public int Eaten;
             public int Kills;
+            /// <summary>
+            /// the seconds it held the flag
+            /// </summary>
+            public float QzScore;
             /// <summary>
             /// the head's past positions, newest first
             /// </summary>
@@ -105,6 +114,11 @@ namespace Servers
             /// </summary>
             public TcpListener Listener;
             public float Radius;
+            /// <summary>
+            /// the flag room's flag, and the player holding it, else null
+            /// </summary>
+            public Vector2 Flag;
+            public Player Holder;
             public float Seconds;
             public float EndTime;
             public List<Player> Players = new List<Player>();
@@ -230,6 +244,7 @@ namespace Servers
                 room.Radius = type == 1 ? 2500f : 500f;
                 room.Seconds = RoomSeconds(type);
                 room.EndTime = Now + room.Seconds;
+                room.Flag = new Vector2(room.Radius, room.Radius);
                 room.Listener = new TcpListener(m_Address, 0);
                 room.Listener.Start();
                 Accept(room.Listener, room);
@@ -776,16 +791,24 @@ namespace Servers
             {
                 Send(other, SnakeDead.MsgId, dead);
             }
-            if (killer == null)
+            // the flag stays where its holder fell
+            if (player.Room.Holder == player)
             {
-                return;
+                player.Room.Holder = null;
             }
-            killer.Snake.Kills++;
-            Console.WriteLine("room {0}: {1} killed by {2}", player.Room.Type, player.Name, killer.Name);
+            if (killer != null)
+            {
+                killer.Snake.Kills++;
+                Console.WriteLine("room {0}: {1} killed by {2}", player.Room.Type, player.Name, killer.Name);
+            }
             m_Records.Add(delegate
             {
                 Account account = m_State.FindByUserId(player.UserId);
-                if (account != null)
+                if (account != null && account.Role != null)
+                {
+                    account.Role.Length_History = Math.Max(account.Role.Length_History, Mathf.CeilToInt(dead.len));
+                }
+                if (account != null && killer != null)
                 {
                     int count;
                     account.Enemies.TryGetValue(killer.UserId, out count);
@@ -806,6 +829,10 @@ namespace Servers
                 DestroyEverywhere(room, player.Snake.NetId);
             }
             room.Players.Remove(player);
+            if (room.Holder == player)
+            {
+                room.Holder = null;
+            }
             foreach (Player other in room.Players)
             {
                 if (other.Target == player)
@@ -887,6 +914,10 @@ namespace Servers
                     Die(player, killer);
                 }
             }
+            if (room.Type == FlagRoom)
+            {
+                MoveFlag(room);
+            }
             foreach (Player player in room.Players)
             {
                 if (player.Look != null && player.Target != null && player.Target.Snake != null)
@@ -918,6 +949,25 @@ namespace Servers
             if (second)
             {
                 EverySecond(room);
+            }
+        }
+
+        /// <summary>
+        /// the first live head to reach the flag holds it and scores while it holds it; the flag goes with its head
+        /// </summary>
+        private static void MoveFlag(Room room)
+        {
+            foreach (Player player in room.Players)
+            {
+                if (room.Holder == null && player.Snake != null && !player.Snake.Dead && (player.Snake.Head - room.Flag).magnitude <= EatRadius)
+                {
+                    room.Holder = player;
+                }
+            }
+            if (room.Holder != null)
+            {
+                room.Flag = room.Holder.Snake.Head;
+                room.Holder.Snake.QzScore += TickSeconds;
             }
         }
 
@@ -1056,6 +1106,7 @@ namespace Servers
                     stat.len = seen.Snake.Length;
                     stat.ranking = board.myRanking;
                     stat.killNum = seen.Snake.Kills;
+                    stat.qzScore = seen.Snake.QzScore;
                     Send(player, StatInfo.MsgId, stat);
                 }
                 List<int> ids = new List<int>();
@@ -1072,6 +1123,13 @@ namespace Servers
                 others.Ids = ids.ToArray();
                 others.Pos = positions.ToArray();
                 Send(player, SyncOtherPos.MsgId, others);
+                if (room.Type == FlagRoom)
+                {
+                    TargetInfo flag = new TargetInfo();
+                    flag.targetNid = new NetworkInstanceId(room.Holder != null ? room.Holder.Snake.NetId : 0);
+                    flag.pos = room.Flag;
+                    Send(player, TargetInfo.MsgId, flag);
+                }
                 Send(player, Heartbeat.MsgId, new Heartbeat());
             }
         }
@@ -1102,7 +1160,9 @@ namespace Servers
                 GameOverBc over = new GameOverBc();
                 over.leaderBoardName = names;
                 over.leaderBoardScore = scores;
-                over.qzOwnerName = string.Empty;
+                over.qzOwnerName = room.Holder != null ? room.Holder.Name : string.Empty;
+                over.isOwner = player == room.Holder;
+                over.extAward = over.isOwner ? FlagGold : 0;
                 over.myScore = (int)player.Snake.Length;
                 over.myRanking = room.Type == global::Room.ROOM_TZ ? TeamRanking(ranked, player.TeamId) : ranked.IndexOf(player) + 1;
                 over.exp = over.myScore / 10;
@@ -1112,14 +1172,16 @@ namespace Servers
                 over.teamName = TeamName(player);
                 // every match's end offers the award for sharing it
                 over.shareAward = true;
+                float length = player.Snake.Length;
                 m_Records.Add(delegate
                 {
                     Account account = m_State.FindByUserId(player.UserId);
                     if (account != null && account.Role != null)
                     {
                         UserRole role = account.Role;
-                        role.Coin += over.gold;
+                        role.Coin += over.gold + over.extAward;
                         role.Exp += over.exp;
+                        role.Length_History = Math.Max(role.Length_History, Mathf.CeilToInt(length));
                         // what a level needs (the role experience table, as the profile shows exp/expMax) goes, and the level rises
                         while (DataCache.GetRoleExpUpgrade(role.LvNum) > 0 && role.Exp >= DataCache.GetRoleExpUpgrade(role.LvNum))
                         {
@@ -1138,7 +1200,7 @@ namespace Servers
                     GameOverBc over = new GameOverBc();
                     over.leaderBoardName = names;
                     over.leaderBoardScore = scores;
-                    over.qzOwnerName = string.Empty;
+                    over.qzOwnerName = room.Holder != null ? room.Holder.Name : string.Empty;
                     over.room_type = room.Type;
                     over.teamName = string.Empty;
                     Send(player, GameOverBc.MsgId, over);
@@ -1162,6 +1224,8 @@ namespace Servers
                 player.AreasFed.Clear();
             }
             room.Areas.Clear();
+            room.Holder = null;
+            room.Flag = new Vector2(room.Radius, room.Radius);
         }
 
         private string TeamName(Player player)

@@ -203,6 +203,38 @@ public class MatchTests
     }
 
     [Fact]
+    public void TheHeadAtTheFlagHoldsItScoresAndOwnsItAtTheEnd()
+    {
+        Lobby("夺旗蛇", 6);
+        Player.Do("click UILogin/btnDuoqiRoom");
+        Snake();
+        // the flag lies at the room's centre
+        Player.Do("key Q");
+        Player.RunUntil(() => Length() >= 1f);
+        string screen = Player.RunUntil("== UIDuoqiResult", 10f);
+        Assert.Contains("<color=#ff9900>夺旗蛇</color>", screen);
+        Assert.Contains("m_GoldExtTxt \"x100\"", screen);
+    }
+
+    [Fact]
+    public void ADeathKeepsTheLongestLengthForTheNextLogin()
+    {
+        Lobby("长度蛇");
+        Player.Do("click UILogin/btnEnterGame");
+        Snake();
+        Player.Do("key W");
+        Player.RunUntil(() => Length() >= 60f);
+        int length = (int)Length();
+        Player.Do("key K");
+        Player.RunUntil("== UIDead");
+        Player.Restart();
+        Player.Do("click UIPreLogin/btnGuest");
+        Player.RunUntil("txtScore \"历史最大长度:");
+        string score = GameObject.Find("UILogin/txtScore").GetComponent<UnityEngine.UI.Text>().text;
+        Assert.True(int.Parse(score.Split(':')[1]) >= length, score);
+    }
+
+    [Fact]
     public void ALostRoomServerShowsDisconnectAndItsCloseReturnsToTheLobby()
     {
         Lobby("断线蛇");
