@@ -717,6 +717,10 @@ namespace Servers
             rsp.MatchScore_All = Ranking(roles, delegate (UserRole r) { return r.MatchScore; });
             rsp.MatchScore_Day = rsp.MatchScore_All;
             rsp.MatchScore_Week = rsp.MatchScore_All;
+            if (account != null && account.Role != null)
+            {
+                account.Role.MatchScoreRanking = rsp.MatchScore_All.FindIndex(s => s.UserId == account.UserId) + 1;
+            }
             rsp.RoleInfo = account == null ? null : account.Role;
             return rsp;
         }

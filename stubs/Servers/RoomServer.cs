@@ -1168,17 +1168,30 @@ namespace Servers
                 over.exp = over.myScore / 10;
                 over.gold = over.myScore / 5;
                 over.killNum = player.Snake.Kills;
+                // a place in the match score for each player it ends ahead of, and one for itself
+                over.matchScore = ranked.Count - over.myRanking + 1;
                 over.room_type = room.Type;
                 over.teamName = TeamName(player);
                 // every match's end offers the award for sharing it
                 over.shareAward = true;
                 float length = player.Snake.Length;
+                float qzScore = player.Snake.QzScore;
                 m_Records.Add(delegate
                 {
                     Account account = m_State.FindByUserId(player.UserId);
                     if (account != null && account.Role != null)
                     {
+                        m_State.NewDay(account);
                         UserRole role = account.Role;
+                        // what the boards read: the longest length of the day and the week, the kills, first places, the flag's score, the match score
+                        role.Score_Day = Math.Max(role.Score_Day, Mathf.CeilToInt(length));
+                        role.Score_Week = Math.Max(role.Score_Week, Mathf.CeilToInt(length));
+                        role.Kill_Day += over.killNum;
+                        role.Kill_Week += over.killNum;
+                        role.Total_Kill += over.killNum;
+                        role.Total_FristTimes += over.myRanking == 1 ? 1 : 0;
+                        role.QzScore += Mathf.FloorToInt(qzScore);
+                        role.MatchScore += over.matchScore;
                         role.Coin += over.gold + over.extAward;
                         role.Exp += over.exp;
                         role.Length_History = Math.Max(role.Length_History, Mathf.CeilToInt(length));

@@ -30,4 +30,26 @@ public class RankingTests
         screen = Player.RunUntil("== UIRoleInfo");
         Assert.Contains("\"魅力蛇\"", screen.Substring(screen.IndexOf("== UIRoleInfo")));
     }
+
+    [Fact]
+    public void AMatchsRecordsReachTheBoardsAndMyRank()
+    {
+        Player.Start(new Servers.ServerSettings { VersionStatus = 0, RoomSeconds = 4 });
+        LoginTests.GuestWithRole("战绩蛇");
+        PlayerSelf.Instance.m_AutoPopNotice = true;
+        PlayerSelf.Instance.m_AutoPopSign = true;
+        Player.Run(1f);
+        Player.Do("click UILogin/btnLimitRoom");
+        Player.RunUntil("== UIResult", 10f);
+        Player.Do("click UIResult/btnBack");
+        Player.Do("click UILogin/btnLeaderBoard");
+        Player.RunUntil("m_MyDuanWeiRank \"排行榜第 1 位\"");
+        Assert.Contains("m_MyDuanWeiScore \"1\"", Player.Screen());
+        Player.Do("click UILeaderBoard/m_DuanWeiPanel/m_DwBackBtn");
+        Player.Do("click UILeaderBoard/m_Panel/Kinds/toggleChampion");
+        Player.Do("click UILeaderBoard/m_Panel/Times/toggleDay");
+        Player.RunUntil("Rank1/txtDesc \"<color=#10580a>获得:</color><color=#ff0000>1次</color>\"");
+        Player.Do("click UILeaderBoard/m_Panel/Kinds/toggleLength");
+        Assert.DoesNotContain("#ff0000>0米", Player.RunUntil("Rank1/txtDesc \"<color=#10580a>长度:"));
+    }
 }
