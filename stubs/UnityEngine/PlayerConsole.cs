@@ -70,7 +70,7 @@ namespace UnityEngine
                     case "click":
                         return Click(line.Trim().Substring(6).Trim());
                     case "type":
-                        Type(Find(words[1]), words.Length > 2 ? words[2] : "");
+                        Type(words[1], words.Length > 2 ? words[2] : "");
                         return "";
                     case "key":
                         Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -114,9 +114,12 @@ namespace UnityEngine
             return go;
         }
 
-        // Into an input field as typed, or a slider's value as dragged to.
-        static void Type(GameObject go, string text)
+        // Into an input field or an OnGUI text field as typed, or a slider's value as dragged to.
+        static void Type(string path, string text)
         {
+            if (GUI.Type(path, text))
+                return;
+            GameObject go = Find(path);
             Slider slider = go.GetComponent<Slider>();
             if (slider != null)
                 slider.value = float.Parse(text);
@@ -175,6 +178,8 @@ namespace UnityEngine
                         if (window.gameObject.activeInHierarchy)
                             Describe(window, sb);
             }
+            for (int i = 0; i < GUI.s_Fields.Count; i++)
+                sb.AppendLine(string.Format("[input] field:{0} \"{1}\"", i + 1, GUI.s_Fields[i]));
             foreach (string label in GUI.s_Labels)
                 sb.AppendLine("[button] " + label);
             return sb.ToString();

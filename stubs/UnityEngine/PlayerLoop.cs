@@ -92,6 +92,7 @@ namespace UnityEngine
                 if (b.m_Started && Live(b))
                     Call(b, "LateUpdate", null);
             GUI.s_Labels.Clear();
+            GUI.s_Fields.Clear();
             foreach (MonoBehaviour b in all)
                 if (b.m_Started && Live(b))
                     Call(b, "OnGUI", null);

@@ -66,7 +66,7 @@ public class SceneTests
     }
 
     // What CLogger wrote to its file on this phone.
-    static string LogFile()
+    internal static string LogFile()
     {
         return File.ReadAllText(Path.Combine(Application.persistentDataPath, "log.txt"));
     }
@@ -75,16 +75,19 @@ public class SceneTests
     public void LoginSceneRegistersLogsInAndReportsRoomsToTheRoomManager()
     {
         Start("LoginScene");
+        Player.Do("type field:1 typed");
+        Player.Do("type field:2 pw");
         Player.Do("click 注册");
         RunUntilLogged("[注册结果]");
         Assert.Equal(1, Logged("注册成功"));
-        Assert.NotNull(Player.Servers.State.FindAccount("0005", "mx004"));
+        Assert.Equal("pw", Player.Servers.State.FindAccount("0005", "typed").Pwd);
 
         Player.Do("click 登录大厅");
         RunUntilLogged("[登录结果]");
         Assert.Equal(1, Logged("登录成功"));
+        Player.Do("type field:1 " + Player.Servers.State.FindAccount("000", "typed").PassportId);
         Player.Do("click 登录游戏服务器");
-        RunUntilLogged("游戏服务器登录");
+        RunUntilLogged("游戏服务器登录成功");
 
         Player.Do("click 房间接入大厅");
         RunUntilLogged("房间[1]接入大厅成功");

@@ -153,7 +153,9 @@ public class VoiceTests
     public void TestSceneLogsInEntersTheChannelRecordsAndSends()
     {
         SceneTests.Start("YMIMTest");
+        Player.Do("type field:1 4242");
         Player.Do("click 登录");
+        Player.RunUntil(() => SceneTests.LogFile().Contains("昵称:4242,用户ID:4242"));
         Player.Do("click 进入频道");
         Player.Do("click 开讲");
         Player.Run(1f);
