@@ -1,4 +1,4 @@
-// Stand-in for the Bugly crash-reporting agent: it logs the settings it is given.
+// Stand-in for the Bugly crash-reporting agent: it logs the settings it is given and the exceptions it reports.
 using UnityEngine;
 
 public static class BuglyAgent
@@ -26,10 +26,10 @@ public static class BuglyAgent
         Debug.Log("Bugly exception handler enabled");
     }
 
-    // The game hands every log line here; Bugly echoes them to the console only in debug mode.
+    // The game hands every log line here; Bugly echoes them to the console only in debug mode, and reports every exception.
     public static void PrintLog(LogSeverity level, string format, params object[] args)
     {
-        if (s_DebugMode)
+        if (s_DebugMode || level == LogSeverity.LogException)
         {
             Debug.Log(string.Format("Bugly {0}: {1}", level, string.Format(format, args)));
         }
