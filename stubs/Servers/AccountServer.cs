@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the account server (default.ashx: Regist, Login, QueryGameVersion), the server list and the invite page.
+// Stand-in for the game's servers: the account server (default.ashx: Regist, Login, QueryGameVersion), the server list and the invite page (each visit counts an invite).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,6 +46,12 @@ namespace Servers
                 {
                     Account inviter = m_State.FindByUserId(uid);
                     name = inviter == null || inviter.Role == null ? "好友" : WebUtility.HtmlEncode(inviter.Role.RoleName);
+                    if (inviter != null && inviter.Role != null)
+                    {
+                        m_State.NewDay(inviter);
+                        inviter.Role.GeneralizeTodayCount++;
+                        inviter.Role.GeneralizeTotalCount++;
+                    }
                 }
                 Reply(context, 200, "text/html", string.Format("<html><body><p>{0}（ID {1}）邀请你一起来玩！</p></body></html>", name, uid));
             }

@@ -140,4 +140,19 @@ public class SocialTests
         Player.Do("click UISocial/m_Panel/m_SocialAndInvite/m_InviteContent/m_BtnShare");
         Player.RunUntil(() => (Account(PlayerSelf.Instance.m_PlayerInfo.UserId).Role.TargetSign & 512) != 0);
     }
+
+    [Fact]
+    public void AVisitToTheInviteLinkCountsAnInvite()
+    {
+        Player.Start();
+        LoginTests.GuestWithRole("邀请蛇");
+        new System.Net.Http.HttpClient().GetStringAsync(PlayerSelf.Instance.m_PlayerInfo.GeneralizeAddr).Wait();
+        Player.Restart();
+        Player.Do("click UIPreLogin/btnGuest");
+        Player.RunUntil("m_TxtName \"邀请蛇\"");
+        OpenSocial();
+        Player.Do("click UISocial/m_Panel/m_SocialAndInvite/Tabs/m_ToggleInvite");
+        string screen = Player.RunUntil("m_InviteToday \"今日邀请次数: 1/10\"");
+        Assert.Contains("m_InviteTotal \"累计邀请: 1\"", screen);
+    }
 }
