@@ -142,6 +142,13 @@ public class MatchTests
         Assert.NotNull(Snake());
     }
 
+    // a few ticks from the centre, where its body still lies
+    static bool LeftTheCentre(SnakeController snake)
+    {
+        float distance = Vector3.Distance(new Vector3(GameConfig.mapRadius, GameConfig.mapRadius, 0f), snake.transform.position);
+        return distance > 5f && distance < 40f;
+    }
+
     [Fact]
     public void AHeadOnAnotherSnakesBodyDiesKilledByItAndTheKillerIsAnEnemy()
     {
@@ -149,15 +156,15 @@ public class MatchTests
         {
             Player.Do("click UILogin/btnEnterGame");
             SnakeController snake = Snake();
-            // both heads go to the room's centre, the second a few ticks later, onto the first one's body
+            // both heads go to the room's centre, the second once the first has left it, onto the first one's body
             phone.Send(C2S_OptCmd.MsgId, new C2S_OptCmd { cmd = "changepos" });
-            Player.Run(0.5f);
+            Player.RunUntil(() => System.Array.Exists(Object.FindObjectsOfType<SnakeController>(), s => !s.isLocalPlayer && LeftTheCentre(s)));
             Player.Do("key Q");
             Player.RunUntil("UIDead/m_Title \"你被<color=yellow>甲蛇</color> 击败了！\"");
             Player.RunUntil(() => !snake, 6f);
             Snake();
             Player.Do("key Q");
-            Player.Run(0.5f);
+            Player.RunUntil(() => LeftTheCentre(GameControllerClient.current.player));
             phone.Send(C2S_OptCmd.MsgId, new C2S_OptCmd { cmd = "changepos" });
             Player.RunUntil(Hud + "txtKill \"1\"");
             Return();
