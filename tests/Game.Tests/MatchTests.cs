@@ -142,11 +142,16 @@ public class MatchTests
         Assert.NotNull(Snake());
     }
 
-    // a few ticks from the centre, where its body still lies
-    static bool LeftTheCentre(SnakeController snake)
+    static Vector3 FromTheCentre(SnakeController snake)
     {
-        float distance = Vector3.Distance(new Vector3(GameConfig.mapRadius, GameConfig.mapRadius, 0f), snake.transform.position);
-        return distance > 5f && distance < 40f;
+        return snake.transform.position - new Vector3(GameConfig.mapRadius, GameConfig.mapRadius, 0f);
+    }
+
+    // waits for the snake at the centre, then a few ticks from it, where its body still lies
+    static void LeftTheCentre(System.Func<SnakeController> snake)
+    {
+        Player.RunUntil(() => snake() != null && FromTheCentre(snake()).magnitude < 10f);
+        Player.RunUntil(() => FromTheCentre(snake()).magnitude > 10f && FromTheCentre(snake()).magnitude < 40f);
     }
 
     [Fact]
@@ -156,15 +161,18 @@ public class MatchTests
         {
             Player.Do("click UILogin/btnEnterGame");
             SnakeController snake = Snake();
-            // both heads go to the room's centre, the second once the first has left it, onto the first one's body
+            // its own body away from the centre, then both heads go to the centre,
+            // the second once the first has left it, onto the first one's body
+            GameControllerClient.current.SetPlayerDirection(FromTheCentre(snake));
+            Player.RunUntil(() => FromTheCentre(snake).magnitude > 100f);
             phone.Send(C2S_OptCmd.MsgId, new C2S_OptCmd { cmd = "changepos" });
-            Player.RunUntil(() => System.Array.Exists(Object.FindObjectsOfType<SnakeController>(), s => !s.isLocalPlayer && LeftTheCentre(s)));
+            LeftTheCentre(() => System.Array.Find(Object.FindObjectsOfType<SnakeController>(), s => !s.isLocalPlayer));
             Player.Do("key Q");
             Player.RunUntil("UIDead/m_Title \"你被<color=yellow>甲蛇</color> 击败了！\"");
             Player.RunUntil(() => !snake, 6f);
             Snake();
             Player.Do("key Q");
-            Player.RunUntil(() => LeftTheCentre(GameControllerClient.current.player));
+            LeftTheCentre(() => GameControllerClient.current.player);
             phone.Send(C2S_OptCmd.MsgId, new C2S_OptCmd { cmd = "changepos" });
             Player.RunUntil(Hud + "txtKill \"1\"");
             Return();
