@@ -112,7 +112,14 @@ public static class Player
 
     public static string Do(string line)
     {
+        float end = Time.realtimeSinceStartup + 10f;
         string answer = PlayerConsole.Execute(line);
+        // what it acts on may be still on its way
+        while (answer.StartsWith("error: nothing shown at") && Time.realtimeSinceStartup < end)
+        {
+            Run(0.05f);
+            answer = PlayerConsole.Execute(line);
+        }
         Assert.Equal("", answer);
         Run(0.1f);
         return answer;

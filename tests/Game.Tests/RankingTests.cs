@@ -42,6 +42,8 @@ public class RankingTests
         Player.Do("click UILogin/btnLimitRoom");
         Player.RunUntil("== UIResult", 10f);
         Player.Do("click UIResult/btnBack");
+        // the lobby's entry brings the role again, with its match score and place
+        Player.RunUntil(() => PlayerSelf.Instance.m_PlayerInfo.MatchScore == 1 && PlayerSelf.Instance.m_PlayerInfo.MatchRank == 1);
         Player.Do("click UILogin/btnLeaderBoard");
         Player.RunUntil("m_MyDuanWeiRank \"排行榜第 1 位\"");
         Assert.Contains("m_MyDuanWeiScore \"1\"", Player.Screen());
