@@ -27,8 +27,7 @@ public class RankingTests
         Player.Do("click UILeaderBoard/m_Panel/Times/toggleWeek");
         Player.RunUntil("Rank1/txtName \"魅力蛇\"");
         Player.Do("click UILeaderBoard/m_Panel/m_ListObj/leaders/Rank1");
-        screen = Player.RunUntil("== UIRoleInfo");
-        Assert.Contains("\"魅力蛇\"", screen.Substring(screen.IndexOf("== UIRoleInfo")));
+        Player.RunUntil("m_NameLabel \"魅力蛇\"");
     }
 
     [Fact]
