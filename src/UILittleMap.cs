@@ -18,6 +18,7 @@ public class UILittleMap : UnityEngine.MonoBehaviour {
     private static UnityEngine.Color MineColor = UnityEngine.Color.white;
     private static UnityEngine.Color TeamColor = new UnityEngine.Color(0, 178 / 255f, 214 / 255f);
     private static UnityEngine.Color TopTenColor = UnityEngine.Color.red;
+    private static UnityEngine.Color FlagColor = UnityEngine.Color.yellow;
 
     private float m_MineScale = 1f;
 
@@ -59,6 +60,13 @@ public class UILittleMap : UnityEngine.MonoBehaviour {
                 UIObjectPoolUtil.ResetTransform(m_OtherTeammateSpots[i].transform);
                 m_OtherTeammateSpots[i].Init(TeamColor, false);
             }
+        }
+        else if (roomType == Room.ROOM_DUOQI)
+        {
+            m_FlagSpot = m_MapSpotPool.Get();
+            m_FlagSpot.transform.SetParent(m_SpotRoot.transform);
+            UIObjectPoolUtil.ResetTransform(m_FlagSpot.transform);
+            m_FlagSpot.Init(FlagColor, true);
         }
     }
 
@@ -174,6 +182,6 @@ public class UILittleMap : UnityEngine.MonoBehaviour {
 
     public void setTargetPos(UnityEngine.Vector2 pos)
     {
-        UnityEngine.Vector2 ui = new UnityEngine.Vector2();
+        m_FlagSpot.SyncPos(GetLocalPosition(pos), 1, FlagColor);
     }
 }

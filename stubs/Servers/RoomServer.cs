@@ -52,11 +52,6 @@ namespace Servers
             public float Length = StartLength;
             public bool Dead;
             public int Eaten;
-            public int Kills;
-            /// <summary>
-            /// the seconds it held the flag
-            /// </summary>
-            public float QzScore;
             /// <summary>
             /// the head's past positions, newest first
             /// </summary>
@@ -93,6 +88,11 @@ namespace Servers
             /// </summary>
             public int TeamId;
             public Snake Snake;
+            /// <summary>
+            /// its kills and the seconds it held the flag in this match, over all its lives
+            /// </summary>
+            public int Kills;
+            public float QzScore;
             /// <summary>
             /// a watcher's own object, a snake without a body in the LOOK state that follows its target's head
             /// </summary>
@@ -393,7 +393,7 @@ namespace Servers
             }
             catch (Exception e)
             {
-                if (!(e is System.IO.IOException) && !(e is ObjectDisposedException))
+                if (!(e is System.IO.IOException) && !(e is InvalidOperationException))
                 {
                     Console.WriteLine("room: {0}", e);
                 }
@@ -785,7 +785,7 @@ namespace Servers
             dead.deadReason = killer == null ? 1 : 0;
             dead.name = killer == null ? player.Name : killer.Name;
             dead.len = snake.Length;
-            dead.killNum = snake.Kills;
+            dead.killNum = player.Kills;
             dead.pos = snake.Head;
             foreach (Player other in player.Room.Players)
             {
@@ -798,7 +798,7 @@ namespace Servers
             }
             if (killer != null)
             {
-                killer.Snake.Kills++;
+                killer.Kills++;
                 Console.WriteLine("room {0}: {1} killed by {2}", player.Room.Type, player.Name, killer.Name);
             }
             m_Records.Add(delegate
@@ -806,6 +806,9 @@ namespace Servers
                 Account account = m_State.FindByUserId(player.UserId);
                 if (account != null && account.Role != null)
                 {
+                    m_State.NewDay(account);
+                    account.Role.Score_Day = Math.Max(account.Role.Score_Day, Mathf.CeilToInt(dead.len));
+                    account.Role.Score_Week = Math.Max(account.Role.Score_Week, Mathf.CeilToInt(dead.len));
                     account.Role.Length_History = Math.Max(account.Role.Length_History, Mathf.CeilToInt(dead.len));
                 }
                 if (account != null && killer != null)
@@ -967,7 +970,7 @@ namespace Servers
             if (room.Holder != null)
             {
                 room.Flag = room.Holder.Snake.Head;
-                room.Holder.Snake.QzScore += TickSeconds;
+                room.Holder.QzScore += TickSeconds;
             }
         }
 
@@ -1105,8 +1108,8 @@ namespace Servers
                     StatInfo stat = new StatInfo();
                     stat.len = seen.Snake.Length;
                     stat.ranking = board.myRanking;
-                    stat.killNum = seen.Snake.Kills;
-                    stat.qzScore = seen.Snake.QzScore;
+                    stat.killNum = seen.Kills;
+                    stat.qzScore = seen.QzScore;
                     Send(player, StatInfo.MsgId, stat);
                 }
                 List<int> ids = new List<int>();
@@ -1163,11 +1166,12 @@ namespace Servers
                 over.qzOwnerName = room.Holder != null ? room.Holder.Name : string.Empty;
                 over.isOwner = player == room.Holder;
                 over.extAward = over.isOwner ? FlagGold : 0;
-                over.myScore = (int)player.Snake.Length;
+                // the team room's score is its team's length, which it is ranked by
+                over.myScore = (int)(room.Type == global::Room.ROOM_TZ ? TeamLengths(ranked)[player.TeamId] : player.Snake.Length);
                 over.myRanking = room.Type == global::Room.ROOM_TZ ? TeamRanking(ranked, player.TeamId) : ranked.IndexOf(player) + 1;
-                over.exp = over.myScore / 10;
-                over.gold = over.myScore / 5;
-                over.killNum = player.Snake.Kills;
+                over.exp = (int)player.Snake.Length / 10;
+                over.gold = (int)player.Snake.Length / 5;
+                over.killNum = player.Kills;
                 // a place in the match score for each player it ends ahead of, and one for itself
                 over.matchScore = ranked.Count - over.myRanking + 1;
                 over.room_type = room.Type;
@@ -1175,7 +1179,7 @@ namespace Servers
                 // every match's end offers the award for sharing it
                 over.shareAward = true;
                 float length = player.Snake.Length;
-                float qzScore = player.Snake.QzScore;
+                float qzScore = player.QzScore;
                 m_Records.Add(delegate
                 {
                     Account account = m_State.FindByUserId(player.UserId);
@@ -1226,6 +1230,8 @@ namespace Servers
                     DestroyEverywhere(room, player.Snake.NetId);
                     player.Snake = null;
                 }
+                player.Kills = 0;
+                player.QzScore = 0;
             }
             foreach (FoodArea area in room.Areas.Values)
             {
@@ -1256,13 +1262,7 @@ namespace Servers
         /// </summary>
         private static int TeamRanking(List<Player> players, int teamId)
         {
-            Dictionary<int, float> lengths = new Dictionary<int, float>();
-            foreach (Player player in players)
-            {
-                float length;
-                lengths.TryGetValue(player.TeamId, out length);
-                lengths[player.TeamId] = length + player.Snake.Length;
-            }
+            Dictionary<int, float> lengths = TeamLengths(players);
             int ranking = 1;
             foreach (float length in lengths.Values)
             {
@@ -1272,6 +1272,21 @@ namespace Servers
                 }
             }
             return ranking;
+        }
+
+        /// <summary>
+        /// each team's snakes' lengths together
+        /// </summary>
+        private static Dictionary<int, float> TeamLengths(List<Player> players)
+        {
+            Dictionary<int, float> lengths = new Dictionary<int, float>();
+            foreach (Player player in players)
+            {
+                float length;
+                lengths.TryGetValue(player.TeamId, out length);
+                lengths[player.TeamId] = length + player.Snake.Length;
+            }
+            return lengths;
         }
 
         /// <summary>

@@ -165,7 +165,7 @@ namespace UnityEngine
             s_Touched = null;
         }
 
-        // Every shown window under a canvas, with the texts, inputs and toggles it shows and the path of each.
+        // Every shown window under a canvas, with the texts, inputs and toggles it shows, its coloured images and where they lie, and the path of each.
         public static string Screenshot()
         {
             StringBuilder sb = new StringBuilder();
@@ -201,6 +201,8 @@ namespace UnityEngine
                     sb.AppendLine(string.Format("  {0} [button]", path));
                 else if (c is Text && !string.IsNullOrEmpty(((Text)c).text) && c.GetComponentInParent<InputField>() == null)
                     sb.AppendLine(string.Format("  {0} \"{1}\"", path, ((Text)c).text.Replace("\n", "\\n")));
+                else if (c is Image && ((Image)c).color != Color.white)
+                    sb.AppendLine(string.Format("  {0} [image {1} at {2}]", path, ((Image)c).color, c.transform.localPosition));
             }
         }
     }

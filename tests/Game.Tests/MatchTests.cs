@@ -175,6 +175,13 @@ public class MatchTests
             LeftTheCentre(() => GameControllerClient.current.player);
             phone.Send(C2S_OptCmd.MsgId, new C2S_OptCmd { cmd = "changepos" });
             Player.RunUntil(Hud + "txtKill \"1\"");
+            // the kill stays the match's after the killer's own death
+            SnakeController killer = GameControllerClient.current.player;
+            Player.Do("key K");
+            Player.RunUntil(() => !killer, 6f);
+            Snake();
+            Player.Run(1.5f);
+            Assert.Contains(Hud + "txtKill \"1\"", Player.Screen());
             Return();
             // an enemy in a match shows its join button instead of its kills
             phone.Dispose();
@@ -226,6 +233,12 @@ public class MatchTests
         // the flag lies at the room's centre
         Player.Do("key Q");
         Player.RunUntil(() => Length() >= 1f);
+        // the mini-map's flag goes with its holder
+        UILittleMap map = Object.FindObjectOfType<UILittleMap>();
+        Transform flag = ((UIMapSpot)typeof(UILittleMap).GetField("m_FlagSpot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(map)).transform;
+        Transform mine = ((UIMapSpot)typeof(UILittleMap).GetField("m_MineSpot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(map)).transform;
+        Player.RunUntil(() => flag.localPosition != Vector3.zero);
+        Assert.True(Vector3.Distance(flag.localPosition, mine.localPosition) < 10f);
         string screen = Player.RunUntil("== UIDuoqiResult", 10f);
         Assert.Contains("<color=#ff9900>夺旗蛇</color>", screen);
         Assert.Contains("m_GoldExtTxt \"x100\"", screen);
