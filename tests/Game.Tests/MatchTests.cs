@@ -237,8 +237,7 @@ public class MatchTests
         UILittleMap map = Object.FindObjectOfType<UILittleMap>();
         Transform flag = ((UIMapSpot)typeof(UILittleMap).GetField("m_FlagSpot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(map)).transform;
         Transform mine = ((UIMapSpot)typeof(UILittleMap).GetField("m_MineSpot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(map)).transform;
-        Player.RunUntil(() => flag.localPosition != Vector3.zero);
-        Assert.True(Vector3.Distance(flag.localPosition, mine.localPosition) < 10f);
+        Player.RunUntil(() => flag.localPosition != Vector3.zero && Vector3.Distance(flag.localPosition, mine.localPosition) < 10f);
         string screen = Player.RunUntil("== UIDuoqiResult", 10f);
         Assert.Contains("<color=#ff9900>夺旗蛇</color>", screen);
         Assert.Contains("m_GoldExtTxt \"x100\"", screen);
