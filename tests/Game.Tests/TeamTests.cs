@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
@@ -20,6 +21,8 @@ public class TeamTests
     {
         TcpClient m_Client;
         StreamReader m_Reader;
+        // pushes read while waiting for another action: two requests' pushes may come in either order
+        List<string> m_Skipped = new List<string>();
 
         public PushLine(Account account)
         {
@@ -43,10 +46,11 @@ public class TeamTests
             float end = UnityEngine.Time.realtimeSinceStartup + seconds;
             while (UnityEngine.Time.realtimeSinceStartup < end)
             {
-                string line = null;
+                string line = m_Skipped.Find(skipped => skipped.StartsWith(actionId + " "));
+                m_Skipped.Remove(line);
                 try
                 {
-                    line = m_Reader.ReadLine();
+                    line = line ?? m_Reader.ReadLine();
                 }
                 catch (IOException)
                 {
@@ -54,6 +58,10 @@ public class TeamTests
                 if (line != null && line.StartsWith(actionId + " "))
                 {
                     return JsonConvert.DeserializeObject<T>(line.Substring(line.IndexOf(' ') + 1));
+                }
+                if (line != null)
+                {
+                    m_Skipped.Add(line);
                 }
                 Player.Run(0.05f);
             }
