@@ -221,7 +221,10 @@ public class LoginScene : MonoBehaviour
     {
 
         Action2100.Action2100_ResponseContent data = actionResult.GetValue<Action2100.Action2100_ResponseContent>();
-        Debug.Log("房间[" + data.RoomInfo.RoomId + "]接入大厅成功");
+        if (data != null)
+        {
+            Debug.Log("房间[" + data.RoomInfo.RoomId + "]接入大厅成功");
+        }
     }
     /// <summary>
     /// 玩家进入房间

@@ -561,7 +561,7 @@ public class UserEmail
         for (int i = 0; i < emailList.Count; i++)
         {
             Content content = null;
-            if(contents.TryGetValue(emailList[i].id, out content))
+            if(!emailList[i].isReaded || contents.TryGetValue(emailList[i].id, out content))
             {
                 if (!emailList[i].isReaded || (!emailList[i].isGained && content.CanGain))
                 {

@@ -21,5 +21,13 @@ public class MailTests
         Assert.Equal(30, PlayerSelf.Instance.m_PlayerInfo.Diamond);
         Player.Do("click UIEmail/m_Panel/m_CloseBtn");
         Assert.False(GameObject.Find("UILogin").GetComponent<UILogin>().m_EmailTipObj.activeSelf);
+
+        // a mail that comes while the window is open and is not read yet
+        Player.Run(1f);
+        Player.Do("click UILogin/btnMail");
+        Player.Servers.Command("push " + PlayerSelf.Instance.m_PlayerInfo.UserId + " 1 补偿");
+        Player.RunUntil(() => PlayerSelf.Instance.m_PlayerInfo.Email.GetList().Exists(h => h.title == "系统消息"));
+        Player.Do("click UIEmail/m_Panel/m_CloseBtn");
+        Assert.True(GameObject.Find("UILogin").GetComponent<UILogin>().m_EmailTipObj.activeSelf);
     }
 }

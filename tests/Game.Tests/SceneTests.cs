@@ -97,6 +97,10 @@ public class SceneTests
         Player.Do("click 玩家离开房间");
         RunUntilLogged("离开房间成功");
         Assert.Equal(2, Player.Servers.Game.Manager.PlayerStatus[1001]);
+        Player.Do("click 玩家死亡");
+        Player.RunUntil(() => Player.Servers.Game.Manager.PlayerStatus[1001] == 3);
+        Player.Run(0.5f);
+        Assert.Equal(0, Logged("NullReferenceException"));
 
         Player.Do("click 客户端获得分配的房间服务器");
         Player.Run(0.5f);
