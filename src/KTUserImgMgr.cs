@@ -229,16 +229,17 @@ public class KTUserImgMgr : MonoBehaviour
             // suffix.
             WWW www = new WWW("file:///" + filePath);
             yield return www;
-            if (www.isDone)
+            if (www.isDone && string.IsNullOrEmpty(www.error))
             {
                 CLogger.Log(String.Format("[Client]自本地加载了KT用户[{0}]的headImg",res.userId), true);
                 
-                AddToImgPool(res.userId, www.texture);
-                DelegateEventHandler.OnKTUserImgLoadComplete(res.userId, www.texture);
-
-                //更新
-                RemoveWaiting(res);
+                Texture2D texture = www.texture;
+                AddToImgPool(res.userId, texture);
+                DelegateEventHandler.OnKTUserImgLoadComplete(res.userId, texture);
             }
+            //更新
+            RemoveWaiting(res);
+            www.Dispose();
             m_State = OptionState.Free;
         }
         else
@@ -247,17 +248,18 @@ public class KTUserImgMgr : MonoBehaviour
             // "_120x120".
             WWW www = new WWW(res.imgUrl + res.resolution);
             yield return www;
-            if (www.isDone)
+            if (www.isDone && string.IsNullOrEmpty(www.error))
             {
                 CLogger.Log(String.Format("[Client]自网络加载了KT用户[{0}]的headImg", res.userId), true);
                 
                 //保存mData数据
-                AddToImgPool(res.userId, www.texture);
-                DelegateEventHandler.OnKTUserImgLoadComplete(res.userId, www.texture);
-          
-                //更新
-                RemoveWaiting(res);
+                Texture2D texture = www.texture;
+                AddToImgPool(res.userId, texture);
+                DelegateEventHandler.OnKTUserImgLoadComplete(res.userId, texture);
             }
+            //更新
+            RemoveWaiting(res);
+            www.Dispose();
             m_State = OptionState.Free;
         }
         // Runs after every load to free assets that nothing references any more, such as textures

@@ -139,16 +139,18 @@ public class RoleHeadImgMgr : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error) && www.isDone)
             {
-                if (www.texture != null)
+                Texture2D texture = www.texture;
+                if (texture != null)
                 {
-                    AddToImgPool(res.imgUrl, www.texture, res.isPlayerSelf);
+                    AddToImgPool(res.imgUrl, texture, res.isPlayerSelf);
                     if (onImgLoadComplete != null)
                     {
-                        onImgLoadComplete(res.imgUrl, www.texture);
+                        onImgLoadComplete(res.imgUrl, texture);
                     }
                 }
-                RemoveWaiting(res);
             }
+            RemoveWaiting(res);
+            www.Dispose();
             m_State = OptionState.Free;
         }
         else
@@ -157,17 +159,19 @@ public class RoleHeadImgMgr : MonoBehaviour
             yield return www;
             if (string.IsNullOrEmpty(www.error) && www.isDone)
             {
-                if (www.texture != null)
+                Texture2D texture = www.texture;
+                if (texture != null)
                 {
-                    SaveImg(filePath, www.texture);
-                    AddToImgPool(res.imgUrl, www.texture, res.isPlayerSelf);
+                    SaveImg(filePath, texture);
+                    AddToImgPool(res.imgUrl, texture, res.isPlayerSelf);
                     if (onImgLoadComplete != null)
                     {
-                        onImgLoadComplete(res.imgUrl, www.texture);
+                        onImgLoadComplete(res.imgUrl, texture);
                     }
                 }
-                RemoveWaiting(res);
             }
+            RemoveWaiting(res);
+            www.Dispose();
             m_State = OptionState.Free;
         }
         Resources.UnloadUnusedAssets();

@@ -82,6 +82,13 @@ public class ServicesTests
         Player.Restart();
         Player.Do("click UIPreLogin/btnGuest");
         Player.RunUntil(() => (lobby = Object.FindObjectOfType<UILogin>()) != null && lobby.m_HeadIcon2.texture != null);
+
+        // a head that fails to load does not hold up the next
+        string pictures = "http://127.0.0.1:" + Player.Servers.GamePort + "/upload/";
+        Player.Servers.State.Pictures["next.png"] = new Texture2D(8, 8).EncodeToPNG();
+        RoleHeadImgMgr.Instance.LoadImgRequest(pictures + "gone.png", false);
+        RoleHeadImgMgr.Instance.LoadImgRequest(pictures + "next.png", false);
+        Player.RunUntil(() => RoleHeadImgMgr.Instance.GetImgData(pictures + "next.png") != null);
     }
 
     [Fact]
