@@ -27,7 +27,7 @@ public class TimerHandler : SingletonMonoAllScene<TimerHandler>
         timer.Interval = interval;
         timer.LastTime = UnityEngine.Time.realtimeSinceStartup;
         timer.Callback = handler;
-        timerMap.Add(flag, timer);
+        timerMap[flag] = timer;
     }
 
     public void RemoveListener(string flag)
@@ -42,7 +42,7 @@ public class TimerHandler : SingletonMonoAllScene<TimerHandler>
     {
         if (timerMap.Count > 0)
         {
-            foreach (KeyValuePair<string, Timer> kv in timerMap)
+            foreach (KeyValuePair<string, Timer> kv in new List<KeyValuePair<string, Timer>>(timerMap))
             {
                 if ((UnityEngine.Time.realtimeSinceStartup - kv.Value.LastTime) >= kv.Value.Interval)
                 {

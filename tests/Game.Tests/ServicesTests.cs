@@ -98,9 +98,12 @@ public class ServicesTests
         IDictionary timers = (IDictionary)typeof(TimerHandler).GetField("timerMap", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         Assert.True(timers.Contains("email_update_timer"));
         int fired = 0;
-        TimerHandler.Instance.AddListener(this, "test_timer", 0.3f, delegate { fired++; });
+        // a timer's callback may add another timer; another listener takes a timer's flag over
+        TimerHandler.Instance.AddListener(new object(), "test_timer", 0.3f, delegate { fired += 10; });
+        TimerHandler.Instance.AddListener(this, "test_timer", 0.3f, delegate { fired++; TimerHandler.Instance.AddListener(this, "test_timer2", 5f, null); });
         Player.Run(1f);
         Assert.InRange(fired, 2, 4);
+        Assert.DoesNotContain("Collection was modified", Log());
         TimerHandler.Instance.RemoveListener("test_timer");
         Player.Run(0.5f);
         Assert.InRange(fired, 2, 4);
