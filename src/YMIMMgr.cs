@@ -5,7 +5,7 @@
  * downloads one clip at a time into persistent storage and moves it to the ready-to-play queue. A
  * second coroutine plays from that queue only while logged in and Free. One state field (Free,
  * Recording, Playing) keeps recording and playback apart, and Update frees a playback that has not
- * finished within ten seconds.
+ * finished within ten seconds after its length.
  */
 using UnityEngine;
 using System.Collections;
@@ -140,9 +140,9 @@ public class YMIMMgr : MonoBehaviour
         // Clears the playback deadline so an old deadline cannot fire after a new login.
         m_VoicePlayErrorCleanTimer = 0.0f;
         m_wildCard = wildCard;
-        // Builds the third-party login JSON by plain string formatting. For example, nickName Tom
-        // and userId 42 give {"nickname":"Tom","uid":"42"}.
-        string jsonStr = string.Format("{{\"nickname\":\"{0}\",\"uid\":\"{1}\"}}", nickName, userId);
+        // Builds the third-party login JSON with both values as escaped JSON strings. For example,
+        // nickName Tom and userId 42 give {"nickname":"Tom","uid":"42"}.
+        string jsonStr = string.Format("{{\"nickname\":{0},\"uid\":{1}}}", Newtonsoft.Json.JsonConvert.ToString(nickName), Newtonsoft.Json.JsonConvert.ToString(userId));
         string[] wildcards = { m_wildCard };
         // m_IsLogin gates both the download and playback coroutines. It turns true only when the
         // channel-login callback succeeds, not when the account login does.
@@ -320,9 +320,8 @@ public class YMIMMgr : MonoBehaviour
           {
               CLogger.Log("RecordStartRequest############" + data.result);
           }, string.Empty);
-        // Return code 1911 puts the state back to Free, while any other code leaves it at
-        // Recording.
-        if (ret == 1911)
+        // Any nonzero return code, such as 1911, puts the state back to Free.
+        if (ret != 0)
         {
             m_YaYaState = YAYAState.Free;
         }
@@ -453,7 +452,10 @@ public class YMIMMgr : MonoBehaviour
                             // The clip keeps the local path chosen above, not data4.filename,
                             // along with the sender details from the queue entry.
                             VoiceBody body = new VoiceBody(DownLoadfilePath, data.m_duration, data.m_nickName, data.m_userId);
-                            CrazyAddVoice(body);
+                            if (m_IsLogin)
+                            {
+                                CrazyAddVoice(body);
+                            }
                         }
                         else
                         {
@@ -536,7 +538,7 @@ public class YMIMMgr : MonoBehaviour
                         m_VoicePlayErrorCleanTimer = 0.0f;
                     });
                     // Only a zero return marks the state Playing, tells the game playback started,
-                    // and sets a 10 s deadline. On a nonzero return the clip has already been
+                    // and sets a deadline. On a nonzero return the clip has already been
                     // dequeued and the state stays Free, so the next poll moves on to the next
                     // clip.
                     if (ret == 0)
@@ -546,10 +548,10 @@ public class YMIMMgr : MonoBehaviour
                         {
                             onVoicePlayNotify(_body.nickName, true, true, _body.userId);
                         }
-                        // The deadline is in real time. For example, a clip started at 50.0 s gets
-                        // a deadline of 60.0 s, after which Update forces Free unless the finish
-                        // callback has already reset the timer.
-                        m_VoicePlayErrorCleanTimer = Time.realtimeSinceStartup + 10.0f;
+                        // The deadline is in real time, 10 s after the clip's length (in ms). For
+                        // example, a 3000 ms clip started at 50.0 s gets a deadline of 63.0 s, after
+                        // which Update forces Free unless the finish callback has already reset the timer.
+                        m_VoicePlayErrorCleanTimer = Time.realtimeSinceStartup + _dur / 1000.0f + 10.0f;
                     }
                     if (onVoiceNotice != null)
                     {
@@ -638,10 +640,10 @@ public class YMIMMgr : MonoBehaviour
     {
         // The duration goes through string and back to int before it reaches the SDK. The
         // immediate return code is only logged. The caller learns the outcome from the send
-        // callback, which first deletes the file at m_recorderPath.
+        // callback, which first deletes the sent file.
         int ref1 = MonoSingleton<YunVaImSDK>.instance.SendChannelVoiceMessage(filePath, int.Parse(duration.ToString()), m_wildCard, "语音识别出的文本用此字段传给对方", delegate(ImChannelSendMsgResp data)
         {
-            FileInfo file = new FileInfo(m_recorderPath);
+            FileInfo file = new FileInfo(filePath);
             if (file.Exists)
             {
                 file.Delete();
