@@ -26,6 +26,8 @@ public partial class CLogger
 
     private static bool LogEnable = true;
 
+    private static readonly object m_FileLock = new object();
+
     private static bool NeedStack = false;
 
     private CLogger()
@@ -63,6 +65,7 @@ public partial class CLogger
         Log(log, LogType.Log, netLog);
     }
 
+    [ThreadStatic]
     private static bool m_Logging;
 
     private static void Log(string log, LogType logType, bool netLog)
@@ -152,9 +155,9 @@ public partial class CLogger
 
         try
         {
+            Monitor.Enter(m_FileLock);
             FileStream fs = new FileStream(m_FilePath, FileMode.Append, FileAccess.Write);
             StreamWriter m_streamWriter = new StreamWriter(fs, Encoding.UTF8);
-            Monitor.Enter(m_streamWriter);
 
             int Milliseconds = Environment.TickCount;
             m_streamWriter.WriteLine(string.Format("{0}[{1}][{2}]:{3}  {4}",
@@ -163,11 +166,14 @@ public partial class CLogger
             m_streamWriter.Flush();
             fs.Flush();
             m_streamWriter.Close();
-            Monitor.Exit(m_streamWriter);
         }
         catch (Exception)
         {
 
+        }
+        finally
+        {
+            Monitor.Exit(m_FileLock);
         }
     }
 

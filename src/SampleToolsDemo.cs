@@ -180,7 +180,8 @@ public class SampleToolsDemo : MonoBehaviour
         {
             DisplayContent("获取成功");
             // The sprite covers the whole texture, with its pivot at the centre (0.5, 0.5).
-            m_Picture.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            Texture2D texture = www.texture;
+            m_Picture.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
     }
 

@@ -74,7 +74,7 @@ public class ShareControl : MonoBehaviour
         content.SetContentType(2);
 
         ssdk.shareHandler = ShareResultHandler;   //监听分享结果的回调
-        ssdk.ShowPlatformList(null, content, 100, 100);   //分享菜单的位置
+        ssdk.ShareContent(platform, content);
     }
 
     public void Shares(PlatformType[] platform)

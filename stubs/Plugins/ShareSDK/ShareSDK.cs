@@ -29,6 +29,17 @@ namespace cn.sharesdk.unity3d
             return reqID;
         }
 
+        public int ShareContent(PlatformType type, ShareContent content)
+        {
+            Debug.Log(string.Format("ShareSDK share to {0}", type));
+            int reqID = ++m_ReqID;
+            if (shareHandler != null)
+            {
+                shareHandler(reqID, ResponseState.Success, type, content.GetContent(type));
+            }
+            return reqID;
+        }
+
         public int Authorize(PlatformType type)
         {
             int reqID = ++m_ReqID;
