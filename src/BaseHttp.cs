@@ -80,14 +80,22 @@ public class BaseHttp  : MonoBehaviour
 
         XmlDocument xd = new XmlDocument();
         xd.XmlResolver = null;
-        xd.LoadXml(xmlstr);
-        XmlNode xds = xd.LastChild;
+        try
+        {
+            xd.LoadXml(xmlstr);
+        }
+        catch (XmlException)
+        {
+            func(false, null);
+            yield break;
+        }
+        XmlNode xds = xd;
         XmlNodeList list = xds.ChildNodes;
         List<ServerInfo> servers = new List<ServerInfo>();
         foreach (XmlNode cn in list)
         {
             XmlNodeList serverinfos = cn.ChildNodes;
-            foreach (XmlNode sip in list)
+            foreach (XmlNode sip in serverinfos)
             {
                 XmlNodeList sip1List = sip.ChildNodes;
 
@@ -145,7 +153,14 @@ public class BaseHttp  : MonoBehaviour
         Debug.Log("[登录结果] " + www.text);
 
 
-        var rsp = JsonConvert.DeserializeObject<BaseRsp>(www.text);
+        BaseRsp rsp = null;
+        try
+        {
+            rsp = JsonConvert.DeserializeObject<BaseRsp>(www.text);
+        }
+        catch (JsonException)
+        {
+        }
         if (rsp != null && rsp.StateCode == 0)
         {
             func(true, rsp);
@@ -174,7 +189,14 @@ public class BaseHttp  : MonoBehaviour
 
         Debug.Log("[注册结果] " + www.text);
 
-        var rsp = JsonConvert.DeserializeObject<BaseRsp>(www.text);
+        BaseRsp rsp = null;
+        try
+        {
+            rsp = JsonConvert.DeserializeObject<BaseRsp>(www.text);
+        }
+        catch (JsonException)
+        {
+        }
         if (rsp != null && rsp.StateCode == 0)
         {
             func(true,rsp);        
@@ -205,7 +227,14 @@ public class BaseHttp  : MonoBehaviour
 
         Debug.Log("[版本查询结果] " + www.text);
 
-        var rsp = JsonConvert.DeserializeObject<BaseRsp>(www.text);
+        BaseRsp rsp = null;
+        try
+        {
+            rsp = JsonConvert.DeserializeObject<BaseRsp>(www.text);
+        }
+        catch (JsonException)
+        {
+        }
 
         Debug.Log("rsp = " + rsp);
 
