@@ -109,6 +109,8 @@ public class UIBag : UIFramework.UIBase
 
     private List<UIBagSkinItem> m_SkinItemList = new List<UIBagSkinItem>();
 
+    private Coroutine m_DisplaySkin;
+
     [NonSerialized]
     protected UIObjectPool<UIBagPropItem> m_PropPool;
 
@@ -377,7 +379,11 @@ public class UIBag : UIFramework.UIBase
 
         if (m_CurrentTab == Tab.Skin)
         {
-            StartCoroutine(DisplaySkin());
+            if (m_DisplaySkin != null)
+            {
+                StopCoroutine(m_DisplaySkin);
+            }
+            m_DisplaySkin = StartCoroutine(DisplaySkin());
         }
         else if (m_CurrentTab == Tab.Addition)
         {

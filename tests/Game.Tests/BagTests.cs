@@ -47,6 +47,20 @@ public class BagTests
     }
 
     [Fact]
+    public void SkinTabLeftAndTakenAgainWhileFillingListsEachSkinOnce()
+    {
+        OpenBag("回切蛇");
+        // the second return comes while the first one's list still fills
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Equal("", UnityEngine.PlayerConsole.Execute("click UIBag/m_Panel/Tabs/m_ToggleAddition"));
+            Assert.Equal("", UnityEngine.PlayerConsole.Execute("click UIBag/m_Panel/Tabs/m_ToggleSkin"));
+        }
+        Player.Run(1f);
+        Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<UIBagSkinItem>().Length);
+    }
+
+    [Fact]
     public void AdditionsAreBoughtByCountAndClosedTabsSayNotOpen()
     {
         OpenBag("道具蛇");
