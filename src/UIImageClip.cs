@@ -274,7 +274,8 @@ public class UIImageClip : UIBase
 			return;
 		}
 		
-		if(m_State == TouchState.Two)
+		deltaMove = Vector2.zero;
+		if(m_State == TouchState.Two && Input.touchCount > 1)
 		{
 			lastDis = Vector2.Distance(m_LastTouchPoint1,m_LastTouchPoint2);
 			curDis = Vector2.Distance(Input.touches[0].position,Input.touches[1].position);
