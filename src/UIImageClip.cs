@@ -162,6 +162,7 @@ public class UIImageClip : UIBase
 		if(null==www||!string.IsNullOrEmpty(www.error))
 		{
 			CLogger.Log("获取图片失败" + path, true);
+			www.Dispose();
 			Resources.UnloadUnusedAssets();
 			StartCoroutine(ExitAfterOrient());
 			yield break;
@@ -171,6 +172,7 @@ public class UIImageClip : UIBase
 		m_ContentScale = 1;
 		m_ContentRt.localScale = Vector3.one;
 		m_ContentImg.texture = www.texture;
+		www.Dispose();
 		m_ContentImg.gameObject.SetActive(true);
 		AdjustContent();
 		Resources.UnloadUnusedAssets();
