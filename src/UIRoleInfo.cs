@@ -463,7 +463,10 @@ public class UIRoleInfo : UIBase
             m_HeadLocate.gameObject.SetActive(true);
 
             // 第一次进，如果没有头像，则默认使用自带微笑的头像。
-            GameLogic.Instance.SetHeadImg(0, null);
+            if (m_IsPlayerSelf)
+            {
+                GameLogic.Instance.SetHeadImg(0, null);
+            }
         }
     }
 

@@ -84,6 +84,31 @@ public class ProfileTests
     }
 
     [Fact]
+    public void AnotherProfileWithoutAHeadLeavesOwnHead()
+    {
+        Player.Start();
+        LoginTests.GuestWithRole("无头蛇");
+        UserRole other = Player.Servers.State.FindByUserId(PlayerSelf.Instance.m_PlayerInfo.UserId).Role;
+        other.HeadImgIndex = -1;
+        other.HeadImg = "";
+        Player.NewPhone();
+        Player.Restart();
+        LoginTests.GuestWithRole("有头蛇");
+        PlayerSelf.Instance.m_AutoPopNotice = true;
+        PlayerSelf.Instance.m_AutoPopSign = true;
+        UserRole me = Player.Servers.State.FindByUserId(PlayerSelf.Instance.m_PlayerInfo.UserId).Role;
+        me.HeadImgIndex = 2;
+        Player.Do("click UILogin/btnSocial");
+        Player.Do("click UISocial/m_Panel/m_SocialAndInvite/m_SocialContent/m_SeekBtn");
+        Player.Do("type UISocial/m_Panel/UISeek/m_NameInput " + other.UserId);
+        Player.Do("click UISocial/m_Panel/UISeek/m_SeekBtn");
+        Player.Do("click UISeek/m_ItemRoot/UISocialItem(Clone)/m_Touch");
+        Player.RunUntil("m_NameLabel \"无头蛇\"");
+        Player.Run(1f);
+        Assert.Equal(2, me.HeadImgIndex);
+    }
+
+    [Fact]
     public void PhotoIsPickedCroppedUploadedListedAndDeleted()
     {
         string picture = Path.Combine(Path.GetTempPath(), "snake-pick.png");
