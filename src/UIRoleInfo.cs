@@ -887,6 +887,7 @@ public class UIRoleInfo : UIBase
                         {
                             if (!m_PictureDeleteLock)
                             {
+                                m_PictureDeleteLock = true;
                                 GameLogic.Instance.SetPhoto(url, 1);
                             }
                         }
