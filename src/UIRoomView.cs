@@ -158,7 +158,7 @@ public class UIRoomView : UIBase {
 				for (int i = 0; i < n; i++)
 				{
 					var item = m_RoomViewItemPool.Get();
-					item.transform.SetParent(this.m_PlayerItemRoot.transform);
+					item.transform.SetParent(this.m_RoomItemRoot.transform);
 					UIObjectPoolUtil.ResetTransform(item.transform);
 					item.SetItem(gameObject, rooms[i]);
 				}
