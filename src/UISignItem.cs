@@ -41,7 +41,7 @@ public class UISignItem : MonoBehaviour
         m_GainedTip.SetActive(false);
 
         m_Bgs[0].SetActive(index < 6);
-        m_Bgs[0].SetActive(index >= 6);
+        m_Bgs[1].SetActive(index >= 6);
 
         for (int i = 0; i < m_Titles.Length; i++)
         {

@@ -16,6 +16,9 @@ public class WelfareTests
         Lobby("签到蛇");
         Player.Do("click UINoticeBoard/m_Panel/btnIKnow");
         Player.RunUntil("== UIFuli");
+        Assert.Contains("Day1/Bg [image", Player.Screen());
+        Assert.DoesNotContain("Day1/Bg2 [image", Player.Screen());
+        Assert.Contains("Day7/Bg2 [image", Player.Screen());
         int gold = PlayerSelf.Instance.m_PlayerInfo.Gold;
         Player.Do("click UIFuli/UISign/Day1/Touch");
         Player.RunUntil(() => PlayerSelf.Instance.m_PlayerInfo.Sign.signToday);
