@@ -224,8 +224,8 @@ public class UITuanDui : UIBase
         }
         else
         {
-            SetVoicePanel(0);
-            SoundControl.control.SetMute(false);
+            SetVoicePanel(m_RecordState == RecorderState.Ing ? 2 : 0);
+            SoundControl.control.SetMute(m_RecordState == RecorderState.Ing);
         }
     }
 
