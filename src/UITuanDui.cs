@@ -93,6 +93,7 @@ public class UITuanDui : UIBase
     public override void OnHide()
     {
         GameControllerClient.current.YunVaLogout();
+        SoundControl.control.Reset();
     }
 
     private void UpdatePlayers()

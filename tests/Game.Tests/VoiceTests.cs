@@ -119,6 +119,20 @@ public class VoiceTests
     }
 
     [Fact]
+    public void LeavingTheTeamWhileRecordingGivesTheSoundBack()
+    {
+        EnterTeam("闭麦蛇");
+        float music = Music();
+        Player.Do("click " + Team + "m_BtnVoice");
+        Player.RunUntil(Team + "m_VoicePanel/m_VoiceRecordObj");
+        Assert.Equal(0f, Music());
+        Player.Do("click " + Team + "m_BtnClose");
+        Player.Do("click UITipsWithCancle/btnSure");
+        Player.RunUntil(() => !Player.Screen().Contains("== UITuanDui"));
+        Assert.Equal(music, Music());
+    }
+
+    [Fact]
     public void LeavingTheTeamOrTheRoomLogsOutOfVoice()
     {
         EnterTeam("离队蛇");
