@@ -228,8 +228,6 @@ public class UIBagSkinItem : MonoBehaviour
                 return;
             }
 
-            TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 256);         //商场购买道具皮肤
-
             var name = string.Format("是否花费{0}{1}购买{2}皮肤？", props.money, props.moneytype == 1 ? "金币" : "钻石", props.name);
             SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIId.UITipsWithCancle, (data) =>
             {
@@ -252,6 +250,7 @@ public class UIBagSkinItem : MonoBehaviour
                         return;
                     }
 
+                    TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 256);         //商场购买道具皮肤
                     GameLogic.Instance.ItemBuy(ItemEId, 1);
                 }
             }, new ShowUIData()

@@ -24,8 +24,8 @@ public class TargetTests
         Player.Do("click " + Items + "m_BtnLink:8");
         Player.RunUntil("== UIBag");
         Player.Do("click UIBag/m_Panel/m_ItemRoot/UIBagSkinItem(Clone)/m_ClickBtn:3");
+        Player.Do("click UITipsWithCancle/btnSure");
         Player.RunUntil(() => PlayerSelf.Instance.m_PlayerInfo.Diamond == diamonds + 2);
-        Player.Do("click UITipsWithCancle/btnCancle");
         Player.Do("click UIBag/m_Panel/m_CloseBtn");
         Player.Run(1f);
         Player.Do("click UILogin/btnFuli");
