@@ -145,6 +145,9 @@ public class UIEmail : UIFramework.UIBase
 		if (!PlayerSelf.Instance.m_PlayerInfo.Email.IsEmpty(uid))
 			SingletonMonoAllScene<UIFramework.UIManager>.Instance.ShowUI(UIFramework.UIId.UITips, null, new UIFramework.ShowUIData() { m_Data = success ? "领取成功" : "领取失败" });
 
+		if (!success)
+			return;
+
 		if (m_FocusItem != null && m_FocusItem.UId.Equals(uid))
 		{
 			int streamIdx = m_ItemList.FindIndex(s => s.UId.Equals(uid));
