@@ -3,7 +3,8 @@
  * that pass the object, and adds long-press and double-click detection on top. Pointer down and up
  * set the press state that Update times each frame. A long press fires once after the hold
  * threshold and then repeats at the interval until release. OnPointerDown detects a double click
- * by whether an earlier press fell inside the double-click window, and Update closes that window.
+ * by whether an earlier press fell inside the double-click window, and a double click or Update
+ * closes that window.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -39,8 +40,8 @@ namespace UIFramework
         private float m_LongPressInterval = 0.2f;
 
         /// <summary>
-        /// True for 0.4 seconds after a press; the window is timed from the first press, not from
-        /// release.
+        /// True for 0.4 seconds after a press, or until a double click; the window is timed from
+        /// the first press, not from release.
         /// </summary>
         private bool m_LastClick = false;
         private float m_ClickEllapsed = 0f;
@@ -89,12 +90,17 @@ namespace UIFramework
                 onDown(gameObject);
             }
             // This check runs before m_LastClick is set, so a first press only opens the window,
-            // and a second press inside it fires onDoubleClick after onDown.
+            // and a second press inside it fires onDoubleClick after onDown and closes the window.
             if(m_LastClick && onDoubleClick != null)
             {
                 onDoubleClick(gameObject);
+                m_LastClick = false;
+                m_ClickEllapsed = 0f;
             }
-            m_LastClick = true;
+            else
+            {
+                m_LastClick = true;
+            }
             m_IsPressed = true;
             m_IsLongPressed = false;
             m_PressEllapsed = 0f;
