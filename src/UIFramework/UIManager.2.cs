@@ -189,6 +189,7 @@ namespace UIFramework
                         if (ui == null)
                         {
                             Debug.LogError(string.Format("UI Prefab {0} is not a UIBase", uiPrefabName));
+                            GameObject.Destroy(uiInstance);
                             return null;
                         }
 
