@@ -194,6 +194,11 @@ namespace UIFramework
                         }
 
                         RectTransform root = GetUIRoot(ui);
+                        if (root == null)
+                        {
+                            GameObject.Destroy(uiInstance);
+                            return null;
+                        }
                         Rect rect = root.GetComponent<RectTransform>().rect;
 
                         //set a parent
