@@ -67,6 +67,7 @@ public class UILeaderBoard : UIBase
     private int m_CurrentPanelType = 0;
     private int m_DwLType = 0;
     private List<UILeaderBoardDwItem> m_DwList = new List<UILeaderBoardDwItem>();
+    private Coroutine m_LoadDw;
     public override void InitWindowOnAwake()
     {
         base.InitWindowOnAwake ();
@@ -432,7 +433,11 @@ public class UILeaderBoard : UIBase
         {
             return;
         }
-        StartCoroutine(DelayLoadDw());
+        if (m_LoadDw != null)
+        {
+            StopCoroutine(m_LoadDw);
+        }
+        m_LoadDw = StartCoroutine(DelayLoadDw());
     }
 
     private IEnumerator DelayLoadDw()
