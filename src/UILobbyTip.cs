@@ -77,7 +77,7 @@ public class UILobbyTip : UIFramework.UIBase {
         }
         else
         {
-            OnSlide(0.02f);
+            OnSlide(UnityEngine.Time.deltaTime);
         }
     }
 
