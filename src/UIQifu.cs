@@ -55,7 +55,7 @@ public class UIQifu : MonoBehaviour
 
         DateTime expiredTime = PlayerSelf.Instance.m_PlayerInfo.Qifu.lastTime.AddHours(1);
         TimeSpan tillExpiredTime = expiredTime - DateTime.Now;
-        m_TxtCd.text = string.Format("{0:00}{1:00}", tillExpiredTime.Minutes, tillExpiredTime.Seconds);
+        m_TxtCd.text = string.Format("{0:00}:{1:00}", tillExpiredTime.Minutes, tillExpiredTime.Seconds);
     }
 
     void Update()
