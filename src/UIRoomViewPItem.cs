@@ -87,6 +87,11 @@ public class UIRoomViewPItem : MonoBehaviour, IPoolableObject
 				RoleHeadImgMgr.Instance.LoadImgRequest(m_HeadImgUrl);
 			}
 		}
+		else
+		{
+			m_HeadIcon.gameObject.SetActive(false);
+			m_HeadIcon2.gameObject.SetActive(false);
+		}
 	}
 
 
