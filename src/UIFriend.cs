@@ -57,6 +57,10 @@ public class UIFriend : UIBase
 	/// </summary>
 	void SetListener()
 	{
+		toggleAddFriend.onValueChanged.RemoveListener(OnToggleAddFriend);
+		toggleFriend.onValueChanged.RemoveListener(OnToggleFriend);
+		toggleInvitation.onValueChanged.RemoveListener(OnToggleInvitation);
+		toggleFriendList.onValueChanged.RemoveListener(OnToggleFriendList);
 		toggleAddFriend.onValueChanged.AddListener(OnToggleAddFriend);
 		toggleFriend.onValueChanged.AddListener(OnToggleFriend);
 		toggleInvitation.onValueChanged.AddListener(OnToggleInvitation);
@@ -66,6 +70,7 @@ public class UIFriend : UIBase
 		EventTriggerListener.Get(btnCopy.gameObject).onClick = OnCopy;
 		EventTriggerListener.Get(btnShare.gameObject).onClick = OnShare;
 
+		e_qrController.e_QREncodeFinished -= qrEncodeFinished;
 		e_qrController.e_QREncodeFinished += qrEncodeFinished;
         
 		string add = PlayerSelf.Instance.m_PlayerInfo.GeneralizeAddr;
