@@ -93,6 +93,7 @@ public class UITuanDui : UIBase
     public override void OnHide()
     {
         GameControllerClient.current.YunVaLogout();
+        SoundControl.control.Reset();
     }
 
     private void UpdatePlayers()
@@ -224,8 +225,8 @@ public class UITuanDui : UIBase
         }
         else
         {
-            SetVoicePanel(0);
-            SoundControl.control.SetMute(false);
+            SetVoicePanel(m_RecordState == RecorderState.Ing ? 2 : 0);
+            SoundControl.control.SetMute(m_RecordState == RecorderState.Ing);
         }
     }
 

@@ -189,10 +189,16 @@ namespace UIFramework
                         if (ui == null)
                         {
                             Debug.LogError(string.Format("UI Prefab {0} is not a UIBase", uiPrefabName));
+                            GameObject.Destroy(uiInstance);
                             return null;
                         }
 
                         RectTransform root = GetUIRoot(ui);
+                        if (root == null)
+                        {
+                            GameObject.Destroy(uiInstance);
+                            return null;
+                        }
                         Rect rect = root.GetComponent<RectTransform>().rect;
 
                         //set a parent
