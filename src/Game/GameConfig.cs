@@ -387,7 +387,7 @@ namespace Game
             float baseSpeed = 0.5f;
             if (length >= interval)
             {
-                for (num = 0; num < length / interval; num++)
+                for (num = 0; num < (int)(length / interval); num++)
                 {
                     count += interval / (num * addSpeed + baseSpeed);
                 }

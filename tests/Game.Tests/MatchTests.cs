@@ -104,6 +104,21 @@ public class MatchTests
     }
 
     [Fact]
+    public void PastALengthOf300EachTenAddsASegment()
+    {
+        Lobby("节数蛇");
+        Player.Do("click UILogin/btnEnterGame");
+        SnakeController snake = Snake();
+        for (int i = 0; i < 40; i++)
+        {
+            Player.Do("key W");
+        }
+        Player.RunUntil(() => snake.stat.syncLength >= 450f);
+        // 60 segments for the first 300
+        Assert.Equal(Mathf.CeilToInt(30f + snake.stat.syncLength / 10f), snake.bodyList.Count);
+    }
+
+    [Fact]
     public void FoodLengthensTheSnakeAndABoxPlaysAndGivesABuff()
     {
         Lobby("宝箱蛇");

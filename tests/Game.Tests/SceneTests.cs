@@ -169,8 +169,8 @@ public class SceneTests
         Start("TestOss");
         string log = LogFile();
         Assert.Contains("]:20,100 ", log);
-        Assert.Contains("]:84,500 ", log);
-        Assert.Contains("]:154,2000 ", log);
+        Assert.Contains("]:80,500 ", log);
+        Assert.Contains("]:153,2000 ", log);
         Assert.Contains("]:419,180000 ", log);
     }
 
