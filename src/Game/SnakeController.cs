@@ -288,7 +288,7 @@ namespace Game
             }
             if (Time.realtimeSinceStartup - lastSyncDirTimer > 0.1f)
             {
-                lastSyncDirTimer += 0.1f;
+                lastSyncDirTimer = Time.realtimeSinceStartup;
                 Vector2 vector2 = dir;
                 vector2.Normalize();
                 byte num = (byte)Mathf.RoundToInt((vector2.x + 1f) * 100f);

@@ -74,14 +74,31 @@ public class MatchTests
         Player.RunUntil(Hud + "txtLength");
     }
 
+    class Counted : NetworkConnection
+    {
+        public NetworkConnection Real;
+        public int Dirs;
+
+        public override bool SendByChannel(short msgType, MessageBase msg, int channelId)
+        {
+            Dirs += msgType == C2S_UpdatePos.MsgId ? 1 : 0;
+            return Real.SendByChannel(msgType, msg, channelId);
+        }
+    }
+
     [Fact]
     public void TouchesSteerAndAccelerateTheSnakeAndTheCameraFollows()
     {
         Lobby("转向蛇");
         Player.Do("click UILogin/btnEnterGame");
         SnakeController snake = Snake();
+        // the direction goes to the server ten times a second
+        NetworkIdentity id = snake.GetComponent<NetworkIdentity>();
+        Counted sent = new Counted { Real = id.connectionToServer, isReady = true };
+        typeof(NetworkIdentity).GetProperty("connectionToServer").SetValue(id, sent);
         Player.Do("touch 100 300");
         Player.Run(1f);
+        Assert.InRange(sent.Dirs, 3, 12);
         Vector3 from = snake.transform.position;
         Player.Run(1f);
         Vector3 slow = snake.transform.position - from;
