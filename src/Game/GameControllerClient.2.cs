@@ -541,7 +541,7 @@ namespace Game
 
         public override bool OnRebuildObservers(HashSet<NetworkConnection> observers, bool initialize)
         {
-            return true;
+            return false;
         }
 
         #endregion
