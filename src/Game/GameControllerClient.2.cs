@@ -30,7 +30,7 @@ namespace Game
 
         private int localmaxFood = 200;
 
-        private int maxFood;
+        private int maxFood = foodRectNum * foodRectNum;
 
 
         private Vector2 anchor;
