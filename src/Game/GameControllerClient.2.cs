@@ -210,17 +210,17 @@ namespace Game
                 insideFoodNum[x, y]++;
 
                 //change food type
-                if (insideFoodNum[x, y] > 5)
+                if (insideFoodNum[x, y] > 5 && insideFoodNum[x, y] <= 10)
                 {
                     insideFood[x, y] = type;
                     insideFood[x, y] += 15 << 4;
                 }
-                else if (insideFoodNum[x, y] > 10)
+                else if (insideFoodNum[x, y] > 10 && insideFoodNum[x, y] <= 15)
                 {
                     insideFood[x, y] = type;
                     insideFood[x, y] += 10 << 4;
                 }
-                else if (insideFoodNum[x, y] > 15)
+                else if (insideFoodNum[x, y] > 15 && insideFoodNum[x, y] <= 20)
                 {
                     insideFood[x, y] = type;
                     insideFood[x, y] += 21 << 4;
