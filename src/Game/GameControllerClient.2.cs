@@ -632,8 +632,8 @@ namespace Game
 
         public Vector2 getFoodPos(int food)
         {
-            int x = food & 0x00ff;
-            int y = (food >> 8) & 0x00ff;
+            int x = (food >> 8) & 0x00ff;
+            int y = food & 0x00ff;
 
             return new Vector2(x * foodRadius, y * foodRadius) + (Vector2.one) * halfFoodRadius + anchor;
         }
