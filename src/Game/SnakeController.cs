@@ -244,8 +244,8 @@ namespace Game
 			    effect.EffClientUpdateTest(this,false);
 			}
 
-			//"乱纹
-			if(isHunluanClient)
+			//艺术字
+			if(isQiziClient)
 			{
 				effect.EffQizi(this);
 			}
@@ -262,7 +262,7 @@ namespace Game
 				effect.EffWudi(this);
 			}
 
-			//艺术字
+			//乱纹
 			if(isHunluanClient)
 			{
 				effect.EffHunluan(this);
