@@ -26,12 +26,12 @@ namespace Game
 		public void EffDefenceUpdate(SnakeController sc){
 			float dt = Time.deltaTime;
 			if (sc.isDefenceClient) {
+				defenceTimer += dt;
 				for (int i = 0; i < sc.clientList.Count; i++) {
 					if (sc.bodyList [i] == null) {
 						continue;
 					}
 					SnakeBody b = sc.bodyList [i];
-					defenceTimer += dt;
 					float onEffectIntervalSeconds = 0.6f;
 					// Blink period is 1.2 s: a timer of 1.3 wraps to 0.1 and shows white, and
 					// anything above 0.6 shows black.
