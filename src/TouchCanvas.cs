@@ -244,11 +244,14 @@ public class TouchCanvas : MonoBehaviour, IEventSystemHandler, IPointerEnterHand
         }
         else
         {
-            if (m_pointerId != -1 && Input.touchCount > m_pointerId)
+            for (int i = 0; m_pointerId != -1 && i < Input.touchCount; i++)
             {
-                Vector2 pos = Input.touches[m_pointerId].position;
+                if (Input.touches[i].fingerId == m_pointerId)
+                {
+                    Vector2 pos = Input.touches[i].position;
 
-                OnMove(pos);
+                    OnMove(pos);
+                }
             }
 
             if (PlayerSelf.Instance.controlMode != lastCtrMode)
