@@ -42,7 +42,7 @@ public class UIDanMu : UIBase
     public static Color RandomColor()
     {
         Color color = Color.white;
-        int index = UnityEngine.Random.Range(0, 7);
+        int index = UnityEngine.Random.Range(0, 3);
         switch (index)
         {
             case 0:
