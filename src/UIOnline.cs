@@ -435,7 +435,7 @@ public class UIOnline : UIFramework.UIBase
             lastFlowInNum = SampleTools.Instance.GetMobileRxBytes();
             lastFlowOutNum = SampleTools.Instance.GetMobileTxBytes();
 
-            lastFlowTime++;
+            lastFlowTime = Time.realtimeSinceStartup;
         }
 	}
 
