@@ -82,7 +82,7 @@ public class UIWorldTip : UIBase
         }
         else
         { 
-            OnSlide(0.02f);                         
+            OnSlide(Time.deltaTime);                         
         }     
     }
 }
