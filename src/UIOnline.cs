@@ -871,7 +871,7 @@ public class UIOnline : UIFramework.UIBase
 
     private void OnInputChanged(string content)
     {
-        content = content.Trim();
+        content = content.TrimStart();
         int len = content.Length;
         string can = string.Empty;
         int count = 0;
