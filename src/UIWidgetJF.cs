@@ -67,6 +67,7 @@ public class UIWidgetJF : MonoBehaviour
 
 
       
+        StopAllCoroutines();
         StartCoroutine(Hide(2));
     }
 
