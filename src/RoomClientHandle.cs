@@ -195,6 +195,7 @@ public class RoomClientHandle : NetworkManager
             startClient = false;
             if (nc != null)
             {
+                nc.Shutdown();
                 nc = null;
             }
         }
