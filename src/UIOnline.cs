@@ -980,7 +980,7 @@ public class UIOnline : UIFramework.UIBase
 
     private void OnClipClick(GameObject go)
     {
-        string tClipName = string.Format("{0:yymmddhhmmss}.png", DateTime.Now);
+        string tClipName = string.Format("{0:yyMMddHHmmss}.png", DateTime.Now);
         Application.CaptureScreenshot(tClipName);
     }
 
