@@ -753,6 +753,9 @@ public class RoomClientHandle : NetworkManager
                     case Room.ROOM_DUOQI:
                         str = "夺旗场";
                         break;
+                    case Room.ROOM_TZ:
+                        str = "团战场";
+                        break;
                 }
                 Dictionary<string, object> dic = new Dictionary<string, object>();
                 dic.Add("房间类型", str);
