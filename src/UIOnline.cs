@@ -122,6 +122,7 @@ public class UIOnline : UIFramework.UIBase
     private string m_CurrentVoiceOwner = string.Empty;
 
     private List<UIViewerItem> m_ViewerList = new List<UIViewerItem>();
+    private Coroutine m_LoadListCoroutine;
 
     public override void InitWindowOnAwake()
     {
@@ -796,8 +797,8 @@ public class UIOnline : UIFramework.UIBase
     private void OnViewerListUpdate(PlayerSimple[] array)
     {
         if (array == null) { return; }
-        StopAllCoroutines();
-        StartCoroutine(DelayLoadList(array));
+        if (m_LoadListCoroutine != null) { StopCoroutine(m_LoadListCoroutine); }
+        m_LoadListCoroutine = StartCoroutine(DelayLoadList(array));
     }
 
     private IEnumerator DelayLoadList(PlayerSimple[] array)
