@@ -45,11 +45,12 @@ public class MapGenerator : MonoBehaviour
     {
         item.transform.SetParent(tailhandler);
         item.transform.localScale = Vector3.one;
+        item.transform.localPosition = new Vector3(32.95f, 29.3f, 0);
         for (int i = 0; i <= 2 * x; i++)
         {
             for (int j = 0; j <= 2 * y; j++)
             {
-                // Cell (0,0) gets no clone; the template object stays where it is and remains in
+                // Cell (0,0) gets no clone; the template object, placed there above, remains in
                 // mapTails.
                 if (i == 0 && j == 0) continue;
                 // The added offsets are half the tile step on each axis.
