@@ -195,6 +195,7 @@ public class RoomClientHandle : NetworkManager
             startClient = false;
             if (nc != null)
             {
+                nc.Shutdown();
                 nc = null;
             }
         }
@@ -751,6 +752,9 @@ public class RoomClientHandle : NetworkManager
                         break;
                     case Room.ROOM_DUOQI:
                         str = "夺旗场";
+                        break;
+                    case Room.ROOM_TZ:
+                        str = "团战场";
                         break;
                 }
                 Dictionary<string, object> dic = new Dictionary<string, object>();

@@ -122,6 +122,7 @@ public class UIOnline : UIFramework.UIBase
     private string m_CurrentVoiceOwner = string.Empty;
 
     private List<UIViewerItem> m_ViewerList = new List<UIViewerItem>();
+    private Coroutine m_LoadListCoroutine;
 
     public override void InitWindowOnAwake()
     {
@@ -435,7 +436,7 @@ public class UIOnline : UIFramework.UIBase
             lastFlowInNum = SampleTools.Instance.GetMobileRxBytes();
             lastFlowOutNum = SampleTools.Instance.GetMobileTxBytes();
 
-            lastFlowTime++;
+            lastFlowTime = Time.realtimeSinceStartup;
         }
 	}
 
@@ -796,8 +797,8 @@ public class UIOnline : UIFramework.UIBase
     private void OnViewerListUpdate(PlayerSimple[] array)
     {
         if (array == null) { return; }
-        StopAllCoroutines();
-        StartCoroutine(DelayLoadList(array));
+        if (m_LoadListCoroutine != null) { StopCoroutine(m_LoadListCoroutine); }
+        m_LoadListCoroutine = StartCoroutine(DelayLoadList(array));
     }
 
     private IEnumerator DelayLoadList(PlayerSimple[] array)
@@ -871,7 +872,7 @@ public class UIOnline : UIFramework.UIBase
 
     private void OnInputChanged(string content)
     {
-        content = content.Trim();
+        content = content.TrimStart();
         int len = content.Length;
         string can = string.Empty;
         int count = 0;
@@ -980,7 +981,7 @@ public class UIOnline : UIFramework.UIBase
 
     private void OnClipClick(GameObject go)
     {
-        string tClipName = string.Format("{0:yymmddhhmmss}.png", DateTime.Now);
+        string tClipName = string.Format("{0:yyMMddHHmmss}.png", DateTime.Now);
         Application.CaptureScreenshot(tClipName);
     }
 

@@ -30,7 +30,7 @@ namespace Game
 
         private int localmaxFood = 200;
 
-        private int maxFood;
+        private int maxFood = foodRectNum * foodRectNum;
 
 
         private Vector2 anchor;
@@ -210,17 +210,17 @@ namespace Game
                 insideFoodNum[x, y]++;
 
                 //change food type
-                if (insideFoodNum[x, y] > 5)
+                if (insideFoodNum[x, y] > 5 && insideFoodNum[x, y] <= 10)
                 {
                     insideFood[x, y] = type;
                     insideFood[x, y] += 15 << 4;
                 }
-                else if (insideFoodNum[x, y] > 10)
+                else if (insideFoodNum[x, y] > 10 && insideFoodNum[x, y] <= 15)
                 {
                     insideFood[x, y] = type;
                     insideFood[x, y] += 10 << 4;
                 }
-                else if (insideFoodNum[x, y] > 15)
+                else if (insideFoodNum[x, y] > 15 && insideFoodNum[x, y] <= 20)
                 {
                     insideFood[x, y] = type;
                     insideFood[x, y] += 21 << 4;
@@ -541,7 +541,7 @@ namespace Game
 
         public override bool OnRebuildObservers(HashSet<NetworkConnection> observers, bool initialize)
         {
-            return true;
+            return false;
         }
 
         #endregion
@@ -632,8 +632,8 @@ namespace Game
 
         public Vector2 getFoodPos(int food)
         {
-            int x = food & 0x00ff;
-            int y = (food >> 8) & 0x00ff;
+            int x = (food >> 8) & 0x00ff;
+            int y = food & 0x00ff;
 
             return new Vector2(x * foodRadius, y * foodRadius) + (Vector2.one) * halfFoodRadius + anchor;
         }

@@ -244,8 +244,8 @@ namespace Game
 			    effect.EffClientUpdateTest(this,false);
 			}
 
-			//"乱纹
-			if(isHunluanClient)
+			//艺术字
+			if(isQiziClient)
 			{
 				effect.EffQizi(this);
 			}
@@ -262,7 +262,7 @@ namespace Game
 				effect.EffWudi(this);
 			}
 
-			//艺术字
+			//乱纹
 			if(isHunluanClient)
 			{
 				effect.EffHunluan(this);
@@ -288,7 +288,7 @@ namespace Game
             }
             if (Time.realtimeSinceStartup - lastSyncDirTimer > 0.1f)
             {
-                lastSyncDirTimer += 0.1f;
+                lastSyncDirTimer = Time.realtimeSinceStartup;
                 Vector2 vector2 = dir;
                 vector2.Normalize();
                 byte num = (byte)Mathf.RoundToInt((vector2.x + 1f) * 100f);
