@@ -549,8 +549,9 @@ public class YMIMMgr : MonoBehaviour
                             onVoicePlayNotify(_body.nickName, true, true, _body.userId);
                         }
                         // The deadline is in real time, 10 s after the clip's length (in ms). For
-                        // example, a 3000 ms clip started at 50.0 s gets a deadline of 63.0 s, after
-                        // which Update forces Free unless the finish callback has already reset the timer.
+                        // example, a 3000 ms clip started at 50.0 s gets a deadline of 63.0 s,
+                        // after which Update forces Free unless the finish callback has already
+                        // reset the timer.
                         m_VoicePlayErrorCleanTimer = Time.realtimeSinceStartup + _dur / 1000.0f + 10.0f;
                     }
                     if (onVoiceNotice != null)

@@ -20,13 +20,8 @@ namespace cn.sharesdk.unity3d
         {
             // The player picks the first platform offered, or WeChat from the full list.
             PlatformType type = platforms != null && platforms.Length > 0 ? platforms[0] : PlatformType.WeChat;
-            Debug.Log(string.Format("ShareSDK share to {0} from menu at ({1},{2})", type, x, y));
-            int reqID = ++m_ReqID;
-            if (shareHandler != null)
-            {
-                shareHandler(reqID, ResponseState.Success, type, content.GetContent(type));
-            }
-            return reqID;
+            Debug.Log(string.Format("ShareSDK menu at ({0},{1})", x, y));
+            return ShareContent(type, content);
         }
 
         public int ShareContent(PlatformType type, ShareContent content)
