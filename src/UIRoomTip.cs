@@ -28,6 +28,7 @@ public class UIRoomTip : MonoBehaviour {
 		m_PropRoomTip.SetActive(roomType == 3);
 		m_DuoqiRoomTip.SetActive(roomType == 4);
 		m_TzRoomTip.SetActive(roomType == 5);
+		StopAllCoroutines();
 		StartCoroutine(FadeOut());
 	}
 
