@@ -71,7 +71,7 @@ public class ShareControl : MonoBehaviour
         content.SetText(shareContent);
         content.SetTitle("蛇蛇大作战OL");
         content.SetImagePath(Toolkit.persistentDataPath + "/滚雪球.png");
-        content.SetContentType(2);
+        content.SetContentType(ContentType.Image);
 
         ssdk.shareHandler = ShareResultHandler;   //监听分享结果的回调
         ssdk.ShareContent(platform, content);
@@ -88,9 +88,9 @@ public class ShareControl : MonoBehaviour
         content.SetImagePath(Toolkit.persistentDataPath + "/share.png");
 
         //分享微信分享链接
-        content.SetShareType(4);
+        content.SetShareType(ContentType.Webpage);
         CLogger.Log("crazy share webpage");
-        content.SetContentType(4);
+        content.SetContentType(ContentType.Webpage);
 
         content.SetShareContentCustomize(PlatformType.QQ, content);
         content.SetShareContentCustomize(PlatformType.WeChat, content);
@@ -198,7 +198,7 @@ public class ShareControl : MonoBehaviour
                 shareCallback(true, type.ToString());
             }
 
-            TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 512);
+            TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET9);
         }
         else if (state == ResponseState.Fail)
         {
