@@ -97,15 +97,15 @@ public class ShareControl : MonoBehaviour
         ssdk.shareHandler = ShareResultHandler;   //监听分享结果的回调
 
         GameObject btnShare = GameObject.Find("btnShare");
-        GameObject SLCamera = GameObject.Find("UICamera");
+        GameObject uiCamera = GameObject.Find("UICamera");
 
         if (btnShare == null)
         {
             ssdk.ShowPlatformList(null, content, 512, 0);
         }
-        else if (SLCamera != null)
+        else if (uiCamera != null)
         {
-            Vector3 pos = SLCamera.GetComponent<Camera>().WorldToScreenPoint(btnShare.gameObject.transform.position);
+            Vector3 pos = uiCamera.GetComponent<Camera>().WorldToScreenPoint(btnShare.gameObject.transform.position);
             ssdk.ShowPlatformList(null, content, (int)pos.x, 0);   //分享菜单的位置
         }
         else
