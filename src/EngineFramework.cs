@@ -31,28 +31,28 @@ public class EngineFramework : SingletonMonoAllScene<EngineFramework>
 
     void HandleLog(string logString, string stackTrace, LogType type)
     {
-        string exception = string.Empty;
+        string message = string.Empty;
         // Plain logs and warnings are forwarded without a stack trace; exceptions and errors get
         // it appended on a new line, and assert messages match no branch.
         if (type == LogType.Log)
         {
-            exception = string.Format("{0}", logString);
-            CLogger.Log(exception, true);
+            message = string.Format("{0}", logString);
+            CLogger.Log(message, true);
         }
         else if (type == LogType.Warning)
         {
-            exception = string.Format("{0}", logString);
-            CLogger.LogWarning(exception, true);
+            message = string.Format("{0}", logString);
+            CLogger.LogWarning(message, true);
         }
         else if (type == LogType.Exception)
         {
-            exception = string.Format("{0}\n{1}", logString, stackTrace);
-            CLogger.LogException(exception, true);
+            message = string.Format("{0}\n{1}", logString, stackTrace);
+            CLogger.LogException(message, true);
         }
         else if (type == LogType.Error)
         {
-            exception = string.Format("{0}\n{1}", logString, stackTrace);
-            CLogger.LogError(exception, true);
+            message = string.Format("{0}\n{1}", logString, stackTrace);
+            CLogger.LogError(message, true);
         }
     }
 
