@@ -102,11 +102,11 @@ public class SoundControl : MonoBehaviour
     /// <summary>
     /// 静音/修改静音的值
     /// </summary>
-    public void SetMute(bool low)
+    public void SetMute(bool mute)
     {
         // Muting sets the volume to 0 instead of stopping the source, so the track keeps its
         // position, and unmuting restores 0.3.
-        if (low)
+        if (mute)
         {
             audiosource.volume = 0;
         }
