@@ -63,8 +63,7 @@ public class BaseHttp  : MonoBehaviour
 
     IEnumerator DoGetServerList(int gameId, NotifyServerListFun func) {
         NetWriter.SetUrl(urlDir, ResponseContentType.Json, true);
-        var a = NetWriter.Instance.PostData();
-        var s = System.Text.Encoding.ASCII.GetString(a);
+        var query = System.Text.Encoding.ASCII.GetString(NetWriter.Instance.PostData());
 
         NetWriter.resetData();
 
@@ -89,28 +88,27 @@ public class BaseHttp  : MonoBehaviour
             func(false, null);
             yield break;
         }
-        XmlNode xds = xd;
-        XmlNodeList list = xds.ChildNodes;
+        XmlNodeList list = xd.ChildNodes;
         List<ServerInfo> servers = new List<ServerInfo>();
         foreach (XmlNode cn in list)
         {
             XmlNodeList serverinfos = cn.ChildNodes;
-            foreach (XmlNode sip in serverinfos)
+            foreach (XmlNode serverNode in serverinfos)
             {
-                XmlNodeList sip1List = sip.ChildNodes;
+                XmlNodeList fieldNodes = serverNode.ChildNodes;
 
                     ServerInfo si = new ServerInfo();
-                    foreach (XmlNode sip1 in sip1List) {
-                        if (sip1.Name.Equals("ID")) {
-                            si.ID = int.Parse(sip1.InnerText);
+                    foreach (XmlNode field in fieldNodes) {
+                        if (field.Name.Equals("ID")) {
+                            si.ID = int.Parse(field.InnerText);
                         }
-                        if (sip1.Name.Equals("ServerName"))
+                        if (field.Name.Equals("ServerName"))
                         {
-                            si.ServerName = sip1.InnerText;
+                            si.ServerName = field.InnerText;
                         }
-                        if (sip1.Name.Equals("ServerUrl"))
+                        if (field.Name.Equals("ServerUrl"))
                         {
-                            si.ServerUrl = sip1.InnerText;
+                            si.ServerUrl = field.InnerText;
                         }
                 }
                 servers.Add(si);
@@ -137,8 +135,7 @@ public class BaseHttp  : MonoBehaviour
         NetWriter.Instance.writeString("RetailUser", name);
         NetWriter.Instance.writeString("RetailToken", token);
         NetWriter.Instance.writeString("IsCustom", "True");
-        var a = NetWriter.Instance.PostData();
-        var s = System.Text.Encoding.ASCII.GetString(a);
+        var query = System.Text.Encoding.ASCII.GetString(NetWriter.Instance.PostData());
 
 
 
@@ -147,7 +144,7 @@ public class BaseHttp  : MonoBehaviour
 
        
 
-        WWW www = new WWW(urlAccount + "?" + s);
+        WWW www = new WWW(urlAccount + "?" + query);
         yield return www;
 
         Debug.Log("[登录结果] " + www.text);
@@ -180,11 +177,10 @@ public class BaseHttp  : MonoBehaviour
         NetWriter.Instance.writeString("Pid", name);
         NetWriter.Instance.writeString("Pwd", pwd);
         NetWriter.Instance.writeString("IsCustom", "True");
-        var a = NetWriter.Instance.PostData();
-        var s = System.Text.Encoding.ASCII.GetString(a);
+        var query = System.Text.Encoding.ASCII.GetString(NetWriter.Instance.PostData());
         NetWriter.resetData();
 
-        WWW www = new WWW(urlAccount + "?" + s);
+        WWW www = new WWW(urlAccount + "?" + query);
         yield return www;
 
         Debug.Log("[注册结果] " + www.text);
@@ -216,13 +212,12 @@ public class BaseHttp  : MonoBehaviour
         NetWriter.Instance.writeString("Handler", "QueryGameVersion");
         NetWriter.Instance.writeInt32 ("SysType", sysType);
         NetWriter.Instance.writeString("ClientVersion", clientVersion);
-        var a = NetWriter.Instance.PostData();
-        var s = System.Text.Encoding.ASCII.GetString(a);
+        var query = System.Text.Encoding.ASCII.GetString(NetWriter.Instance.PostData());
 
         NetWriter.resetData();
-        CLogger.Log(string.Format("[DoQueryGameVersion url ] = {0}?{1}", checkUpdateServer, s), true);
+        CLogger.Log(string.Format("[DoQueryGameVersion url ] = {0}?{1}", checkUpdateServer, query), true);
 
-        WWW www = new WWW(checkUpdateServer + "?" + s);
+        WWW www = new WWW(checkUpdateServer + "?" + query);
         yield return www;
 
         Debug.Log("[版本查询结果] " + www.text);
