@@ -248,8 +248,7 @@ public class RoleHeadImgMgr : MonoBehaviour
 
     private string GetImgNameFormUrl(string url)
     {
-        string name = url.Substring(url.LastIndexOf('/') + 1);
-        return name;
+        return url.Substring(url.LastIndexOf('/') + 1);
     }
     #endregion
 }
