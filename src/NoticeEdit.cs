@@ -24,10 +24,10 @@ public class NoticeEdit : MonoBehaviour
     public void Refresh()
     {
         Debug.Log("Refresh");
-        TextAsset bytes = Resources.Load<TextAsset>("Notice");
-        if (bytes != null)
+        TextAsset notice = Resources.Load<TextAsset>("Notice");
+        if (notice != null)
         {
-            string s = bytes.text;
+            string s = notice.text;
             // Turns each literal backslash-n pair into a real line break, so the resource text can
             // hold breaks as escapes.
             s = s.Replace("\\n", "\n");
