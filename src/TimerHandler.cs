@@ -14,11 +14,11 @@ public class TimerHandler : SingletonMonoAllScene<TimerHandler>
         public ElapsedEventHandler Callback;
     }
 
-    public void AddListener(object listener, string flag, float interval, ElapsedEventHandler handler)
+    public void AddListener(object listener, string timerName, float interval, ElapsedEventHandler handler)
     {
-        if (timerMap.ContainsKey(flag) && timerMap[flag].Listener == listener)
+        if (timerMap.ContainsKey(timerName) && timerMap[timerName].Listener == listener)
         {
-            CLogger.Log(string.Format("定时器{0}已经存在", flag));
+            CLogger.Log(string.Format("定时器{0}已经存在", timerName));
             return;
         }
 
@@ -27,14 +27,14 @@ public class TimerHandler : SingletonMonoAllScene<TimerHandler>
         timer.Interval = interval;
         timer.LastTime = UnityEngine.Time.realtimeSinceStartup;
         timer.Callback = handler;
-        timerMap[flag] = timer;
+        timerMap[timerName] = timer;
     }
 
-    public void RemoveListener(string flag)
+    public void RemoveListener(string timerName)
     {
-        if (timerMap.ContainsKey(flag))
+        if (timerMap.ContainsKey(timerName))
         {
-            timerMap.Remove(flag);
+            timerMap.Remove(timerName);
         }
     }
 
