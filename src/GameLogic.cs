@@ -1279,7 +1279,7 @@ public class GameLogic : MonoBehaviour
             SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UIWaitingBlock);
             OnGameLoginComplete();
         });
-        if (TuanZhanMgr.Instance.State == 0)
+        if (TuanZhanMgr.Instance.State == TzState.None)
         {
             //设置默认状态
             TuanZhanMgr.Instance.State = TzState.Free;
@@ -1478,7 +1478,7 @@ public class GameLogic : MonoBehaviour
         //目标
         if(actionType == 0)
         {
-            TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 32);
+            TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET5);
         }
 
         Action1019 action = new Action1019();
