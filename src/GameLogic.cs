@@ -770,12 +770,11 @@ public class GameLogic : MonoBehaviour
     /// <param name="roleName"></param>
     public void CreateRole(string roleName, Action<bool> callback, int sex = 0)
     {
-        string KTID = string.Empty;
         Action1005 action = new Action1005();
         CLogger.Log("CreateRole", false);
         action.RequestContent.name = roleName;
         action.RequestContent.sex = sex;
-        action.RequestContent.KTID = KTID;
+        action.RequestContent.KTID = string.Empty;
         ProtocolManager.HttpPackageRequest(GetServerAddress(), action, (actionResult) =>
         {
             Action1005.Action1005_ResponseContent act = actionResult.GetValue<Action1005.Action1005_ResponseContent>();
@@ -1143,8 +1142,7 @@ public class GameLogic : MonoBehaviour
     private void RequestNoticeBoardInfoCallback(ActionResult actionResult)
     {
         Action1013.Action1013_ResponseContent act = actionResult.GetValue<Action1013.Action1013_ResponseContent>();
-        List<P_Notice> notices = act.Notices;
-        PlayerSelf.Instance.noticeBoard = notices;
+        PlayerSelf.Instance.noticeBoard = act.Notices;
     }
 
 
@@ -1597,15 +1595,13 @@ public class GameLogic : MonoBehaviour
         ProtocolManager.HttpPackageRequest(Global.GetServerAddress(), action, (actionResult) =>
         {
             Action1016.Action1016_ResponseContent act = actionResult.GetValue<Action1016.Action1016_ResponseContent>();
-            bool res = act.Result == 0;
-            int itemId = act.ItemId;
             if (act.Result == 0)
             {
                 PlayerSelf.Instance.m_PlayerInfo.Skin.SyncSkin(act.ItemBuff, false);
             }
             if (onItemUseHandler != null)
             {
-                onItemUseHandler(itemId, act.Result);
+                onItemUseHandler(act.ItemId, act.Result);
             }
         });
     }
