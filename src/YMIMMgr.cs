@@ -164,16 +164,16 @@ public class YMIMMgr : MonoBehaviour
                 string str = string.Format("账号登录失败，错误消息：{0}", data.msg);
                 CLogger.Log(str);
             }
-        }, delegate(YunvaIM.ImChannelLoginResp data1)
+        }, delegate(YunvaIM.ImChannelLoginResp channelResp)
         {
-            if (data1.result == 0)
+            if (channelResp.result == 0)
             {
                 CLogger.Log("频道登录成功...");
                 m_IsLogin = true;
             }
             else
             {
-                CLogger.Log("频道登录失败..." + data1.msg);
+                CLogger.Log("频道登录失败..." + channelResp.msg);
             }
         });
     }
@@ -444,12 +444,12 @@ public class YMIMMgr : MonoBehaviour
                         string info = string.Format("开始下载语音 fileid=[{0}] url=[{1}]", fileid, data.m_url);
                         onVoiceNotice(info);
                     }
-                    MonoSingleton<YunVaImSDK>.instance.DownLoadFileRequest(data.m_url, DownLoadfilePath, fileid, delegate(ImDownLoadFileResp data4)
+                    MonoSingleton<YunVaImSDK>.instance.DownLoadFileRequest(data.m_url, DownLoadfilePath, fileid, delegate(ImDownLoadFileResp downloadResp)
                     {
-                        if (data4.result == 0)
+                        if (downloadResp.result == 0)
                         {
-                            CLogger.Log("下载成功:" + data4.filename);
-                            // The clip keeps the local path chosen above, not data4.filename,
+                            CLogger.Log("下载成功:" + downloadResp.filename);
+                            // The clip keeps the local path chosen above, not downloadResp.filename,
                             // along with the sender details from the queue entry.
                             VoiceBody body = new VoiceBody(DownLoadfilePath, data.m_duration, data.m_nickName, data.m_userId);
                             if (m_IsLogin)
@@ -459,18 +459,18 @@ public class YMIMMgr : MonoBehaviour
                         }
                         else
                         {
-                            CLogger.Log("下载失败:" + data4.msg);
+                            CLogger.Log("下载失败:" + downloadResp.msg);
                         }
                         if (onVoiceNotice != null)
                         {
-                            string info = string.Format("下载语音{0} [{1}]", data4.filename, data4.result == 0 ? "成功" : "失败");
+                            string info = string.Format("下载语音{0} [{1}]", downloadResp.filename, downloadResp.result == 0 ? "成功" : "失败");
                             onVoiceNotice(info);
                         }
                         // A download that finishes after logout has its file deleted, using the
                         // name the SDK reports.
                         if (m_IsLogin == false)
                         {
-                            DeleteVoice(data4.filename);
+                            DeleteVoice(downloadResp.filename);
                         }
                         // Clearing the flag lets the loop start the next download on its next
                         // poll.
@@ -511,9 +511,9 @@ public class YMIMMgr : MonoBehaviour
                     // The finish callback tells the game that playback has ended and deletes the
                     // clip file. It returns the state to Free only if it is still Playing, so a
                     // recording started in the meantime is not overwritten.
-                    int ret = MonoSingleton<YunVaImSDK>.instance.RecordStartPlayRequest(_path, string.Empty, ext, delegate(ImRecordFinishPlayResp data2)
+                    int ret = MonoSingleton<YunVaImSDK>.instance.RecordStartPlayRequest(_path, string.Empty, ext, delegate(ImRecordFinishPlayResp playResp)
                     {
-                        if (data2.result == 0)
+                        if (playResp.result == 0)
                         {
                             CLogger.Log("播放成功");
                         }
@@ -523,7 +523,7 @@ public class YMIMMgr : MonoBehaviour
                         }
                         if (onVoicePlayNotify != null)
                         {
-                            onVoicePlayNotify(_body.nickName, false, data2.result == 0, _body.userId);
+                            onVoicePlayNotify(_body.nickName, false, playResp.result == 0, _body.userId);
                         }
                         //删除文件
                         FileInfo file = new FileInfo(_path);
@@ -642,7 +642,7 @@ public class YMIMMgr : MonoBehaviour
         // The duration goes through string and back to int before it reaches the SDK. The
         // immediate return code is only logged. The caller learns the outcome from the send
         // callback, which first deletes the sent file.
-        int ref1 = MonoSingleton<YunVaImSDK>.instance.SendChannelVoiceMessage(filePath, int.Parse(duration.ToString()), m_wildCard, "语音识别出的文本用此字段传给对方", delegate(ImChannelSendMsgResp data)
+        int ret = MonoSingleton<YunVaImSDK>.instance.SendChannelVoiceMessage(filePath, int.Parse(duration.ToString()), m_wildCard, "语音识别出的文本用此字段传给对方", delegate(ImChannelSendMsgResp data)
         {
             FileInfo file = new FileInfo(filePath);
             if (file.Exists)
@@ -667,7 +667,7 @@ public class YMIMMgr : MonoBehaviour
                 }
             }
         }, "is ext", "is flag");
-        Debug.Log("return_SendChannelVoiceMessage=" + ref1);
+        Debug.Log("return_SendChannelVoiceMessage=" + ret);
     }
 
     /// <summary>
