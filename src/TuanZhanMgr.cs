@@ -228,16 +228,16 @@ public class TuanZhanMgr
         {
             return 4;
         }
-        bool flag = false;
+        bool selfListed = false;
         for (int i = 0; i < players.Length; i++)
         {
             if (players[i] == playerSelf)
             {
-                flag = true;
+                selfListed = true;
                 break;
             }
         }
-        if (!flag)
+        if (!selfListed)
         {
             return 5;
         }
@@ -369,7 +369,7 @@ public class TuanZhanMgr
         {
             return -1;
         }
-        bool flag = false;
+        bool removed = false;
         // The loop does not break, so every slot holding the id is cleared; code 4 means the
         // player was not on the team.
         for (int i = 0; i < _TeamPlayers.Length; i++)
@@ -377,10 +377,10 @@ public class TuanZhanMgr
             if (player == _TeamPlayers[i])
             {
                 _TeamPlayers[i] = 0;
-                flag = true;
+                removed = true;
             }
         }
-        if (!flag)
+        if (!removed)
         {
             return 4;
         }
