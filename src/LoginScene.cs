@@ -62,11 +62,11 @@ public class LoginScene : MonoBehaviour
         NetWriter.Instance.writeString("Pid", name);
         NetWriter.Instance.writeString("Pwd", pwd);
         NetWriter.Instance.writeString("IsCustom", "True");
-        var a = NetWriter.Instance.PostData();
-        var s = System.Text.Encoding.ASCII.GetString(a);
+        var data = NetWriter.Instance.PostData();
+        var query = System.Text.Encoding.ASCII.GetString(data);
         NetWriter.resetData();
 
-        WWW www = new WWW("http://192.168.1.111:8801/default.ashx" + "?" + s);
+        WWW www = new WWW("http://192.168.1.111:8801/default.ashx" + "?" + query);
         yield return www;
 
         Debug.Log("[注册结果] " + www.text);
@@ -163,8 +163,8 @@ public class LoginScene : MonoBehaviour
 
         if (GUILayout.Button("客户端获得分配的房间服务器"))
         {
-            EVVONEX.Protocol.Action1101 username = new Action1101();
-            ProtocolManager.HttpPackageRequest(serverHttpUrl, username, OnGetRoomAddrCallback);
+            EVVONEX.Protocol.Action1101 request = new Action1101();
+            ProtocolManager.HttpPackageRequest(serverHttpUrl, request, OnGetRoomAddrCallback);
         }
 
 		 
