@@ -430,12 +430,12 @@ public class UserXiaoHao
             {
                 if (buffs[i].ItemType == (int)ItemType.Flower)
                 {
-                    BagItem oldBf = new BagItem();
-                    oldBf.EId = buffs[i].ItemId;
-                    oldBf.DeadTime = buffs[i].EndTime;
-                    oldBf.ItemType = ItemType.Flower;
-                    oldBf.Num = buffs[i].ItemCount;
-                    xhlist.Add(oldBf);
+                    BagItem item = new BagItem();
+                    item.EId = buffs[i].ItemId;
+                    item.DeadTime = buffs[i].EndTime;
+                    item.ItemType = ItemType.Flower;
+                    item.Num = buffs[i].ItemCount;
+                    xhlist.Add(item);
                 }
             }
         }
@@ -593,7 +593,7 @@ public class UserEmail
     private void SyncEmails(List<P_Mail> list)
     {
         CLogger.Log("SyncEmails Count = " + (list == null ? 0 : list.Count));
-        bool hasN = false;
+        bool hasMail = false;
         if (list == null ||list.Count == 0)
         {
             //清理本地缓存
@@ -602,7 +602,7 @@ public class UserEmail
         }
         else
         {
-            hasN = true;
+            hasMail = true;
         }
         emailList.Clear();
         for (int i = 0; list != null && i < list.Count; i++)
@@ -628,7 +628,7 @@ public class UserEmail
         {
             contents.Remove(deleteList[i]);
         }
-        if (hasN && onNewEmail != null)
+        if (hasMail && onNewEmail != null)
         {
             onNewEmail();
         }
