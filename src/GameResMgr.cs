@@ -195,10 +195,10 @@ public class GameResMgr
         // 0 selects the gold icon and 1 the diamond icon.
         switch (type)
         {
-            case 0:
+            case (int)SignRewardType.Coin:
                 name = "gold";
                 break;
-            case 1:
+            case (int)SignRewardType.Diamond:
                 name = "diamond";
                 break;
         }
