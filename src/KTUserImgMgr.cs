@@ -155,8 +155,7 @@ public class KTUserImgMgr : MonoBehaviour
         {
             return null;
         }
-        ImgData data = ImgDatas.Find(s => s.userId.Equals( userId.ToString()));
-        return data;
+        return ImgDatas.Find(s => s.userId.Equals(userId));
     }
 
     /// <summary>
@@ -166,8 +165,7 @@ public class KTUserImgMgr : MonoBehaviour
     {
         // Takes the text after the last '/', so "a/b/c.png" gives "c.png". With no '/',
         // LastIndexOf returns -1 and the whole URL is returned.
-        string imgName = url.Substring(url.LastIndexOf('/') + 1);
-        return imgName;
+        return url.Substring(url.LastIndexOf('/') + 1);
     }
 
     /// <summary>
