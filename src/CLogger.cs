@@ -157,15 +157,15 @@ public partial class CLogger
         {
             Monitor.Enter(m_FileLock);
             FileStream fs = new FileStream(m_FilePath, FileMode.Append, FileAccess.Write);
-            StreamWriter m_streamWriter = new StreamWriter(fs, Encoding.UTF8);
+            StreamWriter writer = new StreamWriter(fs, Encoding.UTF8);
 
             int Milliseconds = Environment.TickCount;
-            m_streamWriter.WriteLine(string.Format("{0}[{1}][{2}]:{3}  {4}",
+            writer.WriteLine(string.Format("{0}[{1}][{2}]:{3}  {4}",
                 DateTime.Now.ToString(), Milliseconds.ToString(), GetLogoutFlagByType(logType), log, stack));
 
-            m_streamWriter.Flush();
+            writer.Flush();
             fs.Flush();
-            m_streamWriter.Close();
+            writer.Close();
         }
         catch (Exception)
         {
