@@ -23,11 +23,11 @@ public class UIRoomTip : MonoBehaviour {
 		m_CGroup.alpha = 1;
 		
 
-		m_NoLimitRoomTip.SetActive(roomType == 1);
-		m_LimitRoomTip.SetActive(roomType == 2);
-		m_PropRoomTip.SetActive(roomType == 3);
-		m_DuoqiRoomTip.SetActive(roomType == 4);
-		m_TzRoomTip.SetActive(roomType == 5);
+		m_NoLimitRoomTip.SetActive(roomType == Room.ROOM_APP);
+		m_LimitRoomTip.SetActive(roomType == Room.ROOM_LIMIT);
+		m_PropRoomTip.SetActive(roomType == Room.ROOM_PROPS);
+		m_DuoqiRoomTip.SetActive(roomType == Room.ROOM_DUOQI);
+		m_TzRoomTip.SetActive(roomType == Room.ROOM_TZ);
 		StopAllCoroutines();
 		StartCoroutine(FadeOut());
 	}
