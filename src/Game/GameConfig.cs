@@ -158,23 +158,23 @@ namespace Game
         public static void init(int type)
         {
             Application.targetFrameRate = (PlayerSelf.Instance.highQuality ? 60 : 30);
-            if (type == 1)
+            if (type == Room.ROOM_APP)
             {
                 init1();
             }
-            else if (type == 2)
+            else if (type == Room.ROOM_LIMIT)
             {
                 init2();
             }
-            else if (type == 3)
+            else if (type == Room.ROOM_PROPS)
             {
                 init2();
             }
-            else if (type == 4)
+            else if (type == Room.ROOM_DUOQI)
             {
                 init2();
             }
-            else if (type == 5)
+            else if (type == Room.ROOM_TZ)
             {
                 init3();
             }
