@@ -260,8 +260,8 @@ namespace Game
 
         public static int getAreaIndex(Vector2 pos)
         {
-            int x = Mathf.FloorToInt((float)pos.x / (float)rectSize);
-            int y = Mathf.FloorToInt((float)pos.y / (float)rectSize);
+            int x = Mathf.FloorToInt(pos.x / (float)rectSize);
+            int y = Mathf.FloorToInt(pos.y / (float)rectSize);
             return y * rectNum + x;
         }
 
@@ -270,7 +270,7 @@ namespace Game
             int x = index % rectNum;
             int y = index / rectNum;
 
-            Vector2 p = new Vector2((float)(pos.x - x * rectSize), (float)(pos.y - y * rectSize));
+            Vector2 p = new Vector2(pos.x - x * rectSize, pos.y - y * rectSize);
             FoodAreaImpl.getIndex(p, out offsetX, out offsetY);
         }
 
@@ -302,8 +302,7 @@ namespace Game
 
         public static float getCurCameraSize(float snakeScale)
         {
-            float num = Mathf.Min(snakeScale, 6f);
-            return num;
+            return Mathf.Min(snakeScale, maxCameraSize);
         }
 
         public static int getDeadFood(float lenght)
@@ -347,26 +346,22 @@ namespace Game
         public static int getRandomSnakeSkinID1()
         {
 
-            int randomIndex = UnityEngine.Random.Range(0, DataCache.skinMap.Count);
-            return randomIndex;
+            return UnityEngine.Random.Range(0, DataCache.skinMap.Count);
         }
 
         public static int getRandomSnakeSkinID()
         {
-            int randomIndex = UnityEngine.Random.Range(0, DataCache.skinMap.Keys.Count - DataCache.skinNormalMap.Count) + 1 + DataCache.skinNormalMap.Count;
-            return randomIndex;
+            return UnityEngine.Random.Range(0, DataCache.skinMap.Keys.Count - DataCache.skinNormalMap.Count) + 1 + DataCache.skinNormalMap.Count;
         }
 
         public static int getRandomSnakeSkinIDNoSkin()
         {
-            int randomIndex = UnityEngine.Random.Range(0, 30) + 1;
-            return randomIndex;
+            return UnityEngine.Random.Range(0, 30) + 1;
         }
 
         public static float getCurSnakeScale(float curSnakeLength)
         {
             float scale = 1f;
-            float per = 0f;
             if (curSnakeLength < 50f)
             {
                 scale = Mathf.Lerp(1f, 1.1f, (curSnakeLength - 15f) / 35f);
