@@ -53,7 +53,7 @@ namespace Game
 		{
 			get
 			{
-				if(SnakeBuffState.CheckState(0,clientState)){
+				if(SnakeBuffState.CheckState(SnakeBuffState.SBS_VIEW,clientState)){
 					return serverSize+GameConfig.ViewAddSize;
 				}
 				else
@@ -99,11 +99,11 @@ namespace Game
 		public void SnakeStateModify(int state)
 		{
 			clientState = state;
-			bool bAcc = SnakeBuffState.CheckState(6,clientState);
-			bool bDefece = SnakeBuffState.CheckState(1,clientState);
-			bool isSlow = SnakeBuffState.CheckState(3,clientState);
-			bool isHunluan = SnakeBuffState.CheckState(4,clientState);
-			bool isQizi = SnakeBuffState.CheckState(7,clientState);
+			bool bAcc = SnakeBuffState.CheckState(SnakeBuffState.SBS_QUICK,clientState);
+			bool bDefece = SnakeBuffState.CheckState(SnakeBuffState.SBS_DEF,clientState);
+			bool isSlow = SnakeBuffState.CheckState(SnakeBuffState.SBS_SLOW,clientState);
+			bool isHunluan = SnakeBuffState.CheckState(SnakeBuffState.SBS_FO,clientState);
+			bool isQizi = SnakeBuffState.CheckState(SnakeBuffState.SBS_QIZI,clientState);
 
 			//艺术字
 			if(isQiziClient != isQizi)
