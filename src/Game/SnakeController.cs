@@ -289,13 +289,13 @@ namespace Game
             if (Time.realtimeSinceStartup - lastSyncDirTimer > 0.1f)
             {
                 lastSyncDirTimer = Time.realtimeSinceStartup;
-                Vector2 vector2 = dir;
-                vector2.Normalize();
-                byte num = (byte)Mathf.RoundToInt((vector2.x + 1f) * 100f);
-                byte num2 = (byte)(Mathf.RoundToInt((vector2.y + 1f) * 100f) & 255);
+                Vector2 unitDir = dir;
+                unitDir.Normalize();
+                byte x = (byte)Mathf.RoundToInt((unitDir.x + 1f) * 100f);
+                byte y = (byte)(Mathf.RoundToInt((unitDir.y + 1f) * 100f) & 255);
                 connectionToServer.SendByChannel(C2S_UpdatePos.MsgId, new C2S_UpdatePos
                 {
-                    dir = (ushort)((num << 8) + num2),
+                    dir = (ushort)((x << 8) + y),
                     dir2 = dir
                 }, 2);
             }
@@ -465,11 +465,11 @@ namespace Game
         }
         private GameObject ClientAddSnakeBody(int depth, Vector2 pos)
         {
-            string first = "SnakeHead";
-			string head = "SnakeBody";
+            string headPrefabName = "SnakeHead";
+			string prefabName = "SnakeBody";
 			if(string.IsNullOrEmpty(skinData.picture_Body) == false)
 			{
-				head = skinData.picture_Body;
+				prefabName = skinData.picture_Body;
 			}
 
 			Color bodyColor = Color.white;
@@ -477,7 +477,7 @@ namespace Game
 			int snakeType = skinData.loopType[index];
 			if(string.IsNullOrEmpty(snakeBodyPictures[snakeType-1]) == false)
 			{
-				head = snakeBodyPictures[snakeType-1];
+				prefabName = snakeBodyPictures[snakeType-1];
 			}
 			else
 			{
@@ -488,19 +488,19 @@ namespace Game
 			{ 
 				if(string.IsNullOrEmpty(skinData.picture_head) == false)
 				{
-					first = skinData.picture_head;
+					headPrefabName = skinData.picture_head;
 				}
-				head = first;
+				prefabName = headPrefabName;
 			}
-			GameObject snakeBodyObj = PoolManager.current.spawnSnakeBody(head);
+			GameObject snakeBodyObj = PoolManager.current.spawnSnakeBody(prefabName);
             snakeBodyObj.transform.SetParent(snakeBodyHandler.transform);
             snakeBodyObj.transform.position = pos;
             GameConfig.SetOrder(snakeBodyObj, depth);
-			float num = depth % (2 * skinData.shadow_interval) * ((float)1) / skinData.shadow_interval;
-			num = num > 1 ? 2 - num : num;
-			num *= 0.8f;
+			float alpha = depth % (2 * skinData.shadow_interval) * ((float)1) / skinData.shadow_interval;
+			alpha = alpha > 1 ? 2 - alpha : alpha;
+			alpha *= 0.8f;
 
-			bodyColor.a = num;
+			bodyColor.a = alpha;
 			snakeBodyObj.transform.localScale = new Vector3(realScale, realScale, 1.0f);
             snakeBodyObj.GetComponent<SnakeBody>().Init(depth, Vector3.zero, bodyColor, userName, false, isLocalPlayer, region, realScale);
 			snakeBodyObj.GetComponent<SnakeBody>().bodyTransform.localEulerAngles = Quaternion.FromToRotation(Vector3.right, new Vector2(1f, 0f)).eulerAngles;
@@ -915,16 +915,16 @@ namespace Game
                 region = reader.ReadString();
                 return;
             }
-            int num = (int)reader.ReadPackedUInt32();
-            if ((num & 1) != 0)
+            int dirtyBits = (int)reader.ReadPackedUInt32();
+            if ((dirtyBits & 1) != 0)
             {
                 state = (SnakeState)reader.ReadInt32();
             }
-            if ((num & 2) != 0)
+            if ((dirtyBits & 2) != 0)
             {
                 userId = (int)reader.ReadPackedUInt32();
             }
-            if ((num & 4) != 0)
+            if ((dirtyBits & 4) != 0)
             {
                 region = reader.ReadString();
             }
