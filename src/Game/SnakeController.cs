@@ -192,8 +192,6 @@ namespace Game
         }
         void ClientUpdate()
         {
-            float now = Time.realtimeSinceStartup;
-
 			if (isLocalPlayer)
 			{
 				DrawMiniMapUpdate();
@@ -302,8 +300,7 @@ namespace Game
         }
 		public void UpdateAcc2Server(bool acc)
 		{
-			bool bAcc = acc;
-			C2S_OptAcc optAcc = new C2S_OptAcc {acc = bAcc};
+			C2S_OptAcc optAcc = new C2S_OptAcc {acc = acc};
 			ClientScene.readyConnection.SendByChannel(C2S_OptAcc.MsgId, optAcc, 2);
 		}
         public void OnClientInitBodys(UInt32[] pos, bool isTail,string name,int skinId, float len)
@@ -626,14 +623,13 @@ namespace Game
 		private void RepositionBodyPartClientExt1()
 		{
 			updateIndex++;
-			float now = Time.realtimeSinceStartup;
 			Bounds bounds = CameraController.bounds;
 			float halfWidth = bounds.size.x / 2f;
 			float halfHeight = bounds.size.y / 2f;
 			float bX = bounds.center.x, bY = bounds.center.y;
 			for (int i = 0; i < clientList.Count; i++)
 			{
-				Vector2 p = (Vector2)clientList[i];
+				Vector2 p = clientList[i];
 				SnakeBody sb = bodyList[i];
 				float x = Mathf.Abs(bX - p.x);
 				float y = Mathf.Abs(bY - p.y);
@@ -707,7 +703,6 @@ namespace Game
                     {
                         Vector2 pt = clientList[i];
                         Vector2 diff = p - pt;
-                        float dis = diff.magnitude;
 						pt = p - diff.normalized * minDis;
 
                         bodyList[i].mTransform.position = pt;
@@ -781,8 +776,7 @@ namespace Game
 						else
 						{
 							lastInterval = minDis - (needMoveDistance - posMoveDistance);
-							int numMinusCount = lastCount - 1;
-							lastCount = numMinusCount;
+							lastCount = lastCount - 1;
 							p = clientList[lastCount - 2];
 							Vector2 pt = clientList[lastCount - 1];
 							Vector2 diff1 = p - pt;
