@@ -57,16 +57,16 @@ namespace Game
                 if (this.m_ArrowSwitch)
                 {
                     this.m_ArrowSR.transform.localScale = (Vector3.one * 0.2f) * this.player.GetCurrentSnakeScale();
-                    Vector2 vector = this.player.transform.position;
+                    Vector2 playerPos = this.player.transform.position;
                     Vector2 normalized = this.m_AnchorPoint.normalized;
                     this.m_ArrowSR.transform.localEulerAngles = new Vector3(0f, 0f, Quaternion.FromToRotation(Vector2.left, normalized).eulerAngles.z);
                     float magnitude = this.m_AnchorPoint.magnitude;
-                    float num2 = (magnitude / 70f) * 2f;
-                    if (num2 > 20f)
+                    float distance = (magnitude / 70f) * 2f;
+                    if (distance > 20f)
                     {
-                        num2 = 20f;
+                        distance = 20f;
                     }
-                    this.m_ArrowSR.transform.position = (vector + (((num2 * normalized) * 5f) * this.player.GetCurrentSnakeScale()));
+                    this.m_ArrowSR.transform.position = (playerPos + (((distance * normalized) * 5f) * this.player.GetCurrentSnakeScale()));
                 }
             }
             else if (this.m_ArrowSR != null)
