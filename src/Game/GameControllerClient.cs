@@ -48,8 +48,7 @@ namespace Game
             {
                 if (this.m_ArrowSR == null)
                 {
-                    Transform transform = new GameObject("Arrow").transform;
-                    this.m_ArrowSR = transform.gameObject.AddComponent<SpriteRenderer>();
+                    this.m_ArrowSR = new GameObject("Arrow").AddComponent<SpriteRenderer>();
                     this.m_ArrowSR.sprite = this.m_ArrowSprite;
                 }
                 this.m_ArrowSwitch = this.m_ArrowSwitch && (this.player.state == SnakeState.PLAY);
@@ -60,8 +59,7 @@ namespace Game
                     Vector2 playerPos = this.player.transform.position;
                     Vector2 normalized = this.m_AnchorPoint.normalized;
                     this.m_ArrowSR.transform.localEulerAngles = new Vector3(0f, 0f, Quaternion.FromToRotation(Vector2.left, normalized).eulerAngles.z);
-                    float magnitude = this.m_AnchorPoint.magnitude;
-                    float distance = (magnitude / 70f) * 2f;
+                    float distance = (this.m_AnchorPoint.magnitude / 70f) * 2f;
                     if (distance > 20f)
                     {
                         distance = 20f;
@@ -125,8 +123,7 @@ namespace Game
             DelegateEventHandler.OnYunVaChannelStateChanged(isOk);
             if (!isOk)
             {
-                UIManager instance = SingletonMonoAllScene<UIManager>.Instance;
-                instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = "语音登陆失败" }, false, true, true, 0f);
+                SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = "语音登陆失败" }, false, true, true, 0f);
             }
         }
 
