@@ -56,14 +56,12 @@ namespace Game
 
         public GameObject spawnNetSnake()
         {
-            var go = Instantiate<GameObject>(netSnake);
-            return go;
+            return Instantiate<GameObject>(netSnake);
         }
 
         public GameObject spawnAreaNetFood()
         {
-            var go = Instantiate<GameObject>(areaNetFood);
-            return go;
+            return Instantiate<GameObject>(areaNetFood);
         }
 
         private void clearFood()
@@ -102,8 +100,7 @@ namespace Game
 
         public GameObject spawnProp(PropType propType)
         {
-            var go = Instantiate<GameObject>(propPrefab[(int) propType]);
-            return go;
+            return Instantiate<GameObject>(propPrefab[(int) propType]);
         }
 
         public void ClientInit()
@@ -119,7 +116,6 @@ namespace Game
 
             foreach (string skinName in snakePrefabPools.Keys)
             {
-                var snakeBodyCache = snakeBodyPools[skinName];
                 if (skinName.Equals("SnakeBody"))
                 {
                     for (int i = 0; i < 1000; i++)
