@@ -120,8 +120,8 @@ namespace Game
                 {
                     for (int i = 0; i < 1000; i++)
                     {
-                        var head = PoolSnakeBody(skinName);
-                        head.transform.SetParent(SnakeBodyHandler.transform);
+                        var body = PoolSnakeBody(skinName);
+                        body.transform.SetParent(SnakeBodyHandler.transform);
                     }
                 }
                 else if (skinName.Contains("Head"))
