@@ -298,8 +298,8 @@ namespace Game
         void AddFood(int foodData)
         {
 
-            int x = (foodData & (int)0xff00) >> 8;
-            int y = (foodData & (int)0xff);
+            int x = (foodData & 0xff00) >> 8;
+            int y = (foodData & 0xff);
 
             ushort foodState = (ushort)(foodData >> 16);
 
@@ -430,8 +430,8 @@ namespace Game
 
             for(int i = 0; i < foodList.Length;i++)
             {
-                int x = (foodList[i] & (int)0xff00) >> 8;
-                int y = (foodList[i] & (int)0xff);
+                int x = (foodList[i] & 0xff00) >> 8;
+                int y = (foodList[i] & 0xff);
 
 
                 Vector2 b = getFoodPos(x, y);
