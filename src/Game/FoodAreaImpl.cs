@@ -95,11 +95,11 @@ namespace Game
 
         public void AddNewFoodToQueue(uint x, uint y, byte foodInfo)
         {
-            uint foodInfo2 = (uint)foodInfo << 16;
-            foodInfo2 += x << 8;
-            foodInfo2 += y;
+            uint packedFood = (uint)foodInfo << 16;
+            packedFood += x << 8;
+            packedFood += y;
 
-            needAddedFood.Add(foodInfo2);
+            needAddedFood.Add(packedFood);
 
             if(needAddedFood.Count > 20)
             {
@@ -171,18 +171,18 @@ namespace Game
                     }
                 }
 
-                SnakesEatFoodsMsg msg2 = new SnakesEatFoodsMsg();
-                msg2.list = list.ToArray();
-                msg2.eatInfo = eatInfo;
-                msg2.eaterList = eaterList;
+                SnakesEatFoodsMsg msg = new SnakesEatFoodsMsg();
+                msg.list = list.ToArray();
+                msg.eatInfo = eatInfo;
+                msg.eaterList = eaterList;
 
-                msg2.netId = base.netId;
+                msg.netId = base.netId;
 
                 foreach (var subconnection in GetComponent<NetworkIdentity>().observers)
                 {
                     if (subconnection != null)
                     {
-                        subconnection.SendByChannel(SnakesEatFoodsMsg.MsgId, msg2, 2);
+                        subconnection.SendByChannel(SnakesEatFoodsMsg.MsgId, msg, 2);
                     }
                 }
                 eatMap.Clear();
@@ -309,14 +309,14 @@ namespace Game
                 return;
             }
 
-            Vector2 b = getFoodPos(x, y);
+            Vector2 foodPos = getFoodPos(x, y);
 
             int keyVaue = x + y * foodRectNum;
 
             if (!clientFood.ContainsKey(keyVaue))
             {
                 GameObject foodgameObj = PoolManager.current.spawnFood();
-                foodgameObj.transform.position = b;
+                foodgameObj.transform.position = foodPos;
 
 
                 var fodimpl = foodgameObj.GetComponent<FoodImpl>();
@@ -434,14 +434,14 @@ namespace Game
                 int y = (foodList[i] & 0xff);
 
 
-                Vector2 b = getFoodPos(x, y);
+                Vector2 foodPos = getFoodPos(x, y);
 
                 int keyVaue = x + y * foodRectNum;
 
                 if (!clientFood.ContainsKey(keyVaue))
                 {
                     GameObject foodgameObj = PoolManager.current.spawnFood();
-                    foodgameObj.transform.position = b;
+                    foodgameObj.transform.position = foodPos;
 
 
                     var fodimpl = foodgameObj.GetComponent<FoodImpl>();
@@ -473,9 +473,9 @@ namespace Game
             mCamera = Camera.main;
             base.OnStartClient();
 
-            int temp = syncAreaIndex;
-            areax = temp % GameConfig.rectNum;
-            areay = temp / GameConfig.rectNum;
+            int areaIndex = syncAreaIndex;
+            areax = areaIndex % GameConfig.rectNum;
+            areay = areaIndex / GameConfig.rectNum;
 
             anchor = new Vector2(areax, areay) * GameConfig.rectSize;
 
@@ -580,8 +580,8 @@ namespace Game
                         Bounds viewBounds = CameraController.bounds;
 
 
-                        float halfx = viewBounds.size.x;
-                        float halfy = viewBounds.size.y;
+                        float sizeX = viewBounds.size.x;
+                        float sizeY = viewBounds.size.y;
 
                         foreach (var kv in clientFood)
                         {
@@ -591,7 +591,7 @@ namespace Game
                                 float distancex = food.mTransform.position.x - viewBounds.center.x;
                                 float distancey = food.mTransform.position.y - viewBounds.center.y;
 
-                                if(distancex < halfx && distancex > -halfx  && distancey > -halfy && distancey < halfy)
+                                if(distancex < sizeX && distancex > -sizeX  && distancey > -sizeY && distancey < sizeY)
                                 {
                                     if (!food.mPointGO.activeSelf)
                                     {
