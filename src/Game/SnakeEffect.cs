@@ -63,7 +63,6 @@ namespace Game
 		public void EffHunluan(SnakeController sc){			
 			int count = Mathf.Min (sc.lastCount, sc.clientList.Count);
 			Color stuckColor = new Color (0 / 255f, 176 / 255f, 38 / 255f);
-			float dt = Time.deltaTime;
 			float addInterval = 2.5f;
 			// Advances by a fixed 2.5 per call, not scaled by frame time, cycling between 40 and
 			// 360.
