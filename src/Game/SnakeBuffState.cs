@@ -18,7 +18,7 @@ namespace Game
 
         public const int SBS_MAX = 8;
 
-        public float[] t = new float[SBS_MAX];
+        public float[] endTimes = new float[SBS_MAX];
 
         //同步服务器用
         public int GetStateAll()
@@ -26,7 +26,7 @@ namespace Game
             int result = 0;
             for (int i = 0; i < SBS_MAX; ++i)
             {
-                if (Time.realtimeSinceStartup < t[i])
+                if (Time.realtimeSinceStartup < endTimes[i])
                     result = result | (1 << (i));
             }
             return result;
@@ -39,7 +39,7 @@ namespace Game
 
         public void CancelState(int type)
         {
-            t[type] = 0;
+            endTimes[type] = 0;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Game
         /// <param name="time">持续时间 单位(秒)</param>
         public void SetState(int type, float time)
         {
-            t[type] = Time.realtimeSinceStartup + time;
+            endTimes[type] = Time.realtimeSinceStartup + time;
         }
 
         /// <summary>
@@ -59,12 +59,12 @@ namespace Game
         /// <returns></returns>
         public bool CheckState(int type)
         {
-            return Time.realtimeSinceStartup < t[type];
+            return Time.realtimeSinceStartup < endTimes[type];
         }
 
         public void ResetData()
         {
-            t = new float[SBS_MAX];
+            endTimes = new float[SBS_MAX];
         }
     }
 }
