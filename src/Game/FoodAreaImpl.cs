@@ -535,7 +535,7 @@ namespace Game
 
 
             Vector3 pos = go.transform.position;
-            return Mathf.Abs(pos.x - transform.position.x) < 64 && Mathf.Abs(pos.y - transform.position.y) < 36;
+            return Mathf.Abs(pos.x - transform.position.x) < GameConfig.visRangeX && Mathf.Abs(pos.y - transform.position.y) < GameConfig.visRangeY;
 
         }
 
