@@ -39,7 +39,7 @@ namespace Game
 		string[] snakeBodyPictures = new string[3];
         public ushort syncRank = 0;
 		public float serverSize = 1.0f;
-		float realScale = 0.295f;
+		float realScale = GameConfig.baseSnakeSize;
         public Vector2 serverDirection = new Vector2();
 
 		public Vector2 serverSideLastPos = new Vector2();
@@ -357,7 +357,7 @@ namespace Game
 			CLogger.Log(string.Format("初始化 {0}", clientList[clientList.Count - 1]), false);
 
 			serverSize = GameConfig.getCurSnakeScale(bodyList.Count);
-			realScale = serverSize * 0.295f;
+			realScale = serverSize * GameConfig.baseSnakeSize;
 			for (int i = 0; i < bodyList.Count; i++)
 			{
 				bodyList[i].mTransform.localScale = Vector3.one * realScale;
@@ -558,7 +558,7 @@ namespace Game
 				int counts = GameConfig.GetCurrentCount(length);
 				serverSize = GameConfig.getCurSnakeScale(counts);
 				float oldS = realScale;
-				realScale = serverSize * 0.295f;
+				realScale = serverSize * GameConfig.baseSnakeSize;
 				if (!Mathf.Approximately(oldS,realScale))
 				{
 					for (int i = 0; i < bodyList.Count; i++)
@@ -681,13 +681,13 @@ namespace Game
             if(lastCount > clientList.Count)
             {
                 lastCount = clientList.Count;
-                lastInterval = 0.9f * serverSize;
+                lastInterval = GameConfig.baseSnakeSeparate * serverSize;
             }
 
 			Vector2 posA = clientList[lastCount - 1];
 			Vector2 posB = clientList[lastCount - 2];
             {
-                float minDis = 0.9f * serverSize;
+                float minDis = GameConfig.baseSnakeSeparate * serverSize;
 				clientList[0] = transform.position;
 				bodyList[0].mTransform.position = transform.position;
 				float originAngle = bodyList[0].bodyTransform.localEulerAngles.z;
