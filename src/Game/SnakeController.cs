@@ -39,7 +39,7 @@ namespace Game
 		string[] snakeBodyPictures = new string[3];
         public ushort syncRank = 0;
 		public float serverSize = 1.0f;
-		float realScale = 0.295f;
+		float realScale = GameConfig.baseSnakeSize;
         public Vector2 serverDirection = new Vector2();
 
 		public Vector2 serverSideLastPos = new Vector2();
@@ -53,7 +53,7 @@ namespace Game
 		{
 			get
 			{
-				if(SnakeBuffState.CheckState(0,clientState)){
+				if(SnakeBuffState.CheckState(SnakeBuffState.SBS_VIEW,clientState)){
 					return serverSize+GameConfig.ViewAddSize;
 				}
 				else
@@ -99,11 +99,11 @@ namespace Game
 		public void SnakeStateModify(int state)
 		{
 			clientState = state;
-			bool bAcc = SnakeBuffState.CheckState(6,clientState);
-			bool bDefece = SnakeBuffState.CheckState(1,clientState);
-			bool isSlow = SnakeBuffState.CheckState(3,clientState);
-			bool isHunluan = SnakeBuffState.CheckState(4,clientState);
-			bool isQizi = SnakeBuffState.CheckState(7,clientState);
+			bool bAcc = SnakeBuffState.CheckState(SnakeBuffState.SBS_QUICK,clientState);
+			bool bDefece = SnakeBuffState.CheckState(SnakeBuffState.SBS_DEF,clientState);
+			bool isSlow = SnakeBuffState.CheckState(SnakeBuffState.SBS_SLOW,clientState);
+			bool isHunluan = SnakeBuffState.CheckState(SnakeBuffState.SBS_FO,clientState);
+			bool isQizi = SnakeBuffState.CheckState(SnakeBuffState.SBS_QIZI,clientState);
 
 			//艺术字
 			if(isQiziClient != isQizi)
@@ -192,8 +192,6 @@ namespace Game
         }
         void ClientUpdate()
         {
-            float now = Time.realtimeSinceStartup;
-
 			if (isLocalPlayer)
 			{
 				DrawMiniMapUpdate();
@@ -289,21 +287,20 @@ namespace Game
             if (Time.realtimeSinceStartup - lastSyncDirTimer > 0.1f)
             {
                 lastSyncDirTimer = Time.realtimeSinceStartup;
-                Vector2 vector2 = dir;
-                vector2.Normalize();
-                byte num = (byte)Mathf.RoundToInt((vector2.x + 1f) * 100f);
-                byte num2 = (byte)(Mathf.RoundToInt((vector2.y + 1f) * 100f) & 255);
+                Vector2 unitDir = dir;
+                unitDir.Normalize();
+                byte x = (byte)Mathf.RoundToInt((unitDir.x + 1f) * 100f);
+                byte y = (byte)(Mathf.RoundToInt((unitDir.y + 1f) * 100f) & 255);
                 connectionToServer.SendByChannel(C2S_UpdatePos.MsgId, new C2S_UpdatePos
                 {
-                    dir = (ushort)((num << 8) + num2),
+                    dir = (ushort)((x << 8) + y),
                     dir2 = dir
                 }, 2);
             }
         }
 		public void UpdateAcc2Server(bool acc)
 		{
-			bool bAcc = acc;
-			C2S_OptAcc optAcc = new C2S_OptAcc {acc = bAcc};
+			C2S_OptAcc optAcc = new C2S_OptAcc {acc = acc};
 			ClientScene.readyConnection.SendByChannel(C2S_OptAcc.MsgId, optAcc, 2);
 		}
         public void OnClientInitBodys(UInt32[] pos, bool isTail,string name,int skinId, float len)
@@ -360,7 +357,7 @@ namespace Game
 			CLogger.Log(string.Format("初始化 {0}", clientList[clientList.Count - 1]), false);
 
 			serverSize = GameConfig.getCurSnakeScale(bodyList.Count);
-			realScale = serverSize * 0.295f;
+			realScale = serverSize * GameConfig.baseSnakeSize;
 			for (int i = 0; i < bodyList.Count; i++)
 			{
 				bodyList[i].mTransform.localScale = Vector3.one * realScale;
@@ -465,11 +462,11 @@ namespace Game
         }
         private GameObject ClientAddSnakeBody(int depth, Vector2 pos)
         {
-            string first = "SnakeHead";
-			string head = "SnakeBody";
+            string headPrefabName = "SnakeHead";
+			string prefabName = "SnakeBody";
 			if(string.IsNullOrEmpty(skinData.picture_Body) == false)
 			{
-				head = skinData.picture_Body;
+				prefabName = skinData.picture_Body;
 			}
 
 			Color bodyColor = Color.white;
@@ -477,7 +474,7 @@ namespace Game
 			int snakeType = skinData.loopType[index];
 			if(string.IsNullOrEmpty(snakeBodyPictures[snakeType-1]) == false)
 			{
-				head = snakeBodyPictures[snakeType-1];
+				prefabName = snakeBodyPictures[snakeType-1];
 			}
 			else
 			{
@@ -488,19 +485,19 @@ namespace Game
 			{ 
 				if(string.IsNullOrEmpty(skinData.picture_head) == false)
 				{
-					first = skinData.picture_head;
+					headPrefabName = skinData.picture_head;
 				}
-				head = first;
+				prefabName = headPrefabName;
 			}
-			GameObject snakeBodyObj = PoolManager.current.spawnSnakeBody(head);
+			GameObject snakeBodyObj = PoolManager.current.spawnSnakeBody(prefabName);
             snakeBodyObj.transform.SetParent(snakeBodyHandler.transform);
             snakeBodyObj.transform.position = pos;
             GameConfig.SetOrder(snakeBodyObj, depth);
-			float num = depth % (2 * skinData.shadow_interval) * ((float)1) / skinData.shadow_interval;
-			num = num > 1 ? 2 - num : num;
-			num *= 0.8f;
+			float alpha = depth % (2 * skinData.shadow_interval) * ((float)1) / skinData.shadow_interval;
+			alpha = alpha > 1 ? 2 - alpha : alpha;
+			alpha *= 0.8f;
 
-			bodyColor.a = num;
+			bodyColor.a = alpha;
 			snakeBodyObj.transform.localScale = new Vector3(realScale, realScale, 1.0f);
             snakeBodyObj.GetComponent<SnakeBody>().Init(depth, Vector3.zero, bodyColor, userName, false, isLocalPlayer, region, realScale);
 			snakeBodyObj.GetComponent<SnakeBody>().bodyTransform.localEulerAngles = Quaternion.FromToRotation(Vector3.right, new Vector2(1f, 0f)).eulerAngles;
@@ -561,7 +558,7 @@ namespace Game
 				int counts = GameConfig.GetCurrentCount(length);
 				serverSize = GameConfig.getCurSnakeScale(counts);
 				float oldS = realScale;
-				realScale = serverSize * 0.295f;
+				realScale = serverSize * GameConfig.baseSnakeSize;
 				if (!Mathf.Approximately(oldS,realScale))
 				{
 					for (int i = 0; i < bodyList.Count; i++)
@@ -626,14 +623,13 @@ namespace Game
 		private void RepositionBodyPartClientExt1()
 		{
 			updateIndex++;
-			float now = Time.realtimeSinceStartup;
 			Bounds bounds = CameraController.bounds;
 			float halfWidth = bounds.size.x / 2f;
 			float halfHeight = bounds.size.y / 2f;
 			float bX = bounds.center.x, bY = bounds.center.y;
 			for (int i = 0; i < clientList.Count; i++)
 			{
-				Vector2 p = (Vector2)clientList[i];
+				Vector2 p = clientList[i];
 				SnakeBody sb = bodyList[i];
 				float x = Mathf.Abs(bX - p.x);
 				float y = Mathf.Abs(bY - p.y);
@@ -685,13 +681,13 @@ namespace Game
             if(lastCount > clientList.Count)
             {
                 lastCount = clientList.Count;
-                lastInterval = 0.9f * serverSize;
+                lastInterval = GameConfig.baseSnakeSeparate * serverSize;
             }
 
 			Vector2 posA = clientList[lastCount - 1];
 			Vector2 posB = clientList[lastCount - 2];
             {
-                float minDis = 0.9f * serverSize;
+                float minDis = GameConfig.baseSnakeSeparate * serverSize;
 				clientList[0] = transform.position;
 				bodyList[0].mTransform.position = transform.position;
 				float originAngle = bodyList[0].bodyTransform.localEulerAngles.z;
@@ -707,7 +703,6 @@ namespace Game
                     {
                         Vector2 pt = clientList[i];
                         Vector2 diff = p - pt;
-                        float dis = diff.magnitude;
 						pt = p - diff.normalized * minDis;
 
                         bodyList[i].mTransform.position = pt;
@@ -781,8 +776,7 @@ namespace Game
 						else
 						{
 							lastInterval = minDis - (needMoveDistance - posMoveDistance);
-							int numMinusCount = lastCount - 1;
-							lastCount = numMinusCount;
+							lastCount = lastCount - 1;
 							p = clientList[lastCount - 2];
 							Vector2 pt = clientList[lastCount - 1];
 							Vector2 diff1 = p - pt;
@@ -915,16 +909,16 @@ namespace Game
                 region = reader.ReadString();
                 return;
             }
-            int num = (int)reader.ReadPackedUInt32();
-            if ((num & 1) != 0)
+            int dirtyBits = (int)reader.ReadPackedUInt32();
+            if ((dirtyBits & 1) != 0)
             {
                 state = (SnakeState)reader.ReadInt32();
             }
-            if ((num & 2) != 0)
+            if ((dirtyBits & 2) != 0)
             {
                 userId = (int)reader.ReadPackedUInt32();
             }
-            if ((num & 4) != 0)
+            if ((dirtyBits & 4) != 0)
             {
                 region = reader.ReadString();
             }
