@@ -44,16 +44,16 @@ public class EyeController : MonoBehaviour{
 		if (hasEye){
 			// The angle is in radians; an angle of 0 puts both pupils at (0.11, 0) with z -0.02
 			// relative to their parents.
-			Vector3 error = new Vector2 (Mathf.Cos (angle), Mathf.Sin (angle));
-			Vector3 errorv3= error.normalized * baseSize;
-			errorv3.z=-0.02f;
+			Vector3 direction = new Vector2 (Mathf.Cos (angle), Mathf.Sin (angle));
+			Vector3 offset= direction.normalized * baseSize;
+			offset.z=-0.02f;
 			// Giving the pupils' parents the opposite of the eyes node's rotation cancels that
 			// rotation for the pupils beneath it, so the angle is not turned along with the
 			// heading.
 			centerLeft.parent.transform.localEulerAngles =eyes.localEulerAngles*-1f;
 			centerRight.parent.transform.localEulerAngles = eyes.localEulerAngles*-1f;
-			centerLeft.transform.localPosition= errorv3;
-			centerRight.transform.localPosition = errorv3;
+			centerLeft.transform.localPosition= offset;
+			centerRight.transform.localPosition = offset;
 		}
 	}
 	//绘制眼睛边框用的控制
