@@ -55,7 +55,7 @@ public class MapGenerator : MonoBehaviour
                 if (i == 0 && j == 0) continue;
                 // The added offsets are half the tile step on each axis.
                 Vector3 pos = new Vector3(mapTailX * i + 32.95f, mapTailY * j + 29.3f, 0);
-                GameObject gg = (GameObject)Instantiate(item, pos, Quaternion.identity);
+                GameObject gg = Instantiate(item, pos, Quaternion.identity);
                 mapTails.Add(gg.transform);
                 gg.transform.SetParent(tailhandler);
                 // Set after parenting so that pos is taken relative to tailhandler rather than as
