@@ -31,14 +31,14 @@ public class MapGenerator : MonoBehaviour
         x = Mathf.CeilToInt(Game.GameConfig.mapRadius / tailScale / mapTailX);
         y = Mathf.CeilToInt(Game.GameConfig.mapRadius / tailScale / mapTailY); ;
 
-        GameObject temp = new GameObject();
-        mapTails.Add(temp.transform);
-        temp.AddComponent<SpriteRenderer>();
-        temp.GetComponent<SpriteRenderer>().sprite = mapTail;
-        temp.transform.localScale = Vector3.one;
-        temp.transform.position = Vector3.zero;
-        temp.GetComponent<SpriteRenderer>().sortingLayerName = "BG";
-        GenerateMap(temp);
+        GameObject template = new GameObject();
+        mapTails.Add(template.transform);
+        template.AddComponent<SpriteRenderer>();
+        template.GetComponent<SpriteRenderer>().sprite = mapTail;
+        template.transform.localScale = Vector3.one;
+        template.transform.position = Vector3.zero;
+        template.GetComponent<SpriteRenderer>().sortingLayerName = "BG";
+        GenerateMap(template);
     }
 
     public void GenerateMap(GameObject item)
@@ -55,13 +55,13 @@ public class MapGenerator : MonoBehaviour
                 if (i == 0 && j == 0) continue;
                 // The added offsets are half the tile step on each axis.
                 Vector3 pos = new Vector3(mapTailX * i + 32.95f, mapTailY * j + 29.3f, 0);
-                GameObject gg = Instantiate(item, pos, Quaternion.identity);
-                mapTails.Add(gg.transform);
-                gg.transform.SetParent(tailhandler);
+                GameObject tile = Instantiate(item, pos, Quaternion.identity);
+                mapTails.Add(tile.transform);
+                tile.transform.SetParent(tailhandler);
                 // Set after parenting so that pos is taken relative to tailhandler rather than as
                 // a world position.
-                gg.transform.localPosition = pos;
-                gg.transform.localScale = Vector3.one;
+                tile.transform.localPosition = pos;
+                tile.transform.localScale = Vector3.one;
             }
         }
         hasMpa = true;
