@@ -174,9 +174,9 @@ public class TouchCanvas : MonoBehaviour, IEventSystemHandler, IPointerEnterHand
             delta = delta.normalized * 70;
         }
 
-        Vector2 danter = delta.normalized;
+        Vector2 direction = delta.normalized;
 
-        GameControllerClient.current.SetPlayerDirection(danter);
+        GameControllerClient.current.SetPlayerDirection(direction);
 
         joyStickCenter.anchoredPosition = stickPanelPos + delta;
     }
