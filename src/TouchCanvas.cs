@@ -118,7 +118,7 @@ public class TouchCanvas : MonoBehaviour, IEventSystemHandler, IPointerEnterHand
 
     public void OnDoubleClick(PointerEventData data)
     {
-        if (lastCtrMode == 2)
+        if (lastCtrMode == (int)GameControlMode.Handler_Fix)
         {
             doubleTouched = true;
             GameControllerClient.current.SetPlayerAcc(true);
@@ -138,7 +138,7 @@ public class TouchCanvas : MonoBehaviour, IEventSystemHandler, IPointerEnterHand
         pos.y = pos.y / Screen.height* parentRect.height + parentRect.y;
         SetJoyStickPos(pos , false);
 
-        if (PlayerSelf.Instance.controlMode == 2)
+        if (PlayerSelf.Instance.controlMode == (int)GameControlMode.Handler_Fix)
         {
             pos = Vector2.zero;
             joyStickCenter.anchoredPosition = pos;

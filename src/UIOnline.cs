@@ -241,7 +241,7 @@ public class UIOnline : UIFramework.UIBase
     void UpdateHandlerComs()
     {
         bool left = false;
-        if (PlayerSelf.Instance.controlMode == 2)
+        if (PlayerSelf.Instance.controlMode == (int)GameControlMode.Handler_Fix)
         {
             left = true;
         }
