@@ -401,7 +401,7 @@ public class RoomClientHandle : NetworkManager
         {
             if (msg.CollisonInfos[i] != 0)
             {
-                lst.Add(new Vector2((int)(msg.CollisonInfos[i] >> 16), (int)(msg.CollisonInfos[i] & 0x00FFFF)));
+                lst.Add(new Vector2(msg.CollisonInfos[i] >> 16, msg.CollisonInfos[i] & 0x00FFFF));
             }
         }
     }
@@ -669,7 +669,7 @@ public class RoomClientHandle : NetworkManager
 
             CLogger.Log(controller.userName + " 进入视野 初始化身体");
 
-            ((Component)controller).transform.position = msg.pos;
+            controller.transform.position = msg.pos;
             controller.OnClientInitBodys(msg.snakeBodyInfo, msg.isTail, msg.name, msg.skinId, msg.length);
         }
     }
