@@ -234,8 +234,7 @@ public class RoomClientHandle : NetworkManager
         SnakeEatPropMsg msg = message.ReadMessage<SnakeEatPropMsg>();
         Vector2 pos = msg.pos;
 
-        GameObject tmp = GameResMgr.Instance.GetObject("BaoXiangAni");
-        GameObject aniObj = GameObject.Instantiate(tmp);
+        GameObject aniObj = GameObject.Instantiate(GameResMgr.Instance.GetObject("BaoXiangAni"));
         aniObj.transform.position = pos + Vector2.up * 2;
         aniObj.transform.localScale = Vector3.one;
         aniObj.transform.localEulerAngles = Vector3.zero;
@@ -523,8 +522,7 @@ public class RoomClientHandle : NetworkManager
                 GameControllerClient.current.YunVaLogout();
 
                 string roleName = Tools.SplitNameForYaYa(PlayerSelf.Instance.m_PlayerInfo.RoleName, PlayerSelf.Instance.m_PlayerInfo.UserId);
-                string ssign = smsg.sign;
-                YMIMMgr.instance.login(ssign, roleName, PlayerSelf.Instance.m_PlayerInfo.UserId.ToString(), GameControllerClient.current.OnYunVaLoginCallback);
+                YMIMMgr.instance.login(smsg.sign, roleName, PlayerSelf.Instance.m_PlayerInfo.UserId.ToString(), GameControllerClient.current.OnYunVaLoginCallback);
             }
             catch (Exception)
             {
@@ -661,9 +659,7 @@ public class RoomClientHandle : NetworkManager
     public void MsgHandle_SnakeInfo(NetworkMessage message)
     {
         SyncSnakeBodyMsg msg = message.ReadMessage<SyncSnakeBodyMsg>();
-        bool dothis = ClientScene.objects.ContainsKey(msg.netId);
-
-        if (dothis)
+        if (ClientScene.objects.ContainsKey(msg.netId))
         {
             SnakeController controller = ClientScene.objects[msg.netId].gameObject.GetComponent<SnakeController>();
 
