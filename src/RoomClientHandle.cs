@@ -782,7 +782,7 @@ public class RoomClientHandle : NetworkManager
         }
         else
         {
-            WorldTip.Instance.Display(msg.content, msg.level, 2);
+            WorldTip.Instance.Display(msg.content, msg.level, (int)WorldTipType.YouXi);
         }
     }
 

@@ -106,7 +106,7 @@ public class WorldTip
         }
     }
    
-    public void Display(string tip, int level = 0, int type = 2)
+    public void Display(string tip, int level = 0, int type = (int)WorldTipType.YouXi)
     {
         WorldTipItem item = new WorldTipItem(tip, level, type);
         int pos = -1;
