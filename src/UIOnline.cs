@@ -806,7 +806,7 @@ public class UIOnline : UIFramework.UIBase
         GameObject go = null;
         for (int i = 0; i < array.Length; i++)
         {
-            go = Instantiate(m_ViewItemPrefab) as GameObject;
+            go = Instantiate(m_ViewItemPrefab);
             RectTransform rt = go.GetComponent<RectTransform>();
 
             rt.SetParent(m_ItemRoot);
