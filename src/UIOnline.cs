@@ -524,9 +524,7 @@ public class UIOnline : UIFramework.UIBase
 
     private bool CheckRecordAuthorit()
     {
-        bool result = true;
-
-        return result;
+        return true;
     }
 
     private void OnYuYinClick(GameObject go)
@@ -538,8 +536,7 @@ public class UIOnline : UIFramework.UIBase
 
         if (state == RecorderState.Free)
         {
-            int result = -1;
-            result = YMIMMgr.instance.startRecorder();
+            int result = YMIMMgr.instance.startRecorder();
             CLogger.Log(string.Format("Start Recorder Result = {0}", result), true);
 
             if (result == 1911)
