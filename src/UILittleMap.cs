@@ -77,10 +77,10 @@ public class UILittleMap : UnityEngine.MonoBehaviour {
 
     public void UpdateOthersPos(int[] ids,UnityEngine.Vector2[] pos)
     {
-        int tempindex = 0;
+        int spotIndex = 0;
         for(int i = 0; i < ids.Length; i++)
         {
-            if (tempindex >= ids.Length || i >= pos.Length)
+            if (spotIndex >= ids.Length || i >= pos.Length)
             {
                 UnityEngine.Debug.LogError("同步的其他玩家位置数据过少,错误");
                 break;
@@ -95,25 +95,25 @@ public class UILittleMap : UnityEngine.MonoBehaviour {
             {
                 if (m_RoomType == (int)UIGameRoom.GameRoomType.SinglePersonModel)
                 {
-                    if (tempindex >= m_TopTenSpots.Length)
+                    if (spotIndex >= m_TopTenSpots.Length)
                     {
                         UnityEngine.Debug.LogError("同步的其他玩家位置数据多于10");
                         break;
                     }
-                    m_TopTenSpots[tempindex].SyncPos(GetLocalPosition(pos[i]),i == 0 ? 1.5f : 1,TopTenColor);
-                    m_TopTenSpots[tempindex].SyncState(true);
+                    m_TopTenSpots[spotIndex].SyncPos(GetLocalPosition(pos[i]),i == 0 ? 1.5f : 1,TopTenColor);
+                    m_TopTenSpots[spotIndex].SyncState(true);
                 }
                 else if (m_RoomType == (int)UIGameRoom.GameRoomType.TeamModel)
                 {
-                    if (tempindex >= m_OtherTeammateSpots.Length)
+                    if (spotIndex >= m_OtherTeammateSpots.Length)
                     {
                         UnityEngine.Debug.LogError("同步的其他玩家位置数据多于5");
                         break;
                     }
-                    m_OtherTeammateSpots[tempindex].SyncPos(GetLocalPosition(pos[i]), 1, TeamColor);
-                    m_OtherTeammateSpots[tempindex].SyncState(true);
+                    m_OtherTeammateSpots[spotIndex].SyncPos(GetLocalPosition(pos[i]), 1, TeamColor);
+                    m_OtherTeammateSpots[spotIndex].SyncState(true);
                 }
-                tempindex++;
+                spotIndex++;
             }
             else 
             {
@@ -125,14 +125,14 @@ public class UILittleMap : UnityEngine.MonoBehaviour {
 
         if (m_RoomType == (int)UIGameRoom.GameRoomType.SinglePersonModel)
         {
-            for (int i = tempindex; i < m_TopTenSpots.Length; i++)
+            for (int i = spotIndex; i < m_TopTenSpots.Length; i++)
             {
                 m_TopTenSpots[i].SyncState(false);
             }
         }
         else if (m_RoomType == (int)UIGameRoom.GameRoomType.TeamModel)
         {
-            for (int i = tempindex; i < m_OtherTeammateSpots.Length; i++)
+            for (int i = spotIndex; i < m_OtherTeammateSpots.Length; i++)
             {
                 m_OtherTeammateSpots[i].SyncState(false);
             }
