@@ -241,7 +241,7 @@ public class UIOnline : UIFramework.UIBase
     void UpdateHandlerComs()
     {
         bool left = false;
-        if (PlayerSelf.Instance.controlMode == 2)
+        if (PlayerSelf.Instance.controlMode == (int)GameControlMode.Handler_Fix)
         {
             left = true;
         }
@@ -524,9 +524,7 @@ public class UIOnline : UIFramework.UIBase
 
     private bool CheckRecordAuthorit()
     {
-        bool result = true;
-
-        return result;
+        return true;
     }
 
     private void OnYuYinClick(GameObject go)
@@ -538,8 +536,7 @@ public class UIOnline : UIFramework.UIBase
 
         if (state == RecorderState.Free)
         {
-            int result = -1;
-            result = YMIMMgr.instance.startRecorder();
+            int result = YMIMMgr.instance.startRecorder();
             CLogger.Log(string.Format("Start Recorder Result = {0}", result), true);
 
             if (result == 1911)
@@ -806,7 +803,7 @@ public class UIOnline : UIFramework.UIBase
         GameObject go = null;
         for (int i = 0; i < array.Length; i++)
         {
-            go = Instantiate(m_ViewItemPrefab) as GameObject;
+            go = Instantiate(m_ViewItemPrefab);
             RectTransform rt = go.GetComponent<RectTransform>();
 
             rt.SetParent(m_ItemRoot);
