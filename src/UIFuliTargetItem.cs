@@ -66,35 +66,35 @@ public class UIFuliTargetItem : MonoBehaviour, IPoolableObject
 		{
 			SingletonMonoAllScene<UIManager>.Instance.HideUI(UIId.UIFuli);
 
-			if (TargetId == 4)
+			if (TargetId == TargetMgr.TARGET2)
 			{
 				GameLogic.Instance.CreateTuanZhanRoom();
 			}
-			else if (TargetId == 8)
+			else if (TargetId == TargetMgr.TARGET3)
 			{
 				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIRoleInfo, null, new ShowUIData() { m_Data = new UIRoleInfo.RoleInfoShow() {targetId = PlayerSelf.Instance.m_PlayerInfo.UserId, targetTab = 2 } });
 			}
-			else if (TargetId == 16)
+			else if (TargetId == TargetMgr.TARGET4)
 			{
 				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIRoleInfo);
 			}
-			else if (TargetId == 128)
+			else if (TargetId == TargetMgr.TARGET7)
 			{
 				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIAct, null, new ShowUIData() {m_Data = 1});
 			}
-			else if (TargetId == 256)
+			else if (TargetId == TargetMgr.TARGET8)
 			{
 				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIBag);
 			}
-			else if (TargetId == 512)
+			else if (TargetId == TargetMgr.TARGET9)
 			{
 				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISocial, null, new ShowUIData() {m_Data = UISocial.BigTab.Invite});
 			}
-			else if (TargetId == 1024)
+			else if (TargetId == TargetMgr.TARGET10)
 			{
 				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIRoomView);
 			}
-			else if (TargetId == 2048)
+			else if (TargetId == TargetMgr.TARGET11)
 			{
 				SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UISocial, null, new ShowUIData() {m_Data = UISocial.BigTab.Invite});
 			}

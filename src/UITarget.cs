@@ -49,47 +49,47 @@ public class UITarget : MonoBehaviour
             data.reward = TargetMgr.TargetArray[i, 1];
             if (i == 0)
             {
-                data.id = 2;
+                data.id = TargetMgr.TARGET1;
             }
             if (i == 1)
             {
-                data.id = 4;
+                data.id = TargetMgr.TARGET2;
             }
             if (i == 2)
             {
-                data.id = 8;
+                data.id = TargetMgr.TARGET3;
             }
             if (i == 3)
             {
-                data.id = 16;
+                data.id = TargetMgr.TARGET4;
             }
             if (i == 4)
             {
-                data.id = 32;
+                data.id = TargetMgr.TARGET5;
             }
             if (i == 5)
             {
-                data.id = 64;
+                data.id = TargetMgr.TARGET6;
             }
             if (i == 6)
             {
-                data.id = 128;
+                data.id = TargetMgr.TARGET7;
             }
             if (i == 7)
             {
-                data.id = 256;
+                data.id = TargetMgr.TARGET8;
             }
             if (i == 8)
             {
-                data.id = 512;
+                data.id = TargetMgr.TARGET9;
             }
             if (i == 9)
             {
-                data.id = 1024;
+                data.id = TargetMgr.TARGET10;
             }
             if (i == 10)
             {
-                data.id = 2048;
+                data.id = TargetMgr.TARGET11;
             }
 
             bool isComplete = TargetMgr.TargetComplete(PlayerSelf.Instance.m_PlayerInfo.TargetSign, data.id);
