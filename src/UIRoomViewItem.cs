@@ -52,13 +52,13 @@ public class UIRoomViewItem : MonoBehaviour, IPoolableObject
 		Sprite sp = null;   
 		switch(type)
 		{
-		case 2:
+		case Room.ROOM_LIMIT:
 			sp = m_TypeSprites[0];  
 			break;
-		case 3:
+		case Room.ROOM_PROPS:
 			sp = m_TypeSprites[1];  
 			break;
-		case 4:
+		case Room.ROOM_DUOQI:
 			sp = m_TypeSprites[2];  
 			break;
 		}
@@ -71,16 +71,16 @@ public class UIRoomViewItem : MonoBehaviour, IPoolableObject
 
 		switch (type)
 		{
-			case 1:
+			case Room.ROOM_APP:
                 str = "无限场"; 
                 break;
-			case 2:
+			case Room.ROOM_LIMIT:
                 str = "限时场"; 
                 break;
-			case 3:
+			case Room.ROOM_PROPS:
                 str = "道具场"; 
                 break;
-			case 4:
+			case Room.ROOM_DUOQI:
                 str = "夺旗";   
                 break;
 		}
