@@ -397,7 +397,7 @@ public class UIBag : UIFramework.UIBase
         GameObject go = null;
         for (int i = 0; i < totalList.Count; i++)
         {
-            if (totalList[i].type != 100)
+            if (totalList[i].type != (int)ItemType.Skin)
             {
                 continue;
             }
@@ -429,7 +429,7 @@ public class UIBag : UIFramework.UIBase
         var totalList = DataCache.propsList;
         for (var i = 0; i < totalList.Count; i++)
         {
-            if (totalList[i].type != 400)
+            if (totalList[i].type != (int)ItemType.Flower)
             {
                 continue;
             }
