@@ -104,7 +104,7 @@ public class ShopSnake : MonoBehaviour
         }
 
         position.z = 0;
-        GameObject go = Instantiate(prefab, position, Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(prefab, position, Quaternion.identity);
         go.transform.parent = transform;
 
         //计算阴影颜色

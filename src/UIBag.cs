@@ -402,7 +402,7 @@ public class UIBag : UIFramework.UIBase
                 continue;
             }
 
-            go = Instantiate(m_SkinItemPrefab) as GameObject;
+            go = Instantiate(m_SkinItemPrefab);
             RectTransform rt = go.GetComponent<RectTransform>();
             rt.SetParent(m_ItemRoot);
             rt.anchoredPosition3D = Vector3.zero;
