@@ -128,21 +128,21 @@ public class UIFuli : UIBase
 		}
 	}
 
-	private void OnToggleSignChanged(bool arg0)
+	private void OnToggleSignChanged(bool isOn)
 	{
-		if(arg0)
+		if(isOn)
 			SetTabs(Tab.Sign);
 	}
 	
-	private void OnToggleTargetChanged(bool arg0)
+	private void OnToggleTargetChanged(bool isOn)
 	{
-		if(arg0)
+		if(isOn)
 			SetTabs(Tab.Target);
 	}
 	
-	private void OnToggleQifuChanged(bool arg0)
+	private void OnToggleQifuChanged(bool isOn)
 	{
-		if(arg0)
+		if(isOn)
 			SetTabs(Tab.Qifu);
 	}
 	

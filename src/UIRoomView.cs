@@ -46,30 +46,30 @@ public class UIRoomView : UIBase {
 		m_RoomViewPItemPool = new UIObjectPool<UIRoomViewPItem>(m_RoomPItemPrefab, 3);
 	}
 
-	private void OnTogglePlayerChanged(bool arg0)
+	private void OnTogglePlayerChanged(bool isOn)
 	{
-		if (arg0)
+		if (isOn)
 		{
 			SetToggles(0);
 		}
 	}
 
-	private void OnToggleRoomChanged(bool arg0)
+	private void OnToggleRoomChanged(bool isOn)
 	{
-		if (arg0)
+		if (isOn)
 		{
 			SetToggles(1);
 		}
 	}
 
-	private void SetToggles(int v)
+	private void SetToggles(int type)
 	{
-		SetToggleState(m_TogglePlayer, 0 == v);
-		SetToggleState(m_ToggleRoom, 1 == v);
+		SetToggleState(m_TogglePlayer, 0 == type);
+		SetToggleState(m_ToggleRoom, 1 == type);
 
-		if (m_Type != v)
+		if (m_Type != type)
 		{
-			m_Type = v;
+			m_Type = type;
 			SingletonMonoAllScene<UIManager>.Instance.ShowUI(
 				UIId.UIWaitingBlock, null, null, false, true, true, 0);
 
@@ -87,13 +87,13 @@ public class UIRoomView : UIBase {
 		}
 	}
 
-	private void SetToggleState(Toggle toggle, bool v)
+	private void SetToggleState(Toggle toggle, bool isOn)
 	{
-		if (toggle.isOn != v)
+		if (toggle.isOn != isOn)
 		{
-			toggle.isOn = v;
+			toggle.isOn = isOn;
 		}
-		toggle.interactable = !v;
+		toggle.interactable = !isOn;
 	}
 	
 	public override void OnShowBeforeAni()
