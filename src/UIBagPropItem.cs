@@ -29,9 +29,9 @@ public class UIBagPropItem : MonoBehaviour, IPoolableObject
         m_ParentObj = null;
     }
 
-    public void SetItem(int id, GameObject m_BelongTo)
+    public void SetItem(int id, GameObject belongTo)
     {
-        m_ParentObj = m_BelongTo;
+        m_ParentObj = belongTo;
         EditId = id;
         var data = DataCache.GetPropsById(id);
         if (data != null)
