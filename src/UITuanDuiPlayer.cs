@@ -81,10 +81,10 @@ public class UITuanDuiPlayer : MonoBehaviour
 
         if (userId <= 0)
         {
-            bool isHost = !TuanZhanMgr.Instance.IsHost;
-			m_TxtAddTip.color = isHost ? Color.grey : Color.green;
-			m_AddFrameObj.GetComponent<Image> ().material.SetFloat ("_Grey", isHost ? 1 : 0);
-			m_AddIconObj.GetComponent<Image> ().material.SetFloat ("_Grey", isHost ? 1 : 0);
+            bool notHost = !TuanZhanMgr.Instance.IsHost;
+			m_TxtAddTip.color = notHost ? Color.grey : Color.green;
+			m_AddFrameObj.GetComponent<Image> ().material.SetFloat ("_Grey", notHost ? 1 : 0);
+			m_AddIconObj.GetComponent<Image> ().material.SetFloat ("_Grey", notHost ? 1 : 0);
         }
         
 
