@@ -202,9 +202,9 @@ public class UIRoleInfo : UIBase
         ToggleSelect(m_TargetTab);
         m_PhotoList.Clear();
 
-        var game = UIBaseAni.Get(gameObject);
-        game.SetBlockAndPanel(m_Block, m_Panel);
-        game.Play(fade);
+        var ani = UIBaseAni.Get(gameObject);
+        ani.SetBlockAndPanel(m_Block, m_Panel);
+        ani.Play(fade);
     }
     public void SetIsHeadSelect(bool isHeadSelect)
     {
