@@ -26,8 +26,8 @@ public class ShopSnake : MonoBehaviour
     // Use this for initialization
     public void InitSnake(int skinId)
     {
-        foreach (SnakeBody head in bodyList)
-        if (head != null) Destroy(head.gameObject);
+        foreach (SnakeBody body in bodyList)
+        if (body != null) Destroy(body.gameObject);
         skinData = DataCache.skinMap[skinId];
         string colorId = "17";
         for (int i = 0; i < 3; i++)
