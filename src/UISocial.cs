@@ -658,8 +658,8 @@ public class UISocialItem : MonoBehaviour
 
     private void OnGuanZhuClick(GameObject go)
     {
-        var id = new List<int>();
-        id.Add(UserId);
-        GameLogic.Instance.SocialFocusOperate(0, id);
+        var idList = new List<int>();
+        idList.Add(UserId);
+        GameLogic.Instance.SocialFocusOperate(0, idList);
     }
 }
