@@ -627,8 +627,7 @@ public class UIRoleInfo : UIBase
                 {
                     if (data != null)
                     {
-                        bool confirm = (bool)data.m_Data;
-                        if (confirm)
+                        if ((bool)data.m_Data)
                         {
                             SingletonMonoAllScene<UIManager>.Instance.ShowUI(UIId.UIShop, null, new ShowUIData() { m_Data = UIBag.Tab.Addition });
                         }
@@ -878,8 +877,7 @@ public class UIRoleInfo : UIBase
         {
             if (data != null)
             {
-                bool confirm = (bool)data.m_Data;
-                if (confirm)
+                if ((bool)data.m_Data)
                 {
                     try
                     {
