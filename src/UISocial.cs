@@ -385,11 +385,9 @@ public class UISocial : UIBase
 
         UIManager.Instance.ShowUI(UIId.UITipsWithCancle, (data) => 
         {
-            CallbackData callback = data as CallbackData;
-            if (callback != null)
+            if (data != null)
             {
-                bool isConfirm = (bool)callback.m_Data;
-                if (isConfirm)
+                if ((bool)data.m_Data)
                 {
                     GameLogic.Instance.SocialFocusOperate(1, idlist);
                 }
