@@ -230,8 +230,7 @@ public class UIHeadSelect : MonoBehaviour
             }
             else
             {
-                bool pic = item.IsPic;
-                if (pic)
+                if (item.IsPic)
                 {
                     for (int i = 0; i < m_PicItemList.Count; i++)
                     {
