@@ -36,8 +36,7 @@ public class UIQifu : MonoBehaviour
 
     void Refresh()
     {
-        string qifuCount = string.Format("{0}/{1}", 3 - PlayerSelf.Instance.m_PlayerInfo.Qifu.todayCount, 3);
-        m_TxtCount.text = qifuCount;
+        m_TxtCount.text = string.Format("{0}/{1}", 3 - PlayerSelf.Instance.m_PlayerInfo.Qifu.todayCount, 3);
         CdRefresh();
     }
 
