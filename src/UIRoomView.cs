@@ -171,9 +171,7 @@ public class UIRoomView : UIBase {
 		UIRoomViewItem item = data as UIRoomViewItem;
 		if (item != null)
 		{
-			string ip = item.RoomIp;
-			int port = item.RoomPort;
-			GameLogic.Instance.ViewRoom(ip, port);
+			GameLogic.Instance.ViewRoom(item.RoomIp, item.RoomPort);
 		}
 	}
 
