@@ -339,16 +339,16 @@ public class UIRoleInfo : UIBase
         m_HistoryGameCount.text = string.Format("{0}次", roleInfo.Total_PlayTimes);
 
 
-        DataDuanWei duanweiSegnum = DataCache.GetDuanWeiByScore(roleInfo.MatchScore);
-        if (duanweiSegnum != null)
+        DataDuanWei duanWei = DataCache.GetDuanWeiByScore(roleInfo.MatchScore);
+        if (duanWei != null)
         {
-            m_TxtDWName.text = duanweiSegnum.name;
+            m_TxtDWName.text = duanWei.name;
             m_TxtDWJifen.text = roleInfo.MatchScore.ToString();
 
             m_TxtDWRank.text = roleInfo.MatchRank <= 0 ? "未上榜" : string.Format("排行榜第 {0} 位", roleInfo.MatchRank);
 
-            int flagindex = duanweiSegnum.bType - 1;
-            int levelIndex = duanweiSegnum.sType - 1;
+            int flagindex = duanWei.bType - 1;
+            int levelIndex = duanWei.sType - 1;
             m_DWFlag.sprite = m_DWFlagSPrites[flagindex];
             m_DWLevel.sprite = m_DWLevelSprites[levelIndex];
             m_DWLevel.SetNativeSize();
@@ -380,16 +380,16 @@ public class UIRoleInfo : UIBase
         m_HistoryKilledTimes.text = string.Format("{0}", m_TargetRole.Total_Killed);
         m_HistoryGameCount.text = string.Format("{0}次", m_TargetRole.Total_PlayTimes);
 
-        DataDuanWei duanweiSegnum = DataCache.GetDuanWeiByScore(m_TargetRole.MatchScore);
-        if (duanweiSegnum != null)
+        DataDuanWei duanWei = DataCache.GetDuanWeiByScore(m_TargetRole.MatchScore);
+        if (duanWei != null)
         {
-            m_TxtDWName.text = duanweiSegnum.name;
+            m_TxtDWName.text = duanWei.name;
             m_TxtDWJifen.text = m_TargetRole.MatchScore.ToString();
 
             m_TxtDWRank.text = m_TargetRole.MatchScoreRanking <= 0 ? "未上榜" : string.Format("排行榜第 {0} 位", m_TargetRole.MatchScoreRanking);
 
-            int flagindex = duanweiSegnum.bType - 1;
-            int levelIndex = duanweiSegnum.sType - 1;
+            int flagindex = duanWei.bType - 1;
+            int levelIndex = duanWei.sType - 1;
             m_DWFlag.sprite = m_DWFlagSPrites[flagindex];
             m_DWLevel.sprite = m_DWLevelSprites[levelIndex];
         }
