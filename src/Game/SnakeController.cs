@@ -102,7 +102,7 @@ namespace Game
 			bool bAcc = SnakeBuffState.CheckState(SnakeBuffState.SBS_QUICK,clientState);
 			bool bDefece = SnakeBuffState.CheckState(SnakeBuffState.SBS_DEF,clientState);
 			bool isSlow = SnakeBuffState.CheckState(SnakeBuffState.SBS_SLOW,clientState);
-			bool isHunluan = SnakeBuffState.CheckState(SnakeBuffState.SBS_FO,clientState);
+			bool isHunluan = SnakeBuffState.CheckState(4,clientState);
 			bool isQizi = SnakeBuffState.CheckState(SnakeBuffState.SBS_QIZI,clientState);
 
 			//艺术字
