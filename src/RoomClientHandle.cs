@@ -719,18 +719,18 @@ public class RoomClientHandle : NetworkManager
 
             if (PlayerSelf.Instance.isViewMode)
             {
-                TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 1024);
+                TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET10);
                 TDController.sendCustomEvent("观战", null);
             }
             else
             {
                 if (msg.roomtype == Room.ROOM_APP)
                 {
-                    TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 2);
+                    TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET1);
                 }
                 else if (msg.roomtype == Room.ROOM_TZ)
                 {
-                    TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 4);
+                    TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET2);
                 }
 
 

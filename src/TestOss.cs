@@ -12,7 +12,7 @@ public class TestOss : MonoBehaviour
     }
     void Start()
     {
-        Game.GameConfig.init(1);
+        Game.GameConfig.init(Room.ROOM_APP);
 
         int length = Game.GameConfig.GetCurrentCount(2000);
         float[] arr = new float[]{ 100, 200, 300, 400, 500, 2000, 5000, 10000, 20000, 50000, 80000,100000,130000,150000,180000 };

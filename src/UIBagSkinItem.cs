@@ -250,7 +250,7 @@ public class UIBagSkinItem : MonoBehaviour
                         return;
                     }
 
-                    TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 256);         //商场购买道具皮肤
+                    TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET8);         //商场购买道具皮肤
                     GameLogic.Instance.ItemBuy(ItemEId, 1);
                 }
             }, new ShowUIData()
