@@ -73,7 +73,7 @@ public class UIAct : UIBase
     {
         UIManager.Instance.HideUI(UIId);
         UIManager.Instance.ShowUI(UIId.UIWaitingBlock);
-        GameLogic.Instance.EnterUNETRoom(1);
+        GameLogic.Instance.EnterUNETRoom(Room.ROOM_APP);
     }
 
     void OnTuanzhanClick(GameObject go)

@@ -448,7 +448,7 @@ public class UILogin : UIBase
         else
         {
             SetCircel(true);
-            GameLogic.Instance.EnterUNETRoom(1);
+            GameLogic.Instance.EnterUNETRoom(Room.ROOM_APP);
         }
     }
 
@@ -532,7 +532,7 @@ public class UILogin : UIBase
         else
         {
             SetCircel(true);
-            GameLogic.Instance.EnterUNETRoom(2);
+            GameLogic.Instance.EnterUNETRoom(Room.ROOM_LIMIT);
         }
     }
 
@@ -557,7 +557,7 @@ public class UILogin : UIBase
         else
         {
             SetCircel(true);
-            GameLogic.Instance.EnterUNETRoom(3);
+            GameLogic.Instance.EnterUNETRoom(Room.ROOM_PROPS);
         }
     }
 
@@ -582,7 +582,7 @@ public class UILogin : UIBase
         else
         {
             SetCircel(true);
-            GameLogic.Instance.EnterUNETRoom(4);
+            GameLogic.Instance.EnterUNETRoom(Room.ROOM_DUOQI);
         }
     }
 

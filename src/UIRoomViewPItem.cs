@@ -105,19 +105,19 @@ public class UIRoomViewPItem : MonoBehaviour, IPoolableObject
 
 		switch (type)
 		{
-		case 1:
+		case Room.ROOM_APP:
 			str = "无限场";
 			break;
-		case 2:
+		case Room.ROOM_LIMIT:
 			str = "限时场";
 			break;
-		case 3:
+		case Room.ROOM_PROPS:
 			str = "道具场";
 			break;
-		case 4:
+		case Room.ROOM_DUOQI:
 			str = "夺旗场";
 			break;
-		case 5:
+		case Room.ROOM_TZ:
 			str = "团战场";
 			break;
 		}
