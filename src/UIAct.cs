@@ -87,7 +87,7 @@ public class UIAct : UIBase
     {
         UIManager.Instance.HideUI(UIId);
 
-        TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 128);
+        TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET7);
 
         bool res = SampleTools.Instance.JoinQQGroup("YOUR_QQ_GROUP_KEY");
         if (!res)

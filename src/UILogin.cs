@@ -454,7 +454,7 @@ public class UILogin : UIBase
 
     private void OnJoinQQ(GameObject go)
     {
-        TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 128);
+        TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET7);
         bool isSuccess = SampleTools.Instance.JoinQQGroup("YOUR_QQ_GROUP_KEY");
         if (!isSuccess)
         {
