@@ -240,8 +240,8 @@ public class UILogin : UIBase
             return;
         }
 
-        bool unFinished = TargetMgr.TargetAllCompleted(PlayerSelf.Instance.m_PlayerInfo.TargetSign);
-        m_TargetTipObj.SetActive(!unFinished);
+        bool allCompleted = TargetMgr.TargetAllCompleted(PlayerSelf.Instance.m_PlayerInfo.TargetSign);
+        m_TargetTipObj.SetActive(!allCompleted);
     }
 
     private void UpdateHeadInfo()
