@@ -52,7 +52,7 @@ public class UILogin : UIBase
     private float timer;
     private bool startTimer;
 
-    private int lastId;
+    private int lastTipIndex;
 
     private float lastClickEnterGame;
     private float timeOutTime = 3;
@@ -191,11 +191,11 @@ public class UILogin : UIBase
         if (DataCache.tipsList.Count == 0)
             return;
         int index = UnityEngine.Random.Range(0, DataCache.tipsList.Count);
-        while (DataCache.tipsList.Count > 1 && index == lastId)
+        while (DataCache.tipsList.Count > 1 && index == lastTipIndex)
         {
             index = UnityEngine.Random.Range(0, DataCache.tipsList.Count);
         }
-        lastId = index;
+        lastTipIndex = index;
         txtTips.text = DataCache.tipsList[index].tips;
         Animator anim = txtTips.GetComponent<Animator>();
         anim.enabled = true;
