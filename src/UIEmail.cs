@@ -106,7 +106,7 @@ public class UIEmail : UIFramework.UIBase
 			{
 				yield return new WaitForEndOfFrame();
 
-				GameObject itemObj = GameObject.Instantiate(m_ItemPrefab) as GameObject;
+				GameObject itemObj = GameObject.Instantiate(m_ItemPrefab);
 				RectTransform rt = itemObj.GetComponent<RectTransform>();
 				rt.SetParent(m_ListRoot);
 				rt.anchoredPosition3D = Vector3.zero;

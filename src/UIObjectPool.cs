@@ -44,7 +44,7 @@ public struct UIObjectPool<T> : IEnumerable<T>
 
     public T Instantiate()
     {
-        T instance = (T)GameObject.Instantiate(_baseObject);
+        T instance = GameObject.Instantiate(_baseObject);
         instance.transform.SetParent(_poolParent);
         instance.gameObject.SetActive(false);
         _itemPool.Add(instance);

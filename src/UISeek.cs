@@ -32,7 +32,7 @@ public class UISeek : MonoBehaviour {
 		m_NameInput.text = string.Empty;
 		if (m_SeekItem == null)
 		{
-			GameObject itemObj = Instantiate(m_SocialItemPrefab) as GameObject;
+			GameObject itemObj = Instantiate(m_SocialItemPrefab);
 			RectTransform itemRect = itemObj.GetComponent<RectTransform>();
 			
 			itemRect.SetParent(m_ItemRoot);

@@ -182,7 +182,7 @@ namespace UIFramework
 
                     if (prefab != null)
                     {
-                        GameObject uiInstance = GameObject.Instantiate(prefab) as GameObject;
+                        GameObject uiInstance = GameObject.Instantiate(prefab);
                         uiInstance.name = uiPrefabName;
                         ui = uiInstance.GetComponent<UIBase>();
 
