@@ -303,8 +303,6 @@ namespace UIFramework
         /// <param name="id">UIId</param>
         public void HideUI(UIId id, Action onComplete = null)
         {
-            bool findOneToHide = false;
-
             UIBase ui = GetUIShown(id);
             if (ui != null)
             {
@@ -328,7 +326,6 @@ namespace UIFramework
                     HideAllDialogsImmediately();
                 }
                 ui.DoHideUI(onComplete);
-                findOneToHide = true;
             }
         }
 
