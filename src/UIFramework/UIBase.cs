@@ -56,8 +56,7 @@ namespace UIFramework
                 // UIOpenStateMachine.
                 if (ani != null && !string.IsNullOrEmpty(m_OpenAniName))
                 {
-                    StateMachineBehaviour behav = GetTargetSM(ani, true);
-                    UIOpenStateMachine openSM = behav as UIOpenStateMachine;
+                    UIOpenStateMachine openSM = GetTargetSM(ani, true) as UIOpenStateMachine;
                     if (null != openSM)
                     {
                         openSM.PlayAnimation(ani, m_OpenAniName,
