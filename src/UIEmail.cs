@@ -150,18 +150,18 @@ public class UIEmail : UIFramework.UIBase
 
 		if (m_FocusItem != null && m_FocusItem.UId.Equals(uid))
 		{
-			int streamIdx = m_ItemList.FindIndex(s => s.UId.Equals(uid));
+			int focusIdx = m_ItemList.FindIndex(s => s.UId.Equals(uid));
 
 			// 获取下一条
 			int nextIdx = -1;
 
-			if (streamIdx < m_ItemList.Count - 1)
+			if (focusIdx < m_ItemList.Count - 1)
 			{
-				nextIdx = streamIdx + 1;
+				nextIdx = focusIdx + 1;
 			}
-			else if (streamIdx > 0)
+			else if (focusIdx > 0)
 			{
-				nextIdx = streamIdx - 1;
+				nextIdx = focusIdx - 1;
 			}
 			
 			if (nextIdx >= 0)
@@ -178,10 +178,10 @@ public class UIEmail : UIFramework.UIBase
 				ClearContent();
 			}
 			
-			if (streamIdx >= 0)
+			if (focusIdx >= 0)
 			{
-				GameObject.DestroyImmediate(m_ItemList[streamIdx].gameObject);
-				m_ItemList.RemoveAt(streamIdx);
+				GameObject.DestroyImmediate(m_ItemList[focusIdx].gameObject);
+				m_ItemList.RemoveAt(focusIdx);
 			}
 		}
 		else
