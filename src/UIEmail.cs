@@ -194,8 +194,7 @@ public class UIEmail : UIFramework.UIBase
 			}
 		}
 
-		int count = m_ItemList.Count;
-		UpdateEmailCount(count);
+		UpdateEmailCount(m_ItemList.Count);
 	}
 	
 	// 更新邮件打开、附件领取状态
