@@ -34,8 +34,7 @@ public class UIFuncPopup : MonoBehaviour
 
     private void OnBtnGuanZhuClick(GameObject go)
     {
-        bool op = PlayerSelf.Instance.m_PlayerInfo.Social.HasGuanzhu(UserId);
-        if (op)
+        if (PlayerSelf.Instance.m_PlayerInfo.Social.HasGuanzhu(UserId))
         {
             UIManager.Instance.ShowUI(UIId.UITips, null, new ShowUIData { m_Data = "已关注该玩家" }, false, true, true, 0f);
         }
