@@ -241,8 +241,7 @@ public class UITuanDui : UIBase
     {
         if (m_RecordState == RecorderState.Free)
         {
-            int result = -1;
-            result = YMIMMgr.instance.startRecorder();
+            int result = YMIMMgr.instance.startRecorder();
            
             CLogger.Log(string.Format("Start Recorder Result = {0}", result));
 			if (result == 1911)
