@@ -215,11 +215,11 @@ public class UITuanDui : UIBase
         if (isPlayOrEnd)
         {
             m_CurrentVoiceOwner = nickName;
-            string cName = string.Empty;
+            string realName = string.Empty;
             int uid = 0;
-            Tools.GetRealNameAndId(nickName, out cName, out uid);
+            Tools.GetRealNameAndId(nickName, out realName, out uid);
             SetVoicePanel(1);
-            m_TxtVoiceUserName.text = cName;
+            m_TxtVoiceUserName.text = realName;
             m_VoiceUserId = uid;
             SoundControl.control.SetMute(true);
         }
