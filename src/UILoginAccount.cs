@@ -59,7 +59,6 @@ public class UILoginAccount : UIBase
 
 	bool ValidCheck(string name,string belong)
 	{
-		bool ret = true;
 		for (int i = 0; i < name.Length; i++) 
 		{
 			int chr = name[i];
@@ -80,7 +79,7 @@ public class UILoginAccount : UIBase
 				m_Data = string.Format("{0}含有非法字符",belong) }, false, true, true,0);
 			return false;
 		}
-		return ret;
+		return true;
 	}
 
 
@@ -98,7 +97,6 @@ public class UILoginAccount : UIBase
 		}	
 
 
-		bool ret = true;
 		//数字 大写小写
 		if(name.Length<6||name.Length>12)
 		{
@@ -114,7 +112,7 @@ public class UILoginAccount : UIBase
 		}
 		
 		
-		return ret;
+		return true;
 		
 	}
 
@@ -130,7 +128,6 @@ public class UILoginAccount : UIBase
 		}	
 		
 		
-		bool ret = true;
 		//数字 大写小写
 		if(pw.Length<6||pw.Length>12)
 		{
@@ -145,7 +142,7 @@ public class UILoginAccount : UIBase
 			return false;
 		}
 		
-		return ret;
+		return true;
 		
 	}
 
