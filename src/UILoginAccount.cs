@@ -33,7 +33,7 @@ public class UILoginAccount : UIBase
 
 	public override void OnShowBeforeAni ()
 	{
-		 m_CurrentState = 0;
+		 m_CurrentState = (int)LoginAccountState.Normal;
 		 m_InputAccount.text = PlayerSelf.Instance.LastAccount;
 		 m_InputPassword.text = PlayerSelf.Instance.LastPassword;
 		 SetComsByState();
