@@ -134,28 +134,28 @@ public class UIAct : UIBase
     void FadePoints(bool immidately)
     {
         bool visible = false;
+        float speed = 0;
         float alpha = 0;
-        float r = 0;
         for (int i = 0; i < CountMax; i++)
         {
             visible = i == m_Index;
             if (immidately)
             {
-                r = visible ? 1 : 0;
+                alpha = visible ? 1 : 0;
             }
             else
             {
-                alpha = visible ? 2 : -2;
-                r = Mathf.Clamp01(m_Points[i].color.a + alpha * Time.deltaTime);
+                speed = visible ? 2 : -2;
+                alpha = Mathf.Clamp01(m_Points[i].color.a + speed * Time.deltaTime);
             }
-            m_Points[i].color = new Color(m_Points[i].color.r, m_Points[i].color.g, m_Points[i].color.b, r);
+            m_Points[i].color = new Color(m_Points[i].color.r, m_Points[i].color.g, m_Points[i].color.b, alpha);
         }
     }
 
     void Fade(CanvasGroup cg, bool visible)
     {
-        float alpha = visible ? 2 : -2;
-        cg.alpha = Mathf.Clamp01(cg.alpha + alpha * Time.deltaTime);
+        float speed = visible ? 2 : -2;
+        cg.alpha = Mathf.Clamp01(cg.alpha + speed * Time.deltaTime);
         cg.blocksRaycasts = visible;
         cg.interactable = visible;
     }
