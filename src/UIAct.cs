@@ -73,7 +73,7 @@ public class UIAct : UIBase
     {
         UIManager.Instance.HideUI(UIId);
         UIManager.Instance.ShowUI(UIId.UIWaitingBlock);
-        GameLogic.Instance.EnterUNETRoom(1);
+        GameLogic.Instance.EnterUNETRoom(Room.ROOM_APP);
     }
 
     void OnTuanzhanClick(GameObject go)
@@ -87,7 +87,7 @@ public class UIAct : UIBase
     {
         UIManager.Instance.HideUI(UIId);
 
-        TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 128);
+        TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET7);
 
         bool res = SampleTools.Instance.JoinQQGroup("YOUR_QQ_GROUP_KEY");
         if (!res)
@@ -134,28 +134,28 @@ public class UIAct : UIBase
     void FadePoints(bool immidately)
     {
         bool visible = false;
+        float speed = 0;
         float alpha = 0;
-        float r = 0;
         for (int i = 0; i < CountMax; i++)
         {
             visible = i == m_Index;
             if (immidately)
             {
-                r = visible ? 1 : 0;
+                alpha = visible ? 1 : 0;
             }
             else
             {
-                alpha = visible ? 2 : -2;
-                r = Mathf.Clamp01(m_Points[i].color.a + alpha * Time.deltaTime);
+                speed = visible ? 2 : -2;
+                alpha = Mathf.Clamp01(m_Points[i].color.a + speed * Time.deltaTime);
             }
-            m_Points[i].color = new Color(m_Points[i].color.r, m_Points[i].color.g, m_Points[i].color.b, r);
+            m_Points[i].color = new Color(m_Points[i].color.r, m_Points[i].color.g, m_Points[i].color.b, alpha);
         }
     }
 
     void Fade(CanvasGroup cg, bool visible)
     {
-        float alpha = visible ? 2 : -2;
-        cg.alpha = Mathf.Clamp01(cg.alpha + alpha * Time.deltaTime);
+        float speed = visible ? 2 : -2;
+        cg.alpha = Mathf.Clamp01(cg.alpha + speed * Time.deltaTime);
         cg.blocksRaycasts = visible;
         cg.interactable = visible;
     }

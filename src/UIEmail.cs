@@ -106,7 +106,7 @@ public class UIEmail : UIFramework.UIBase
 			{
 				yield return new WaitForEndOfFrame();
 
-				GameObject itemObj = GameObject.Instantiate(m_ItemPrefab) as GameObject;
+				GameObject itemObj = GameObject.Instantiate(m_ItemPrefab);
 				RectTransform rt = itemObj.GetComponent<RectTransform>();
 				rt.SetParent(m_ListRoot);
 				rt.anchoredPosition3D = Vector3.zero;
@@ -150,18 +150,18 @@ public class UIEmail : UIFramework.UIBase
 
 		if (m_FocusItem != null && m_FocusItem.UId.Equals(uid))
 		{
-			int streamIdx = m_ItemList.FindIndex(s => s.UId.Equals(uid));
+			int focusIdx = m_ItemList.FindIndex(s => s.UId.Equals(uid));
 
 			// 获取下一条
 			int nextIdx = -1;
 
-			if (streamIdx < m_ItemList.Count - 1)
+			if (focusIdx < m_ItemList.Count - 1)
 			{
-				nextIdx = streamIdx + 1;
+				nextIdx = focusIdx + 1;
 			}
-			else if (streamIdx > 0)
+			else if (focusIdx > 0)
 			{
-				nextIdx = streamIdx - 1;
+				nextIdx = focusIdx - 1;
 			}
 			
 			if (nextIdx >= 0)
@@ -178,10 +178,10 @@ public class UIEmail : UIFramework.UIBase
 				ClearContent();
 			}
 			
-			if (streamIdx >= 0)
+			if (focusIdx >= 0)
 			{
-				GameObject.DestroyImmediate(m_ItemList[streamIdx].gameObject);
-				m_ItemList.RemoveAt(streamIdx);
+				GameObject.DestroyImmediate(m_ItemList[focusIdx].gameObject);
+				m_ItemList.RemoveAt(focusIdx);
 			}
 		}
 		else
@@ -194,8 +194,7 @@ public class UIEmail : UIFramework.UIBase
 			}
 		}
 
-		int count = m_ItemList.Count;
-		UpdateEmailCount(count);
+		UpdateEmailCount(m_ItemList.Count);
 	}
 	
 	// 更新邮件打开、附件领取状态

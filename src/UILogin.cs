@@ -52,7 +52,7 @@ public class UILogin : UIBase
     private float timer;
     private bool startTimer;
 
-    private int lastId;
+    private int lastTipIndex;
 
     private float lastClickEnterGame;
     private float timeOutTime = 3;
@@ -191,11 +191,11 @@ public class UILogin : UIBase
         if (DataCache.tipsList.Count == 0)
             return;
         int index = UnityEngine.Random.Range(0, DataCache.tipsList.Count);
-        while (DataCache.tipsList.Count > 1 && index == lastId)
+        while (DataCache.tipsList.Count > 1 && index == lastTipIndex)
         {
             index = UnityEngine.Random.Range(0, DataCache.tipsList.Count);
         }
-        lastId = index;
+        lastTipIndex = index;
         txtTips.text = DataCache.tipsList[index].tips;
         Animator anim = txtTips.GetComponent<Animator>();
         anim.enabled = true;
@@ -240,8 +240,8 @@ public class UILogin : UIBase
             return;
         }
 
-        bool unFinished = TargetMgr.TargetAllCompleted(PlayerSelf.Instance.m_PlayerInfo.TargetSign);
-        m_TargetTipObj.SetActive(!unFinished);
+        bool allCompleted = TargetMgr.TargetAllCompleted(PlayerSelf.Instance.m_PlayerInfo.TargetSign);
+        m_TargetTipObj.SetActive(!allCompleted);
     }
 
     private void UpdateHeadInfo()
@@ -448,13 +448,13 @@ public class UILogin : UIBase
         else
         {
             SetCircel(true);
-            GameLogic.Instance.EnterUNETRoom(1);
+            GameLogic.Instance.EnterUNETRoom(Room.ROOM_APP);
         }
     }
 
     private void OnJoinQQ(GameObject go)
     {
-        TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, 128);
+        TargetMgr.CompleteTarget(PlayerSelf.Instance.m_PlayerInfo.TargetSign, TargetMgr.TARGET7);
         bool isSuccess = SampleTools.Instance.JoinQQGroup("YOUR_QQ_GROUP_KEY");
         if (!isSuccess)
         {
@@ -532,7 +532,7 @@ public class UILogin : UIBase
         else
         {
             SetCircel(true);
-            GameLogic.Instance.EnterUNETRoom(2);
+            GameLogic.Instance.EnterUNETRoom(Room.ROOM_LIMIT);
         }
     }
 
@@ -557,7 +557,7 @@ public class UILogin : UIBase
         else
         {
             SetCircel(true);
-            GameLogic.Instance.EnterUNETRoom(3);
+            GameLogic.Instance.EnterUNETRoom(Room.ROOM_PROPS);
         }
     }
 
@@ -582,7 +582,7 @@ public class UILogin : UIBase
         else
         {
             SetCircel(true);
-            GameLogic.Instance.EnterUNETRoom(4);
+            GameLogic.Instance.EnterUNETRoom(Room.ROOM_DUOQI);
         }
     }
 

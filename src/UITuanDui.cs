@@ -215,11 +215,11 @@ public class UITuanDui : UIBase
         if (isPlayOrEnd)
         {
             m_CurrentVoiceOwner = nickName;
-            string cName = string.Empty;
+            string realName = string.Empty;
             int uid = 0;
-            Tools.GetRealNameAndId(nickName, out cName, out uid);
+            Tools.GetRealNameAndId(nickName, out realName, out uid);
             SetVoicePanel(1);
-            m_TxtVoiceUserName.text = cName;
+            m_TxtVoiceUserName.text = realName;
             m_VoiceUserId = uid;
             SoundControl.control.SetMute(true);
         }
@@ -241,8 +241,7 @@ public class UITuanDui : UIBase
     {
         if (m_RecordState == RecorderState.Free)
         {
-            int result = -1;
-            result = YMIMMgr.instance.startRecorder();
+            int result = YMIMMgr.instance.startRecorder();
            
             CLogger.Log(string.Format("Start Recorder Result = {0}", result));
 			if (result == 1911)
